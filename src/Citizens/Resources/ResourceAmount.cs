@@ -1,0 +1,21 @@
+using UnityEngine;
+using SoltaVex.Citizens.Managers;
+using SoltaVex.Citizens.Statistics;
+using MakerModManager;
+using SoltaVex.Citizens.Stats;
+
+namespace SoltaVex.Citizens.Resources
+{
+    [System.Serializable]
+    public class ResourceAmount
+    {
+        public Resource Resource;
+        public int Amount;
+
+        public string StatRecord;
+        /// <summary>
+        /// Chance defaults to 100.
+        /// </summary>
+        public int Chance = 100;
+    }
+}

@@ -1,0 +1,14 @@
+using SoltaVex.Citizens;
+using SoltaVex.Citizens.Buildings;
+using SoltaVex.Citizens.Resources.HarvestableMapResources;
+using UnityEngine;
+
+namespace SoltaVex.Citizens.SaveSystem
+{
+    /// <summary>
+    /// Save-system component with no members.
+    /// </summary>
+    public class DestroyObject : MonoBehaviour
+    {
+    }
+}

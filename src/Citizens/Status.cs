@@ -1,0 +1,10 @@
+namespace SoltaVex.Citizens
+{
+    /// <summary>
+    /// This is an ability type with no members of its own.
+    /// </summary>
+    public class Status : AbilityBase
+    {
+
+    }
+}

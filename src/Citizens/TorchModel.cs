@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SoltaVex.Citizens
+{
+    /// <summary>
+    /// Has no behaviour of its own.
+    /// </summary>
+    public class TorchModel : MonoBehaviour
+    {
+    }
+}
