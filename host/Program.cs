@@ -1,15 +1,26 @@
 using System;
+using System.IO;
 
 namespace Host
 {
     /// <summary>
-    /// The start: plays the engine's part for the game's scripts.
+    /// The start: registers the scenes and assets, loads build index 0, runs frames and reads
+    /// typed commands, one a line, from standard input.
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("Citizens host started.");
+            Runner.Boot();
+            string line;
+            while (!Runner.Ended && (line = Console.In.ReadLine()) != null)
+            {
+                string output = Runner.Exec(line);
+                if (output.Length > 0)
+                {
+                    Console.Write(output);
+                }
+            }
             return 0;
         }
     }

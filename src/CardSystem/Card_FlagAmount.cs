@@ -23,7 +23,7 @@ namespace SoltaVex.CardSystem
             // Capacity is changed, then listeners are told, so they read the updated flag
             // resource.
             ResourcesManager.instance.ChangeStorageCapacity(ResourceStorage.Flags, flagAmount);
-            ActionsManager.instance.Resources.CallResourceChange(ResourcesManager.instance.GetPlayerResource("Flag_res_name"));
+            ActionsManager.instance.Resources.CallResourceChange(ResourcesManager.instance.GetPlayerResource("Flag_res_name"), 0);
         }
         public override void OnCardExpired()
         {
@@ -31,7 +31,7 @@ namespace SoltaVex.CardSystem
             // Undoes exactly the amount added in OnCardUse; changing flagAmount between use and
             // expiry would leave capacity off.
             ResourcesManager.instance.ChangeStorageCapacity(ResourceStorage.Flags, -flagAmount);
-            ActionsManager.instance.Resources.CallResourceChange(ResourcesManager.instance.GetPlayerResource("Flag_res_name"));
+            ActionsManager.instance.Resources.CallResourceChange(ResourcesManager.instance.GetPlayerResource("Flag_res_name"), 0);
         }
         public override string GetDescription()
         {

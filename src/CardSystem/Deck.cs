@@ -56,7 +56,7 @@ namespace SoltaVex.CardSystem
         {
             if(addUnlock)
             {
-                FateManager.instance.AddCardToUnlick();
+                FateManager.instance.AddCardToUnlick(1);
             }
             
 

@@ -57,7 +57,7 @@ namespace SoltaVex.Citizens
             if (GameplayManager.instance.IsModMap)
                 return;
 
-            SteamStatsAndAchievements.IncreaseStatValue<int>(id, amount);
+            SteamStatsAndAchievements.IncreaseStatValue(id, amount);
         }
 
         #region ACHIEVEMENTS

@@ -4,12 +4,11 @@ using SoltaVex.Citizens.Battlefield.Units;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Troops;
-using SoltaVex.Profiles;
 using Steamworks;
 using UnityEngine;
 using WusModApi;
 using Building = SoltaVex.Citizens.Buildings.Building;
-using Location = SoltaVex.Citizens.Battlefield.World.Location;
+using Location = SoltaVex.Citizens.Location;
 
 namespace SoltaVex.Citizens
 {

@@ -1,5 +1,4 @@
 using SoltaVex.CardSystem;
-using SoltaVex.Citizens.Battlefields;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

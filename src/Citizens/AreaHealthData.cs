@@ -101,7 +101,7 @@ namespace SoltaVex.Citizens
 
             switch (_healType)
             {
-                case DataType.PERCENT:
+                case DataType.Percentile:
 
                     affected++;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SoltaVex.Citizens.Managers.SoundManager;
-using SoltaVex.Citizens.Players.Civilisations;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

@@ -1,4 +1,3 @@
-using Beautify.Universal;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using UnityEngine;

@@ -4,7 +4,6 @@ using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Cultures;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.VisualEffectsManager;
-using SoltaVex.Citizens.Towers;
 using UnityEngine;
 using Unity.Collections;
 using UnityEngine.SceneManagement;

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens.Battlefield.Units;
-using SoltaVex.Citizens.Battlefield.Weather;
 using SoltaVex.Citizens.Managers.SoundManager;
-using SoltaVex.Citizens.Circumstances;
 using SoltaVex.Citizens.Troops;
-using SoltaVex.Citizens.Variables;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

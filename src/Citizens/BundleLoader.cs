@@ -2,10 +2,8 @@ using Databox;
 
 using Pathfinding;
 
-using SoltaVex.Citizens.MenuScripts;
 
 using RoslynCSharp;
-using RoslynCSharp.Compiler;
 
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Linq;
 using UnityEngine;
 using SoltaVex.Citizens.Troops;
 using System;
-using VisualDesignCafe.Rendering.Nature;
 
 namespace SoltaVex.Citizens
 {

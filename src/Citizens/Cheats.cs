@@ -113,7 +113,7 @@ namespace SoltaVex.Citizens
 			foreach (var res in ResourcesManager.instance.GameResource)
 			{
 				// Only standard and mana resources are topped up; other storage types are skipped.
-				if (res.Storage == ResourceStorage.Standard 
+				if (res.Storage == ResourceStorage.Main 
 					|| res.Storage == ResourceStorage.Mana)
 				{
 					ResourcesManager.instance.AddResource(res, resAmount, "Cheat");

@@ -1,5 +1,4 @@
 using SoltaVex.Citizens.Managers;
-using SoltaVex.Maps;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

@@ -73,7 +73,7 @@ namespace SoltaVex.Citizens
                     DpsManager.Instance.AddDps(this, target, caster);
             }
 
-            if (TargetCast == Target.CastOnCaster)
+            if (TargetCast == Target.CastOnSelf)
             {
                 DpsManager.Instance.AddDps(this, caster, caster);
             }

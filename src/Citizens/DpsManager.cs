@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using SoltaVex.Citizens.Battlefield.Units;
-using SoltaVex.Citizens.Circumstances;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
-using SoltaVex.Citizens.Units;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

@@ -13,7 +13,6 @@ using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.UI;
 using Unity.Jobs;
 using Unity.Collections;
-using Piglet;
 using WusModApi;
 
 
@@ -522,7 +521,7 @@ namespace SoltaVex.Citizens{
 
 
             CachedTransform = GetComponent<Transform>();
-            CachedGameObject = GetComponent<GameObject>();
+            CachedGameObject = gameObject;
             Renderer = GetComponent<Renderer>();
             
             ActionsManager.instance.Cards.OnAddAbilityToUnitCallback += AddExternalAbility;
@@ -1242,7 +1241,7 @@ namespace SoltaVex.Citizens{
 
             BaseStats = new BaseFlagStats(this);
 
-            CachedGameObject = GetComponent<GameObject>();
+            CachedGameObject = gameObject;
             CachedTransform = GetComponent<Transform>();
 
             // The target is set before UnitStats is copied, so the setter works with this squad's

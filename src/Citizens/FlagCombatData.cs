@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using SoltaVex.Citizens.Troops;
-using SoltaVex.Citizens.Utilities;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

@@ -1,4 +1,3 @@
-using MyBox;
 using SoltaVex.BattleGame;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Resources;

@@ -1,4 +1,3 @@
-using SoltaVex.Citizens.TownBuilding;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

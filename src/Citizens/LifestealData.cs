@@ -38,7 +38,7 @@ namespace SoltaVex.Citizens
                 icon = _overrideIcon;
 
 
-            UI.UI_FloatingBarsManager.instance.CreateBar(icon,
+            SoltaVex.UI.UI_FloatingBarsManager.instance.CreateBar(icon,
             amountToAdd.ToString("F0"), caster.CachedTransform.position, _floatingBarColor);
         }
 

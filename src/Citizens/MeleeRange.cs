@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DamageNumbersPro;
-using FunkyCode;
 using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.Citizens.Managers.VisualEffectsManager;
 using SoltaVex.Citizens.Troops;

@@ -105,11 +105,11 @@ namespace SoltaVex.Citizens
                     // construction, so IsOwnedByUser is always true for them.
                     Mod m = new Mod(new PublishedFileId_t(), v.FullName);
                     m.Title = v.Name;
-                    m.Owner = API.App.Client.Owner.SteamId;
+                    m.Owner = App.Client.Owner.SteamId;
                     m.Description = "Local Mod";
                     m.MetaData = "Local Mod";
 
-                    if (m.Owner == API.App.Client.Owner.SteamId)
+                    if (m.Owner == App.Client.Owner.SteamId)
                         m.IsOwnedByUser = true;
 
                     m.IsLocal = true;
@@ -136,7 +136,7 @@ namespace SoltaVex.Citizens
                     m.Description = item.Description;
                     m.MetaData = item.metadata;
 
-                    if (m.Owner == API.App.Client.Owner.SteamId)
+                    if (m.Owner == App.Client.Owner.SteamId)
                         m.IsOwnedByUser = true;
 
                     InstalledItems.Add(m);
@@ -152,7 +152,7 @@ namespace SoltaVex.Citizens
 
                         //Download if not downloaded 
                         if (!Directory.Exists(m.Path))
-                            API.UserGeneratedContent.Client.DownloadItem(m.PublishedId, true);
+                            UserGeneratedContent.Client.DownloadItem(m.PublishedId, true);
                         else
                         {
                             string metaDataPath = Path.Combine(m.Path, "metaData");
@@ -160,7 +160,7 @@ namespace SoltaVex.Citizens
                             if (File.Exists(metaDataPath))
                             {
                                 if (File.ReadAllText(metaDataPath) != m.MetaData)
-                                    API.UserGeneratedContent.Client.DownloadItem(m.PublishedId, true);
+                                    UserGeneratedContent.Client.DownloadItem(m.PublishedId, true);
                             }
                         }
                     }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BelroTor.Cozy;
 using HeathenEngineering;
 using UnityEngine;
-using UnityEngine.VFX;
 
 namespace SoltaVex.Citizens
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Pathfinding;
-using SoltaVex.Citizens.Plots;
 using UnityEngine;
 using UnityEngine.Rendering;
 

@@ -66,10 +66,11 @@ namespace SoltaVex.Citizens
         public static PromoCodesManager Instance;
 
         /// <summary>
-        /// Appends without removing duplicates; Contains checks are unaffected.
+        /// Replaces the used codes with a profile's saved list.
         /// </summary>
         public void SetupUsedCodes(List<string> codes)
         {
+            promoCodesUsed.Clear();
             foreach (string code in codes)
             {
                 promoCodesUsed.Add(code);

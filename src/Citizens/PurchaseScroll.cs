@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SoltaVex.CardSystem;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.UI;

@@ -50,7 +50,7 @@ namespace SoltaVex.Citizens
         /// Removes the newest queued entry made by this recruiter for the same click action and
         /// refunds its cost.
         /// </summary>
-        public void CancelRecruit(UI.ClickActions action = null)
+        public void CancelRecruit(ClickActions action = null)
         {
             if (OwnerBuilding != null && action != null)
             {
@@ -68,7 +68,7 @@ namespace SoltaVex.Citizens
 
         bool _takeResources = true;
 
-        public void Recruit(UI.ClickActions action = null)
+        public void Recruit(ClickActions action = null)
         {
             var randomSpawnPoint = SpawnPoint.transform.position;
 

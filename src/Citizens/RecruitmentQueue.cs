@@ -137,7 +137,7 @@ namespace SoltaVex.Citizens
     [System.Serializable]
     public class Recruit
     {
-        public Citizens.UI.ClickActions ClickAction;
+        public ClickActions ClickAction;
         public Recruitment Owner;
 
         public float Time;

@@ -1,4 +1,5 @@
 using SoltaVex.BattleGame;
+using SoltaVex.CardSystem;
 using SoltaVex.Citizens.Battlefield.Units;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Resources;

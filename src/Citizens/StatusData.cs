@@ -41,7 +41,7 @@ namespace SoltaVex.Citizens
             {
                 CastSphere(caster, ability, position);
             }
-            else if (TargetCast == Target.CastOnCaster)
+            else if (TargetCast == Target.CastOnSelf)
             {
                 CastSphere(caster, ability, caster.CachedTransform.position);
             }

@@ -4,7 +4,6 @@ using SoltaVex.Citizens.Managers.SoundManager;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Rendering.Universal;
-using UnityEngine.VFX;
 
 namespace SoltaVex.Citizens
 {

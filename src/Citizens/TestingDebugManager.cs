@@ -2,7 +2,6 @@ using SoltaVex.Citizens.Troops;
 using UnityEngine.Serialization;
 using SoltaVex.Citizens.Managers;
 using System.Collections.Generic;
-using SoltaVex.Citizens.GameEvents;
 using SoltaVex.Citizens.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -72,7 +71,7 @@ public class TestingDebugManager : MonoBehaviour
             // Subtracts one so the spawned total matches the entered number; this suggests the
             // flag counts as one soldier.
             soldierNumber -= 1;
-            var flag =SpawnArea.SpawnFlag(SelectedUnit, position, spawnToRear: false, assignAsStartingFlag: false);
+            var flag =SpawnArea.SpawnFlag(SelectedUnit, position);
             if (flag != null)
             {
                 flag.SpawnUnit(soldierNumber);
@@ -152,7 +151,7 @@ public class TestingDebugManager : MonoBehaviour
                     // SpawnUnits.
                     int soldierNumber = quantity;
                     soldierNumber -= 1;
-                    var flag =SpawnArea.SpawnFlag(SelectedUnit, hit.point, spawnToRear: false, assignAsStartingFlag: false);
+                    var flag =SpawnArea.SpawnFlag(SelectedUnit, hit.point);
                     if (flag != null)
                     {
                         flag.SpawnUnit(soldierNumber);

@@ -84,7 +84,7 @@ public class TickAbilityManager : MonoBehaviour
             Managers.SoundManager.SoundManager.Instance.Play(ability.AbilityScript.LocalCastAudio, ref ability.Owner.AudioSource);
         }
         
-        ability.AbilityScript.CastAbility(ability.Owner, ability.Owner.CachedTransform.position);
+        ability.AbilityScript.CastAbility(ability.Owner, ability.Owner.CachedTransform.position, null);
     }
 }
 }

@@ -1,14 +1,8 @@
 using System;
-using PolyAndCode.UI;
-using SoltaVex.Mechanics.Data;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using SoltaVex.Citizens.Battlefield;
-using SoltaVex.Citizens.Battlefield.Abilities;
-using SoltaVex.Citizens.Battlefield.Models;
 using SoltaVex.Citizens.Battlefield.Units;
-using DunGen;
-using pworld.Scripts;
 
 namespace SoltaVex.Citizens
 {

@@ -1,5 +1,3 @@
-using MilkShake;
-using SoltaVex.Citizens.Areas;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using TMPro;

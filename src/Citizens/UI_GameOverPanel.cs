@@ -1,7 +1,5 @@
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens.LocalizationSystem;
-using SoltaVex.Citizens.MapSelection.Pagination;
-using SoltaVex.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

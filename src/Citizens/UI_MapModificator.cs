@@ -1,6 +1,4 @@
 using SoltaVex.Citizens.LocalizationSystem;
-using SoltaVex.Citizens.MapSelection;
-using SoltaVex.Citizens.MapSelection.Pagination.Objects;
 using SoltaVex.UI;
 using TMPro;
 using UnityEngine;

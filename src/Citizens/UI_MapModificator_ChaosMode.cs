@@ -1,4 +1,3 @@
-using SoltaVex.Modifiers;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,7 +46,7 @@ namespace SoltaVex.Citizens
 
             skull.SetActive(value);
             selection_BG.SetActive(value);
-            UI.UI_MisionSelection.instance.RefreshDifficultyText();
+            SoltaVex.UI.UI_MisionSelection.instance.RefreshDifficultyText();
 
             return;
         }

@@ -1,7 +1,6 @@
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.Citizens.Managers;
-using SoltaVex.Units;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using SoltaVex.Serialization;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

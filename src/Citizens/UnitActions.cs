@@ -2,11 +2,9 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
-using Coffee.UIExtensions;
 using SoltaVex.Citizens.Battlefield;
 using SoltaVex.Citizens.Battlefield.Units;
 using UnityEngine.Serialization;
-using SoltaVex.Citizens.Battlefield.Abilities;
 
 namespace SoltaVex.Citizens
 {

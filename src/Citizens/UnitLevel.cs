@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using Databox;
-using SoltaVex.Citizens.EditorUtility;
 using SoltaVex.Citizens.Troops;
 using UnityEngine;
 

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using SoltaVex.CardSystem;
 using UnityEngine;
-using SoltaVex.Citizens.Battles;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Troops;
-using SaveSystem;
 
 namespace SoltaVex.Citizens
 {

@@ -2,8 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using HeathenEngineering.UIX;
-using SoltaVex.Tools;
 using SoltaVex.UI;
 using SoltaVex.BattleGame;
 

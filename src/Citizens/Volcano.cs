@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
-using SoltaVex.Citizens.Units;
 using UnityEngine;
 
 namespace SoltaVex.Citizens

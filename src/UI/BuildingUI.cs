@@ -1,6 +1,5 @@
 using SoltaVex.Citizens;
 using SoltaVex.Citizens.Buildings;
-using SoltaVex.Citizens.General.GameEffects;
 using UnityEngine;
 using UnityEngine.UI;
 

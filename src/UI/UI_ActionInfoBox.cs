@@ -53,7 +53,7 @@ namespace SoltaVex.UI
                 return;
 
             string desc = LocalizationManager.instance.GetText(clickAction.Description);
-            List<ResourceAmount> costs = clickAction.GetCosts();
+            List<ResourceAmount> costs = clickAction.GetCosts.Invoke();
             // Costs are added after two line breaks below the description.
             if(costs != null)
             {

@@ -204,7 +204,7 @@ namespace SoltaVex.UI
                 UI_Card_Library_Prefab script = obj.GetComponent<UI_Card_Library_Prefab>();
                 instantiatedCardsScripts.Add(script);
 
-                script.SetCard(card);
+                script.SetCard(card, false);
                 script.index = index;
 
                 index++;
@@ -241,7 +241,7 @@ namespace SoltaVex.UI
                     continue;
                 }
 
-                if (filtrType != CardType.ALL && filtrType != cardScript.Card.Type)
+                if (filtrType != CardType.All && filtrType != cardScript.Card.Type)
                 {
                     HideCard(cardScript);
                     continue;
@@ -756,7 +756,7 @@ namespace SoltaVex.UI
 
         public void ShowBigCard(Card card)
         {
-            bigCard.SetCard(card);
+            bigCard.SetCard(card, false);
             bigCardBG.SetActive(true);
         }
 

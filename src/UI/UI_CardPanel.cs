@@ -3,7 +3,6 @@ using SoltaVex.Citizens.LocalizationSystem;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SoltaVex.Citizens.Actions;
 
 namespace SoltaVex.UI
 {

@@ -42,7 +42,7 @@ namespace SoltaVex.UI
             
             if (eventData.button == PointerEventData.InputButton.Left)
             {
-                if (UI_CardLibraryPanel.instance.PanelState == CardLibraryState.ShowAllCards)
+                if (UI_CardLibraryPanel.instance.PanelState == UI_CardLibraryPanel.panelStates.Library)
                 {
                     UI_CardLibraryPanel.instance.ShowBigCard(card);
                     return;

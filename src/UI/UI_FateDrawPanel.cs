@@ -138,7 +138,7 @@ namespace SoltaVex.UI
             for (var i = 0; i < drawnFateCards.Count; i++)
             {
                 Card card = drawnFateCards[i];
-                ui_Cards[i].SetCard(card);
+                ui_Cards[i].SetCard(card, true);
             }
 
             rerollPanel.SetActive(false);
@@ -170,7 +170,7 @@ namespace SoltaVex.UI
             {
                 if (itemUICard.obj.activeSelf)
                 {
-                    itemUICard.PlayAnim(animCardShow);
+                    itemUICard.PlayAnim(animCardShow, true);
 
                     yield return (new WaitForSeconds(cardAnimsSpeed_Show));
                 }
@@ -235,7 +235,7 @@ namespace SoltaVex.UI
                     item.PlayAnim(animCardHide, false);
 
                     yield return (new WaitForSeconds(cardAnimsSpeed_Hide));
-                    item.SetCard(drawnFateCards[i]);
+                    item.SetCard(drawnFateCards[i], true);
                     item.PlayAnim(animCardShow, false);
                 }
             }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SoltaVex.Citizens.UnitUI;
+using static SoltaVex.Citizens.UnitUI;
 using UnityEngine;
 
 namespace SoltaVex.UI

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Buildings;
-using SoltaVex.Citizens.UnitUI;
 using System.Threading.Tasks;
 
 namespace SoltaVex.UI

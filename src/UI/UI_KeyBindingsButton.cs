@@ -1,5 +1,4 @@
 using SoltaVex.Citizens.Managers;
-using SoltaVex.CitizensBuildings;
 using System;
 using System.Collections.Generic;
 using TMPro;

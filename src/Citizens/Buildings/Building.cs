@@ -7,13 +7,10 @@ using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Troops;
-using SoltaVex.Citizens.Ui.SubButtonScripts;
 using SoltaVex.Citizens.UI;
-using SoltaVex.Rendering;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
-using WMVS.Ui;
 using Random = UnityEngine.Random;
 
 namespace SoltaVex.Citizens.Buildings

@@ -1,11 +1,9 @@
 using System.Linq;
 using Databox;
-using SoltaVex.Citizens.Extensions;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Troops;
 using UnityEngine;
 using UnityEngine.Serialization;
-using WMVS.Ui;
 
 namespace SoltaVex.Citizens.Cultures
 {

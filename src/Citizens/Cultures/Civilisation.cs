@@ -4,10 +4,8 @@ using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Troops;
-using SoltaVex.Rendering;
 using UnityEngine;
 using UnityEngine.Serialization;
-using WMVS.Ui;
 using Random = UnityEngine.Random;
 
 namespace SoltaVex.Citizens.Cultures

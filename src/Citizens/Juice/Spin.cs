@@ -1,5 +1,4 @@
 using Databox;
-using SoltaVex.Citizens.Effects;
 using SoltaVex.Citizens.Troops;
 using UnityEngine;
 

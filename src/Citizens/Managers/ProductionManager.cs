@@ -1,10 +1,8 @@
 using SoltaVex.Citizens.Buildings;
-using SoltaVex.Citizens.ScriptableActions;
 using UnityEngine.AI;
 
 namespace SoltaVex.Citizens.Managers{
     using SoltaVex.Citizens.Resources;
-    using SoltaVex.Utilities;
     using UnityEngine;
 
     /// <summary>

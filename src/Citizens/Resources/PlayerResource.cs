@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SoltaVex.Citizens.Managers;
-using SoltaVex.Citizens.Popus;
 using UnityEngine;
 
 namespace SoltaVex.Citizens.Resources

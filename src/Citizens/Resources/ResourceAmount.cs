@@ -1,8 +1,5 @@
 using UnityEngine;
 using SoltaVex.Citizens.Managers;
-using SoltaVex.Citizens.Statistics;
-using MakerModManager;
-using SoltaVex.Citizens.Stats;
 
 namespace SoltaVex.Citizens.Resources
 {

@@ -1,6 +1,5 @@
 using SoltaVex.Citizens;
 using SoltaVex.Citizens.Buildings;
-using SoltaVex.Citizens.Resources.HarvestableMapResources;
 using UnityEngine;
 
 namespace SoltaVex.Citizens.SaveSystem

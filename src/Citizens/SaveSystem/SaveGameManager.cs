@@ -7,12 +7,9 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
 using SoltaVex.Citizens.Buildings;
-using SoltaVex.Citizens.Economies;
 using SoltaVex.Citizens.Levels;
 using SoltaVex.Citizens.Managers;
-using SoltaVex.Citizens.Popus;
 using SoltaVex.Citizens.Resources;
-using SoltaVex.Citizens.Stats;
 using UnityEngine;
 
 namespace SoltaVex.Citizens.SaveSystem

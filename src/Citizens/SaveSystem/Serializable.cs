@@ -1,15 +1,9 @@
 using System.Collections.Generic;
-using SoltaVex.Citizens.GameEvent_Tut;
-using SoltaVex.Citizens.GameEventSystem;
 using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.Citizens.Managers;
-using SoltaVex.Citizens.Pops;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Placables;
 using SoltaVex.Citizens.Buildings;
-using SoltaVex.Citizens.TutorialSystem;
-using SoltaVex.Citizens.UI.Menus;
-using SoltaVex.Citizens.Events.tmp;
 using SoltaVex.Citizens.Levels;
 using UnityEngine;
 

@@ -106,7 +106,7 @@ namespace SoltaVex.Citizens.Steam
         /// <summary>
         /// Increases an int stat value.
         /// </summary>
-        private static bool IncreaseStatValue(string statName, int statValue)
+        public static bool IncreaseStatValue(string statName, int statValue)
         {
             StatObject statObject = SteamSettings.Stats.FirstOrDefault(statObject => statObject.statName == statName);
             if (statObject == null)

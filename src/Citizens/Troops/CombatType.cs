@@ -1,11 +1,11 @@
 namespace SoltaVex.Citizens.Troops
 {
     /// <summary>
-    /// Meele is value zero and therefore the default. None must be set explicitly.
+    /// Melee is value zero and therefore the default. None must be set explicitly.
     /// </summary>
     public enum CombatType
     {
-        Meele,
+        Melee,
         Missile,
         None
     }

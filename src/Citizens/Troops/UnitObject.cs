@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sirenix.OdinInspector;
-using SoltaVex.Citizens.BattleSystem;
 using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.UI;

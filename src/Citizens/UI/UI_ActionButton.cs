@@ -161,8 +161,8 @@ namespace SoltaVex.Citizens.UI
             string description = clickAction.Description;
             string shortcutText = "";
 
-            var costs = clickAction.GetCosts();
-            string stats = clickAction.GetStats();
+            var costs = clickAction.GetCosts.Invoke();
+            string stats = clickAction.GetStats.Invoke();
 
 
             UI_ActionInfoBox.instance.ShowInfo(header, description, messageLine, messageValue, shortcutText, costs, stats);

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using SoltaVex.Citizens.AI;
-using SoltaVex.Citizens.AI.LidlTutorialSS14;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
-using SoltaVex.Citizens.Pops;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.UI;
-using SoltaVex.Utils;
 using TMPro;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Troops;
 using SoltaVex.Citizens.UI;
-using SoltaVex.Citizens.Units;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Heathen.SteamworksIntegration;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
-using SoltaVex.Citizens.UnitTypes.Ai;
-using Unity.Burst.Intrinsics;
 using Unity.Mathematics;
 using UnityEngine;
 
@@ -395,7 +392,7 @@ namespace SoltaVex.Citizens.Battlefield.Units
             Destroy(this.gameObject);
         }
 
-        public void AttackAnim(SoltaVex.Citizens.Battlefield.Units.Flag enemy = null)
+        public void AttackAnim(Flag enemy = null)
         {
             SoldierAnimation.AttackAnimation();
         }

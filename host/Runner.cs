@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Host.Scenes;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Plays the engine's part: the build list, the frame loop at a fixed step and the typed
+    /// commands of the start (wait, key, click, drag, type, show ...).
+    /// </summary>
+    public static class Runner
+    {
+        public const float Step = 1f / 30f;
+        public static bool Ended => EngineLoop.QuitRequested;
+
+        /// <summary>
+        /// Registers the scenes in build order, loads index 0 and runs its first frame.
+        /// </summary>
+        public static void Boot()
+        {
+            EngineLoop.Reset();
+            Layers.Setup();
+            Builds.Register();
+            SceneManager.LoadScene(0);
+            Frames(1);
+        }
+
+        public static void Frames(int n)
+        {
+            for (int i = 0; i < n && !Ended; i++)
+            {
+                EngineLoop.Frame(Step);
+            }
+        }
+
+        public static void Wait(float seconds)
+        {
+            Frames((int)Math.Round(seconds / Step));
+        }
+
+        /// <summary>
+        /// Runs one typed command and returns what it prints.
+        /// </summary>
+        public static string Exec(string line)
+        {
+            string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#"))
+            {
+                return "";
+            }
+            string rest = line.Trim().Substring(w[0].Length).Trim();
+            switch (w[0])
+            {
+                case "wait": Wait(Num(w[1])); break;
+                case "frames": Frames(int.Parse(w[1])); break;
+                case "key": Press(Key(w[1])); break;
+                case "hold": Input.SetKey(Key(w[1]), true); Frames(1); break;
+                case "release": Input.SetKey(Key(w[1]), false); Frames(1); break;
+                case "click": Click(w[1], w.Contains("right"), w.Length > 2 && int.TryParse(w[^1], out int n) ? n : 1); break;
+                case "clickat": ClickAt(new Vector3(Num(w[1]), 0, Num(w[2])), w.Contains("right")); break;
+                case "drag": PointerInput.Drag(Find(w[1]), Find(w[2])); Frames(1); break;
+                case "hover": PointerInput.Enter(Find(w[1])); Frames(1); break;
+                case "unhover": PointerInput.Exit(Find(w[1])); Frames(1); break;
+                case "type": PointerInput.Type(Find(w[1]), rest.Substring(w[1].Length).Trim()); Frames(1); break;
+                case "choose": PointerInput.Choose(Find(w[1]), int.Parse(w[2])); Frames(1); break;
+                case "pick": Crosstales.FB.FileBrowser.NextPath = rest; break;
+                case "twitch": TwitchConnect.TwitchChat.Receive(w[1], rest.Substring(w[1].Length).Trim()); Frames(1); break;
+                case "show": return Show(w.Length > 1 ? w[1] : null);
+                case "quit": Application.Quit(); break;
+                default: return "unknown command: " + w[0] + "\n";
+            }
+            return "";
+        }
+
+        static float Num(string s)
+        {
+            return float.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        static KeyCode Key(string name)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+        }
+
+        static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Frames(1);
+            Input.SetKey(key, false);
+            Frames(1);
+        }
+
+        /// <summary>
+        /// Finds an active object by its path in the hierarchy, in any loaded scene.
+        /// </summary>
+        public static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+            {
+                throw new ArgumentException("no active object at " + path);
+            }
+            return go;
+        }
+
+        static void Click(string path, bool right, int count)
+        {
+            GameObject go = Find(path);
+            if (go.GetComponent<RectTransform>() != null)
+            {
+                PointerInput.Click(go, right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left, count);
+                Frames(1);
+                return;
+            }
+            Collider col = go.GetComponentInChildren<Collider>();
+            ClickAt(col != null ? col.bounds.center : go.transform.position, right);
+        }
+
+        /// <summary>
+        /// Aims the mouse at a world point through the main camera and presses a button for one
+        /// frame, so the game's own raycasts run.
+        /// </summary>
+        static void ClickAt(Vector3 point, bool right)
+        {
+            int button = right ? 1 : 0;
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(point));
+            Frames(1);
+            Input.SetMouseButton(button, true);
+            Frames(1);
+            Input.SetMouseButton(button, false);
+            Frames(1);
+        }
+
+        /// <summary>
+        /// Lists the active objects under a path (or every root) with their texts and values.
+        /// </summary>
+        static string Show(string path)
+        {
+            var sb = new StringBuilder();
+            IEnumerable<GameObject> roots = path != null
+                ? new[] { Find(path) }
+                : Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
+                    .Concat(Builds.Persistent()).Where(g => g.activeInHierarchy).Distinct();
+            foreach (GameObject root in roots)
+            {
+                Describe(root.transform, path ?? root.name, sb);
+            }
+            return sb.ToString();
+        }
+
+        static void Describe(Transform t, string path, StringBuilder sb)
+        {
+            var values = new List<string>();
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                switch (c)
+                {
+                    case TMP_Text tmp: values.Add("\"" + tmp.text + "\""); break;
+                    case Text text: values.Add("\"" + text.text + "\""); break;
+                    case TMP_InputField input: values.Add("input=\"" + input.text + "\""); break;
+                    case Slider slider: values.Add("value=" + slider.value.ToString(CultureInfo.InvariantCulture)); break;
+                    case Toggle toggle: values.Add("on=" + toggle.isOn); break;
+                    case TMP_Dropdown dd: values.Add("choice=" + dd.value); break;
+                    case Button button: values.Add(button.interactable ? "button" : "button(off)"); break;
+                }
+            }
+            sb.Append(path);
+            if (values.Count > 0)
+            {
+                sb.Append(" : ").Append(string.Join(" ", values));
+            }
+            sb.Append('\n');
+            foreach (Transform child in t)
+            {
+                if (child.gameObject.activeSelf)
+                {
+                    Describe(child, path + "/" + child.name, sb);
+                }
+            }
+        }
+    }
+}

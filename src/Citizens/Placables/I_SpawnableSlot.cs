@@ -1,0 +1,10 @@
+namespace SoltaVex.Citizens.Placables
+{
+    /// <summary>
+    /// A slot that spawns its object when it starts.
+    /// </summary>
+    public interface I_SpawnableSlot
+    {
+        void Spawn();
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Drives the start as a person would: a data folder, the boot, typed commands; the game's
+    /// log is kept for the checks.
+    /// </summary>
+    public static class Play
+    {
+        static StringWriter log;
+
+        /// <summary>
+        /// Boots the game on a data folder (a new empty one unless given) and returns its path.
+        /// </summary>
+        public static string Start(string data = null)
+        {
+            data ??= Directory.CreateTempSubdirectory("citizens").FullName;
+            Environment.SetEnvironmentVariable("CITIZENS_DATA", data);
+            log = new StringWriter();
+            Console.SetOut(log);
+            Console.SetError(log);
+            Runner.Boot();
+            return data;
+        }
+
+        /// <summary>
+        /// Runs typed commands and returns what they printed.
+        /// </summary>
+        public static string Run(params string[] lines)
+        {
+            return string.Concat(lines.Select(Runner.Exec));
+        }
+
+        public static string Log => log.ToString();
+    }
+}
