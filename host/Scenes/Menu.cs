@@ -19,26 +19,20 @@ namespace Host.Scenes
             Kit.Ui("Canvas").AddComponent<Canvas>();
             Kit.Ui("Canvas/MainMenu");
             Kit.Add<UI_MainMenu>("Canvas/MainMenu", new { mainCamera = camera });
-            Profiles();
-            Screens();
+            ProfileScreens();
+            DeckScreens();
+            ShopScreens();
+            MissionScreens();
+            ModScreens();
+            HelperScreens();
         }
 
-        /// <summary>
-        /// The profile screen: five profile rows, the create and delete panels.
-        /// </summary>
-        static void Profiles()
-        {
-            Kit.Ui("Canvas/Profiles");
-            var rows = new System.Collections.Generic.List<UI_SaveProfil>();
-            for (int i = 0; i < 5; i++)
-            {
-                Kit.Ui("Canvas/Profiles/panel/Profile" + i);
-                rows.Add(Kit.Add<UI_SaveProfil>("Canvas/Profiles/panel/Profile" + i));
-            }
-            Kit.Ui("Canvas/Profiles/panel");
-            Kit.Add<UI_PlayerProfiles>("Canvas/Profiles", new { profiles = rows, panel = Kit.Obj("Canvas/Profiles/panel") });
-        }
-
-        static partial void Screens();
+        // One part a group of screens, each in its own file.
+        static partial void ProfileScreens();
+        static partial void DeckScreens();
+        static partial void ShopScreens();
+        static partial void MissionScreens();
+        static partial void ModScreens();
+        static partial void HelperScreens();
     }
 }
