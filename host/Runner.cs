@@ -29,6 +29,8 @@ namespace Host
             EngineLoop.Reset();
             Layers.Setup();
             Builds.Register();
+            // The pointer rests in the middle of the screen, away from the edge-scroll borders.
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
             SceneManager.LoadScene(0);
             Frames(1);
         }

@@ -98,14 +98,14 @@ namespace Host.Content
 
         static partial void MakeBuildings()
         {
-            Building("Townhall", 2000, null, 4);
-            Production(Building("LumberjackT1", 600, Cost(Wood, 150), 0), Wood, 10, 25);
-            Production(Building("StonecutterT1", 600, Cost(Wood, 200), 0), Stone, 12, 20);
-            Building("FarmT1", 500, Cost(Wood, 100, Stone, 100), 2);
-            Barracks(Building("SwordsmenBarracksT1", 900, Cost(Wood, 200, Stone, 100), 2), "Swordsmen");
-            Barracks(Building("ArcheryRangeT1", 900, Cost(Wood, 250, Stone, 50), 2), "Archers");
-            Building("ArrowTowerT1", 1200, Cost(Wood, 100, Stone, 200), 0);
-            Building("WarehouseT1", 800, Cost(Wood, 150, Stone, 150), 0);
+            Building("Townhall", 20000, null, 4);
+            Production(Building("LumberjackT1", 4000, Cost(Wood, 150), 0), Wood, 10, 25);
+            Production(Building("StonecutterT1", 4000, Cost(Wood, 200), 0), Stone, 12, 20);
+            Building("FarmT1", 4000, Cost(Wood, 100, Stone, 100), 2);
+            Barracks(Building("SwordsmenBarracksT1", 6000, Cost(Wood, 200, Stone, 100), 2), "Swordsmen");
+            Barracks(Building("ArcheryRangeT1", 6000, Cost(Wood, 250, Stone, 50), 2), "Archers");
+            Building("ArrowTowerT1", 8000, Cost(Wood, 100, Stone, 200), 0);
+            Building("WarehouseT1", 5000, Cost(Wood, 150, Stone, 150), 0);
         }
 
         /// <summary>
