@@ -21,6 +21,8 @@ namespace Host
                     Console.Write(output);
                 }
             }
+            // The end of the input ends the game as a quit does.
+            UnityEngine.EngineLoop.Quit();
             return 0;
         }
     }

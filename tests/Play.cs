@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using Xunit;
 
@@ -26,8 +27,28 @@ namespace Tests
             log = new StringWriter();
             Console.SetOut(log);
             Console.SetError(log);
+            FreshStatics();
             Runner.Boot();
             return data;
+        }
+
+        /// <summary>
+        /// The game's static fields start as in a new process: cleared, then set by their type's
+        /// initializer again (singletons, key bindings, caches).
+        /// </summary>
+        static void FreshStatics()
+        {
+            foreach (Type t in typeof(SoltaVex.Citizens.KeyBindings).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                    {
+                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                    }
+                }
+                t.TypeInitializer?.Invoke(null, null);
+            }
         }
 
         /// <summary>

@@ -24,9 +24,9 @@ namespace Host.Content
         {
             var human = new[] { "KWord_Human" };
             var green = new[] { "KWord_GreenSkin" };
-            Unit("Tank_Hero", UnitFormationName.Hero, 10, 400, 30, 2, 12, new { IsHero = true, KeyWords = human.ToList() });
-            Unit("Swordsmen", UnitFormationName.HumanDefault, 8, 60, 10, 2, 10, new { KeyWords = human.ToList(), Costs = Cost(Gold, 40), RecruitmentTime = 5f });
-            Unit("Archers", UnitFormationName.HumanDefault, 8, 40, 8, 16, 20, new { KeyWords = human.ToList(), Costs = Cost(Gold, 50), RecruitmentTime = 5f, CombatType = CombatType.Missile, Missile = Prefabs.Arrow });
+            Unit("Tank_Hero", UnitFormationName.Hero, 10, 400, 30, 2, 20, new { IsHero = true, KeyWords = human.ToList() });
+            Unit("Swordsmen", UnitFormationName.HumanDefault, 8, 60, 10, 2, 16, new { KeyWords = human.ToList(), Costs = Cost(Gold, 40), RecruitmentTime = 5f });
+            Unit("Archers", UnitFormationName.HumanDefault, 8, 40, 8, 16, 22, new { KeyWords = human.ToList(), Costs = Cost(Gold, 50), RecruitmentTime = 5f, CombatType = CombatType.Missile, Missile = Prefabs.Arrow });
             Unit("Goblin_Scout_enemy", UnitFormationName.OrcDefault, 10, 30, 6, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 2, MinSquadSize = 4, MaxSquadSize = 8 });
             Unit("Goblin_Archer_enemy", UnitFormationName.OrcDefault, 8, 25, 6, 14, 18, new { KeyWords = green.ToList(), PointsPerUnit = 3, MinSquadSize = 3, MaxSquadSize = 6, CombatType = CombatType.Missile, Missile = Prefabs.Arrow });
             Unit("Goblin_Warrior_enemy", UnitFormationName.OrcDefault, 8, 45, 9, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });

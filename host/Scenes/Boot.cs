@@ -23,6 +23,7 @@ namespace Host.Scenes
             Kit.Add<ActionsManager>("ActionsManager");
             Kit.Add<PointsManager>("PointsManager");
             Kit.Add<SaveGameManager>("SaveGameManager");
+            Kit.Add<SaveCopy>("SaveGameManager");
             Kit.Add<LocalizationManager>("LocalizationManager");
             Kit.Add<ImageLibrary>("ImageLibrary");
             Kit.Add<AchievementManager>("AchievementManager");

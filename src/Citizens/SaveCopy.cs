@@ -14,24 +14,24 @@ namespace SoltaVex.Citizens
         // Start is called before the first frame update
         void Start()
         {
-            Directory.CreateDirectory(Application.persistentDataPath + @"\SaveArchive");
-            var di = new DirectoryInfo(Application.persistentDataPath + @"\SaveArchive");
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "SaveArchive"));
+            var di = new DirectoryInfo(Path.Combine(Application.persistentDataPath, "SaveArchive"));
             // The archive is trimmed first, so the new copy's number is based on the trimmed
             // count.
             KeepCopies();
             var files = di.GetFiles().ToList();
 
-            if (File.Exists(Application.persistentDataPath + @"\Saves_Main.json"))
+            if (File.Exists(Path.Combine(Application.persistentDataPath, "Saves_Main.json")))
             {
                 // Names follow the file count: with 3 archived files the new copy is named "4".
                 string number = (files.Count + 1).ToString();
-                File.Copy(Application.persistentDataPath + @"\Saves_Main.json", Path.Combine(Application.persistentDataPath, "SaveArchive", number));
+                File.Copy(Path.Combine(Application.persistentDataPath, "Saves_Main.json"), Path.Combine(Application.persistentDataPath, "SaveArchive", number));
             }
         }
 
         void KeepCopies()
         {
-            DirectoryInfo di = new DirectoryInfo(Application.persistentDataPath + @"\SaveArchive");
+            DirectoryInfo di = new DirectoryInfo(Path.Combine(Application.persistentDataPath, "SaveArchive"));
             List<FileInfo> files = di.GetFiles().ToList();
             // Above 50 files, all but two are deleted and those two are renamed to "1" and "2".
             int maxLimit = 50;

@@ -181,7 +181,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
-        public static void Quit() => EngineLoop.QuitRequested = true;
+        public static void Quit() => EngineLoop.Quit();
     }
 
     /// <summary>Random numbers: int Range excludes max, float Range includes it.</summary>

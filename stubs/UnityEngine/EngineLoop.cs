@@ -35,6 +35,23 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
 
+        /// <summary>Ends the game: OnApplicationQuit reaches every live behaviour once.</summary>
+        public static void Quit()
+        {
+            if (QuitRequested)
+            {
+                return;
+            }
+            QuitRequested = true;
+            foreach (MonoBehaviour mb in MonoBehaviour.Live.ToArray())
+            {
+                if (!mb.destroyed && mb.awoken)
+                {
+                    Call(MonoBehaviour.FindMethod(mb.GetType(), "OnApplicationQuit", typeof(MonoBehaviour)), mb, null);
+                }
+            }
+        }
+
         /// <summary>Logs an exception thrown by game code, as Unity does.</summary>
         public static void Report(Exception e) => Debug.LogException(e);
 

@@ -336,6 +336,12 @@ namespace UnityEngine
         private static bool CopyValue(object v, Dictionary<object, object> map, bool engine, out object copy)
         {
             copy = v;
+            if (v is Delegate d && d.Target is Object target && map.TryGetValue(target, out object clone))
+            {
+                // A listener on an object of the cloned tree calls the clone, as persistent listeners do.
+                copy = Delegate.CreateDelegate(d.GetType(), clone, d.Method);
+                return true;
+            }
             if (v == null || v is string || v.GetType().IsValueType || v is Delegate || v is Type)
             {
                 return true;
