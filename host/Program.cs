@@ -15,7 +15,15 @@ namespace Host
             string line;
             while (!Runner.Ended && (line = Console.In.ReadLine()) != null)
             {
-                string output = Runner.Exec(line);
+                string output;
+                try
+                {
+                    output = Runner.Exec(line);
+                }
+                catch (ArgumentException e)
+                {
+                    output = e.Message + "\n";
+                }
                 if (output.Length > 0)
                 {
                     Console.Write(output);

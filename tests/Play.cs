@@ -27,14 +27,15 @@ namespace Tests
             log = new StringWriter();
             Console.SetOut(log);
             Console.SetError(log);
+            UnityEngine.EngineLoop.Reset();
             FreshStatics();
             Runner.Boot();
             return data;
         }
 
         /// <summary>
-        /// The game's static fields start as in a new process: cleared, then set by their type's
-        /// initializer again (singletons, key bindings, caches).
+        /// The game's static fields start as in a new process (after the old world is gone):
+        /// cleared, then set by their type's initializer again (singletons, key bindings, caches).
         /// </summary>
         static void FreshStatics()
         {

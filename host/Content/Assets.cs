@@ -83,7 +83,9 @@ namespace Host.Content
             MakeUnits();
             MakeBuildings();
             MakeCards();
+            MakeMenuCards();
             MakeMaps();
+            MakeMods();
         }
 
         static Resource Res(string name, ResourceStorage storage)
@@ -104,16 +106,15 @@ namespace Host.Content
             return group;
         }
 
-        public static List<PromoCodesManager.PromoCode> PromoCodes()
-        {
-            return new List<PromoCodesManager.PromoCode>();
-        }
+        public static partial List<PromoCodesManager.PromoCode> PromoCodes();
 
         static partial void MakeUnits();
 
         static partial void MakeBuildings();
 
         static partial void MakeCards();
+
+        static partial void MakeMods();
 
         static void MakeMaps()
         {
@@ -129,13 +130,23 @@ namespace Host.Content
         public static object CardsManagerData()
         {
             UnitObject hero = Units.FirstOrDefault(u => u.IsHero);
-            var basic = new Deck { Guid = "basic", Name = "Text_BasicDeckTitle", Hero = hero };
+            Card Named(string id) => Cards.FirstOrDefault(c => c.ID == id);
+            var basic = new Deck
+            {
+                Guid = "basic",
+                Name = "Text_BasicDeckTitle",
+                Hero = hero,
+                StartingCards = new List<Card> { Named("LumberjackT1_card"), Named("StonecutterT1_card"), Named("SwordsmenBarracksT1_card"), null, null, null },
+                Cards = Cards.Where(c => !c.ID.StartsWith("LumberjackT1") && !c.ID.StartsWith("StonecutterT1") && !c.ID.StartsWith("SwordsmenBarracksT1")).ToList(),
+            };
             return new
             {
                 GameCards = Cards,
                 CardTiers = new[] { Card.CardTier.Bronze, Card.CardTier.Silver, Card.CardTier.Gold }
                     .Select(t => new CardTier { Tier = t, Border = Blank.Sprite, Back = Blank.Sprite }).ToList(),
                 Heroes = Units.Where(u => u.IsHero).ToList(),
+                unlockedHeroes = new List<UnitObject> { hero },
+                unlockedCards = new List<Card>(OwnedCards),
                 BasicHero = hero,
                 BasicDeck = basic,
                 ActiveDeck = new Deck { Name = "" },

@@ -50,7 +50,11 @@ namespace Host.Scenes
             Kit.Add<BaseSaveManager>("BaseSaveManager");
             Kit.Add<CardsManager>("GameManagers/CardsManager", Assets.CardsManagerData());
             Kit.Add<NightmareModeManager>("GameManagers/NightmareModeManager");
-            Kit.Add<ChaosModeManager>("GameManagers/ChaosModeManager", new { ChaosOptions = Assets.ChaosOptions });
+            var chaos = Kit.Add<ChaosModeManager>("GameManagers/ChaosModeManager", new { ChaosOptions = Assets.ChaosOptions });
+            // Twitch sign-in and the chat commands the chaos mode listens to ("!vote N", "!join def|attack").
+            Kit.Add<TwitchConnect.TwitchOAuth>("GameManagers/Twitch");
+            Kit.Add<TwitchConnect.TwitchChat>("GameManagers/Twitch/Vote", new { Command = "vote" }).OnCommand.AddListener(chaos.ReceiveVoteMessage);
+            Kit.Add<TwitchConnect.TwitchChat>("GameManagers/Twitch/Join", new { Command = "join" }).OnCommand.AddListener(chaos.ReceiveJoinBattleMessage);
             Kit.Add<GameplayManager>("GameManagers/GameplayManager", new
             {
                 GameBuildings = Assets.Buildings,

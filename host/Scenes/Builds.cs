@@ -20,6 +20,7 @@ namespace Host.Scenes
             Scene("MainMenu", Menu.Build);
             Scene("LoadingScene", Loading.Build);
             Scene("Game", Battle.BuildTutorial);
+            Scene("ModMap", ModMap.Build);
             foreach (string map in Assets.MapScenes)
             {
                 Scene(map, Battle.BuildMap);

@@ -89,9 +89,8 @@ namespace SoltaVex.Citizens
         {
             descriptionPanel.SetActive(true);
 
-            // The name text is filled from Descr and the description text from Name.
-            descriptionNameText.text = LocalizationManager.instance.GetText(upgrade.Descr);
-            descriptionDescrText.text = LocalizationManager.instance.GetText(upgrade.Name);
+            descriptionNameText.text = LocalizationManager.instance.GetText(upgrade.Name);
+            descriptionDescrText.text = LocalizationManager.instance.GetText(upgrade.Descr);
 
             // Cost turns red when the upgrade cannot be afforded.
             var colorCost = upgrade.CanUpgrade() ? "<color=white>" : "<color=#FF7272>";

@@ -241,7 +241,8 @@ namespace SoltaVex.Citizens
 
 			// The copy's own fields are assigned first so the new UnitObject mirrors the finished
 			// values.
-			Original = new UnitObject();
+			// A reset keeps the unit registered by the first one, so references to it stay valid.
+			Original = UnitsManager.instance.GameUnitObjects.FirstOrDefault(n => n.ID == ID) ?? new UnitObject();
 			Original.ID = ID;
 			Original.Name = Name;
 			Original.PointsPerUnit = PointsPerUnit;
@@ -272,7 +273,8 @@ namespace SoltaVex.Citizens
 			Original.BurrowSettings = archers.BurrowSettings;
 			// Adding to GameUnitObjects lets later lookups by ID find this mod troop like a
 			// built-in one.
-			UnitsManager.instance.GameUnitObjects.Add(Original);
+			if (!UnitsManager.instance.GameUnitObjects.Contains(Original))
+				UnitsManager.instance.GameUnitObjects.Add(Original);
 		}
 
 		private void CreateLevels(List<UnitLevel> levels, List<UnitLevel> listToAdd)

@@ -103,7 +103,8 @@ public class UnitsManager : MonoBehaviour
         }
         
         UnitCopies.Clear();
-        foreach (var unit in GameUnitObjects)
+        // Units registered by mods are copied from their mod data below, not from the object.
+        foreach (var unit in GameUnitObjects.Where(u => !ModManager.instance.modUnitObjectInfos.Any(m => m.IsNewUnit && m.ID == u.ID)))
         {
             UnitObjectCopy copy = new UnitObjectCopy(unit);
             UnitCopies.Add(copy);

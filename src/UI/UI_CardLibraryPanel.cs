@@ -390,6 +390,7 @@ namespace SoltaVex.UI
             ActionsManager.instance.DeckBuilding.CallOnDeckCreated(selectedDeck);
 
             ShowDeckEditPanel();
+            ShowGlobalSkills();
 
             RefreshTexts();
         }

@@ -45,8 +45,8 @@ namespace SoltaVex.UI
         private Vector2 infoPanelPivot = new Vector2(0f, 0.5f);
 
         /// <summary>
-        /// Set by a drop target during a drag; left false, ending the drag removes the card from
-        /// this slot.
+        /// Set by a drop target during a drag; left false, ending a drag that no target took
+        /// removes the card from this slot.
         /// </summary>
         [HideInInspector]
         public bool dontDestroy = false;
@@ -182,12 +182,13 @@ namespace SoltaVex.UI
 
         public void OnEndDrag(PointerEventData eventData)
         {
-            UI_CardLibraryPanel.instance.StopDragCard();
-            // Dropping a deck card outside any target removes it from the deck.
-            if(!dontDestroy)
+            // A target that took the drop has already stopped the drag; a deck card dropped
+            // outside any target is removed from the deck.
+            if(!dontDestroy && UI_CardLibraryPanel.instance.isDraggingCard)
             {
                 RemoveCard();
             }            
+            UI_CardLibraryPanel.instance.StopDragCard();
         }
 
         public void OnDrop(PointerEventData eventData)

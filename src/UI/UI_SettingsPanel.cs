@@ -283,11 +283,10 @@ namespace SoltaVex.UI
             bool fullscreen = SettingsManager.Instance.FullScreen;
             bool windowed = SettingsManager.Instance.Windowed;
 
-            // Combinations map to dropdown indexes that differ from SetFullScreen, which reads 0
-            // as fullscreen, 1 as borderless and 2 as windowed.
+            // Same indexes as SetFullScreen: 0 fullscreen, 1 borderless, 2 windowed.
             if (!fullscreen && windowed)
             {
-                windowDropdown.SetValueWithoutNotify(0);
+                windowDropdown.SetValueWithoutNotify(2);
             }
             else if (fullscreen && windowed)
             {
@@ -295,7 +294,7 @@ namespace SoltaVex.UI
             }
             else if (fullscreen && !windowed)
             {
-                windowDropdown.SetValueWithoutNotify(2);
+                windowDropdown.SetValueWithoutNotify(0);
             }
         }
 

@@ -125,6 +125,26 @@ namespace UnityEngine
             }
             RunDestroys();
             Context.Drain();
+            Pace(deltaTime);
+        }
+
+        private static readonly System.Diagnostics.Stopwatch Clock = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>
+        /// While an async method awaits (Task.Delay runs on the wall clock, as in Unity), a frame
+        /// lasts its real step; otherwise frames run as fast as they can.
+        /// </summary>
+        private static void Pace(float deltaTime)
+        {
+            if (Context.Running > 0)
+            {
+                int left = (int)(deltaTime * 1000 - Clock.ElapsedMilliseconds);
+                if (left > 0)
+                {
+                    Thread.Sleep(left);
+                }
+            }
+            Clock.Restart();
         }
 
         private static void Each(MonoBehaviour.Msg msg)
@@ -312,6 +332,13 @@ namespace UnityEngine
             private readonly object gate = new object();
             private List<(SendOrPostCallback cb, object state)> queue = new List<(SendOrPostCallback, object)>();
 
+            /// <summary>async void methods still running; their awaits wait on the wall clock.</summary>
+            internal int Running;
+
+            public override void OperationStarted() => Interlocked.Increment(ref Running);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref Running);
+
             public override void Post(SendOrPostCallback d, object state)
             {
                 lock (gate)
@@ -329,6 +356,7 @@ namespace UnityEngine
                 lock (gate)
                 {
                     queue.Clear();
+                    Running = 0;
                 }
             }
 

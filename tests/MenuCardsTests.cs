@@ -1,0 +1,149 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using SoltaVex.CardSystem;
+using SoltaVex.Citizens;
+using SoltaVex.Citizens.Resources;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// J6-J12: card library and decks, spell book, heroes, card shop, tech tree, promo codes and
+    /// encyclopedia, through the main menu's screens; a restart is a new start on the same data.
+    /// </summary>
+    public class MenuCardsTests
+    {
+        const string Menu = "click Canvas/MainMenu/mainMenuButtons/", L = "Canvas/Library/panel/", E = L + "DeckEdit/";
+        const string Promo = "Canvas/PromoCodes/", Tree = "Canvas/TechTree/panel/", Wiki = "Canvas/Wiki/panel/";
+
+        /// <summary>
+        /// A start goes to the tutorial; its pause menu leads to the main menu through the loading
+        /// screen, whose waits run in real time.
+        /// </summary>
+        static string ToMenu(string data = null)
+        {
+            data = Play.Start(data);
+            Play.Run("wait 6", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
+            for (int i = 0; i < 200 && GameObject.Find("Canvas/MainMenu") == null; i++)
+            {
+                Thread.Sleep(20);
+                Play.Run("frames 1");
+            }
+            Play.Run("wait 1");
+            return data;
+        }
+
+        static string Redeem(string code)
+        {
+            return Play.Run("type " + Promo + "inputField " + code, "click " + Promo + "Button_Confirm", "show " + Promo);
+        }
+
+        static int Gold => ResourcesManager.instance.GetGoldAmount();
+
+        /// <summary>
+        /// The texts shown under a path whose object name ends with the given one, in order.
+        /// </summary>
+        static List<string> Texts(string path, string name)
+        {
+            return Regex.Matches(Play.Run("show " + path), "/" + name + " : \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
+        }
+
+        /// <summary>
+        /// The library card showing a title (cards are named by their place in the sorted list).
+        /// </summary>
+        static string Card(string title)
+        {
+            return L + "Cards/" + Regex.Match(Play.Run("show " + L + "Cards"), "Cards/(Card_\\d+)/title : \"" + Regex.Escape(title) + "\"").Groups[1].Value;
+        }
+
+        static GameObject Child(string path, int index)
+        {
+            return GameObject.Find(path).transform.GetChild(index).gameObject;
+        }
+
+        [Fact]
+        public void LibraryFiltersAndEditsDecksThatComeBackAfterRestart()
+        {
+            string data = ToMenu();
+            Redeem("WELCOME1000");
+            Play.Run(Menu + "Button_Library", "click " + L + "Filters/Tier_Silver");
+            Assert.Equal(new[] { "Galahad's Charge" }, Texts(L + "Cards", "title"));
+            Play.Run("click " + L + "Filters/Tier_Silver", "click " + L + "Filters/Type_Passives");
+            Assert.Equal(new[] { "Good Axes", "Sharp Blades", "Thick Shields" }, Texts(L + "Cards", "title"));
+            Play.Run("click " + L + "Filters/Type_All", "type " + L + "Filters/Search shield");
+            Assert.Equal(new[] { "Thick Shields" }, Texts(L + "Cards", "title"));
+            Play.Run("type " + L + "Filters/Search", "click " + L + "Decks/Button_NewDeck", "type " + E + "deckTitle Knights");
+
+            // Clicks fill the six starting slots, then the deck; a drag onto a drop place inserts.
+            foreach (string title in new[] { "Lumberjack", "Stonecutter", "Farm", "Barracks", "Archery Range", "Arrow Tower", "Warehouse" })
+            {
+                Play.Run("click " + Card(title));
+            }
+            Play.Run("drag " + Card("Thick Shields") + " " + E + "DeckCards/DropPlace(Clone)");
+            Assert.Equal(new[] { "Thick Shields", "Warehouse" }, Texts(E + "DeckCards", "cardName"));
+            // Moving a deck card to another place or onto another card keeps it in the deck.
+            PointerInput.Drag(Child(E + "DeckCards", 3), Child(E + "DeckCards", 0));
+            Play.Run("frames 1");
+            Assert.Equal(new[] { "Warehouse", "Thick Shields" }, Texts(E + "DeckCards", "cardName"));
+            PointerInput.Drag(Child(E + "DeckCards", 1), Child(E + "DeckCards", 3));
+            Play.Run("frames 1");
+            Assert.Equal(new[] { "Thick Shields", "Warehouse" }, Texts(E + "DeckCards", "cardName"));
+
+            // Removing by click, a starting card by drag, sorting.
+            Play.Run("click " + E + "Starting/Slot0");
+            PointerInput.Click(Child(E + "DeckCards", 3));
+            Play.Run("frames 1", "drag " + Card("Good Axes") + " " + E + "Starting/Slot0", "click " + E + "Button_Sort");
+            Assert.Equal(new[] { "Archery Range", "Arrow Tower", "Barracks", "Farm", "Good Axes", "Stonecutter" }, Texts(E + "Starting", "cardName"));
+            Assert.Equal(new[] { "Thick Shields" }, Texts(E + "DeckCards", "cardName"));
+
+            // Another hero: its cards only; Galahad's card is refused.
+            Play.Run("click " + E + "Heroes/Hero1/unlockPanel/unlockButton", "click " + E + "Heroes/Hero1/toggle");
+            string galahad = Card("Galahad's Charge");
+            Assert.Contains("This card belongs to another hero.", Play.Run("hover " + galahad, "show Canvas/InfoPanel"));
+            Play.Run("unhover " + galahad, "click " + galahad);
+            Assert.Equal("Deck cards: 1", Texts(E, "deckCardsTitle").Single());
+            Assert.Equal("Starting hand: 6/6", Texts(E, "startingCardsTitle").Single());
+
+            // Duplicate, then delete the copy.
+            Play.Run("click " + E + "Button_Back");
+            PointerInput.Click(Child(L + "Decks/List", 1).transform.Find("Button_Duplicate").gameObject);
+            Play.Run("frames 1");
+            Assert.Equal(new[] { "Basic deck", "Knights", "Knights" }, Texts(L + "Decks", "title"));
+            PointerInput.Click(Child(L + "Decks/List", 2).transform.Find("deleteDeckButton").gameObject);
+            Play.Run("frames 1");
+            Assert.Equal(new[] { "(0)", "(7)" }, Texts(L + "Decks", "cardAmount"));
+
+            ToMenu(data);
+            Play.Run(Menu + "Button_Library");
+            Assert.Equal(new[] { "Basic deck", "Knights" }, Texts(L + "Decks", "title"));
+            PointerInput.Click(Child(L + "Decks/List", 1));
+            Play.Run("frames 1");
+            Assert.Equal(new[] { "Archery Range", "Arrow Tower", "Barracks", "Farm", "Good Axes", "Stonecutter" }, Texts(E + "Starting", "cardName"));
+            Assert.Equal(new[] { "Thick Shields" }, Texts(E + "DeckCards", "cardName"));
+            Assert.Contains("Hero1/toggle : on=True", Play.Run("show " + E + "Heroes"));
+        }
+
+        [Fact]
+        public void SpellBookPutsAnUnlockedSkillIntoTheDeck()
+        {
+            string data = ToMenu();
+            const string S = "Canvas/SpellBook/panel/";
+            Play.Run(Menu + "Button_Library", "click " + L + "Decks/Button_NewDeck", "click " + E + "Button_SpellBook");
+            Assert.Equal("0/2", Texts(S + "Book/Skill0", "level").Single());
+            Play.Run("drag " + S + "Book/Skill0 " + S + "Deck/Slot2");
+            Assert.Equal("", CardsManager.instance.GetDecks[1].GlobalSkills[2] ?? "");
+            Play.Run("click " + S + "Book/Skill0/Button_Unlock", "drag " + S + "Book/Skill0 " + S + "Deck/Slot2", "click " + S + "Button_Close");
+            Assert.Equal("1/2", Texts(S + "Book/Skill0", "level").Single());
+            Assert.Equal("GlobalSkill_FireRain", CardsManager.instance.GetDecks[1].GlobalSkills[2]);
+
+            ToMenu(data);
+            Assert.Equal("GlobalSkill_FireRain", CardsManager.instance.GetDecks[1].GlobalSkills[2]);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// J1: a first start goes to the tutorial map with its HUD; the pause menu leads to the menu.
+    /// </summary>
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStartPlaysTheTutorialAndThePauseMenuLeadsToTheMainMenu()
+        {
+            Play.Start();
+            string tutorial = Play.Run("wait 6", "show");
+            Assert.Contains("Tutorial/Gates", tutorial);
+            Assert.Contains("HUD/Pause", tutorial);
+            Assert.Contains("Dialog/text_Name_Left : \"Galahad\"", Play.Run("wait 4", "show Dialog"));
+            Play.Run("wait 30", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu", "wait 3");
+            string menu = Play.Run("show Canvas");
+            Assert.Contains("Canvas/MainMenu/goldText : \"0\"", menu);
+            Assert.Contains("Canvas/MainMenu/gameVersion : \"Ver 1.0\"", menu);
+            Assert.Contains("Canvas/Profiles/currentProfile : \"Profile: Main\"", menu);
+        }
+    }
+}
