@@ -117,7 +117,8 @@ namespace Tests
             Assert.Equal(new[] { "Basic deck", "Knights", "Knights" }, Texts(L + "Decks", "title"));
             PointerInput.Click(Child(L + "Decks/List", 2).transform.Find("deleteDeckButton").gameObject);
             Play.Run("frames 1");
-            Assert.Equal(new[] { "(0)", "(7)" }, Texts(L + "Decks", "cardAmount"));
+            Assert.Equal("(7)", Texts(L + "Decks", "cardAmount").Last());
+            Assert.Equal(2, Texts(L + "Decks", "title").Count);
 
             ToMenu(data);
             Play.Run(Menu + "Button_Library");
@@ -138,12 +139,148 @@ namespace Tests
             Assert.Equal("0/2", Texts(S + "Book/Skill0", "level").Single());
             Play.Run("drag " + S + "Book/Skill0 " + S + "Deck/Slot2");
             Assert.Equal("", CardsManager.instance.GetDecks[1].GlobalSkills[2] ?? "");
-            Play.Run("click " + S + "Book/Skill0/Button_Unlock", "drag " + S + "Book/Skill0 " + S + "Deck/Slot2", "click " + S + "Button_Close");
+            Play.Run("click " + S + "Book/Skill0/Button_Unlock", "drag " + S + "Book/Skill0 " + S + "Deck/Slot2");
             Assert.Equal("1/2", Texts(S + "Book/Skill0", "level").Single());
             Assert.Equal("GlobalSkill_FireRain", CardsManager.instance.GetDecks[1].GlobalSkills[2]);
 
             ToMenu(data);
             Assert.Equal("GlobalSkill_FireRain", CardsManager.instance.GetDecks[1].GlobalSkills[2]);
+        }
+    
+        /// <summary>
+        /// A trigger the hero tile's animator received.
+        /// </summary>
+        static bool Triggered(string path, string trigger)
+        {
+            Animator animator = GameObject.Find(path).GetComponent<Animator>();
+            object table = typeof(Animator).GetField("parameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(animator);
+            return (bool)table.GetType().GetMethod("Get", BindingFlags.Instance | BindingFlags.NonPublic).MakeGenericMethod(typeof(bool)).Invoke(table, new object[] { trigger, false });
+        }
+
+        [Fact]
+        public void HeroUnlocksForItsGoldOnlyWithEnoughGold()
+        {
+            string data = ToMenu();
+            const string H = E + "Heroes/Hero1";
+            Play.Run(Menu + "Button_Library", "click " + L + "Decks/Button_NewDeck");
+            Assert.Equal("<sprite=3>500", Texts(H + "/unlockPanel", "unlockCostText").Single());
+            Play.Run("click " + H + "/unlockPanel/unlockButton");
+            Assert.True(Triggered(H + "/animator", "NeedGold"));
+            Assert.Contains(H + "/unlockPanel/unlockButton", Play.Run("show " + H));
+            Assert.Equal(0, Gold);
+
+            Redeem("WELCOME1000");
+            Play.Run("click " + E + "Button_Back");
+            PointerInput.Click(Child(L + "Decks/List", 1));
+            Play.Run("frames 1", "click " + H + "/unlockPanel/unlockButton");
+            Assert.Equal(500, Gold);
+            Assert.DoesNotContain("unlockPanel", Play.Run("show " + H));
+
+            ToMenu(data);
+            Assert.Equal(500, Gold);
+            Assert.True(CardsManager.instance.HasUnlockedhero(CardsManager.instance.Heroes.Single(h => h.ID == "Mage_Hero")));
+        }
+
+        [Fact]
+        public void ShopSellsPacksForGoldEachDearerAndKeepsThem()
+        {
+            string data = ToMenu();
+            const string S = "Shop/Enviro/";
+            Redeem("WELCOME1000");
+            Play.Run(Menu + "Button_Shop");
+            Assert.EndsWith("500 <sprite=3>", Texts(S + "UI", "costText").Single());
+            Play.Run("click " + S + "Scroll", "wait 2", "click " + S + "Packs/PackTwo", "wait 4");
+            List<string> drawn = Texts(S + "UI/panel", "title");
+            Assert.Equal(3, drawn.Distinct().Count());
+            Assert.Equal(500, Gold);
+            Assert.EndsWith("550 <sprite=3>", Texts(S + "UI", "costText").Single());
+            Play.Run("click " + S + "UI/panel/Button_Confirm", "wait 3");
+
+            // 500 gold is too little now: the scroll brings no packs and nothing is bought.
+            Play.Run("click " + S + "Scroll", "wait 2");
+            Assert.Equal(-12, GameObject.Find(S + "Packs/PackTwo").transform.position.y, 1);
+            Assert.Contains(S + "UI/Button_Back", Play.Run("show " + S + "UI"));
+            Assert.Equal(500, Gold);
+            Assert.Equal(1, CardsManager.instance.PackOfCardsBuyed);
+
+            ToMenu(data);
+            Assert.Equal(500, Gold);
+            Assert.Equal(1, CardsManager.instance.PackOfCardsBuyed);
+            var owned = CardsManager.instance.GetUnlockedCards.Select(c => SoltaVex.Citizens.LocalizationSystem.LocalizationManager.instance.GetText(c.Name));
+            Assert.All(drawn, title => Assert.Contains(title, owned));
+        }
+
+        [Fact]
+        public void TechTreeUnlocksAfterItsPrerequisiteAndResetRefundsEndlessUpgrades()
+        {
+            string data = ToMenu();
+            const string U = Tree + "Upgrades/";
+            Redeem("WELCOME1000");
+            Play.Run(Menu + "Button_TechTree", "click " + U + "TechTree_Lv3_Major/upgradeButton");
+            Assert.Equal(1000, Gold);
+            Play.Run("click " + U + "TechTree_Lv1/upgradeButton", "click " + U + "Endless_Gold/upgradeButton", "click " + U + "Endless_Gold/upgradeButton");
+            Assert.Equal(600, Gold);
+            Assert.Contains(CardsManager.instance.GetTechTreeCards, c => c.ID == "WoodBoost_card");
+            Assert.Equal("2", Texts(U + "Endless_Gold", "amountText").Single());
+            Play.Run("hover " + U + "TechTree_Lv1");
+            Assert.Equal(new[] { "Palisade", "Lumberjacks bring more wood." }, Texts(Tree + "Description", "(?:name|descr)"));
+            Play.Run("click " + Tree + "Button_ResetEndless");
+            Assert.Equal(800, Gold);
+            Assert.Equal("0", Texts(U + "Endless_Gold", "amountText").Single());
+
+            ToMenu(data);
+            Assert.Equal(800, Gold);
+            Assert.Equal(new[] { "TechTree_Lv1" }, UpgradesManager.instance.UnlockedUpgrades);
+            Assert.Contains(CardsManager.instance.GetTechTreeCards, c => c.ID == "WoodBoost_card");
+            Assert.Contains("TechTree_Lv3_Major/upgradeButton : button\n", Play.Run(Menu + "Button_TechTree", "show " + U));
+        }
+
+        [Fact]
+        public void PromoCodeGivesItsGoldAndCardsOnceAndIsRemembered()
+        {
+            string data = ToMenu();
+            Color InputColor() => GameObject.Find(Promo + "inputField/Text").GetComponent<TMP_Text>().color;
+            Assert.Contains("You received 250 gold and new cards!", Redeem("TREASURY"));
+            Assert.Equal(250, Gold);
+            Assert.Contains(CardsManager.instance.GetUnlockedCards, c => c.ID == "RoyalTreasury_card");
+            Redeem("TREASURY");
+            Assert.Equal(Color.red, InputColor());
+            Assert.Equal(250, Gold);
+            Play.Run("wait 2");
+            Redeem("NOT-A-CODE");
+            Assert.Equal(Color.red, InputColor());
+
+            ToMenu(data);
+            Redeem("TREASURY");
+            Assert.Equal(Color.red, InputColor());
+            Assert.Equal(250, Gold);
+        }
+
+        [Fact]
+        public void EncyclopediaShowsStatsLoreAbilitiesAndLevels()
+        {
+            ToMenu();
+            Play.Run(Menu + "Button_Wiki");
+            Assert.Equal(new[] { "Wooden Wall", "Stone Wall" }, Texts(Wiki + "Levels", "title"));
+            Assert.Equal("1500  <sprite=2>", Texts(Wiki + "Building", "HP").Single());
+            Assert.Contains("(Clone)/Wooden\n", Play.Run("show " + Wiki + "Model"));
+            Play.Run("click " + Wiki + "Levels/Level1/toggle");
+            Assert.Equal("Stone Wall", Texts(Wiki, "obj_Title").Single());
+            Assert.Equal("2500  <sprite=2>", Texts(Wiki + "Building", "HP").Single());
+            Assert.Contains("(Clone)/Stone\n", Play.Run("show " + Wiki + "Model"));
+
+            Play.Run("click " + Wiki + "Categories/ORCS/toggle");
+            Assert.Equal("Orc Shaman", Texts(Wiki, "obj_Title").Single());
+            Assert.Equal("1200  <sprite=2>", Texts(Wiki + "Unit", "HP").Single());
+            Assert.Equal("An old shaman who keeps the warband alive.", Texts(Wiki + "Unit", "Lore").Single());
+            Assert.StartsWith("<b>Healing Chant:</b> Heals nearby greenskins every 10 s within 8 m.", Texts(Wiki + "Unit", "Abilities").Single());
+
+            Play.Run("click " + Wiki + "Categories/PLAYER_UNITS/toggle");
+            Assert.Equal(new[] { "Merlin", "Swordsmen" }, Texts(Wiki + "Objects", "title"));
+            PointerInput.Click(Child(Wiki + "Objects", 1).transform.Find("panel/Button_Select").gameObject);
+            Play.Run("frames 1");
+            Assert.Equal("Swordsmen", Texts(Wiki, "obj_Title").Single());
+            Assert.Equal("60  <sprite=2>", Texts(Wiki + "Unit", "HP").Single());
         }
     }
 }

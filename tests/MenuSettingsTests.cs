@@ -80,7 +80,7 @@ namespace Tests
             Runner.Find(M + "masterSlider").GetComponent<Slider>().value = 0.8f;
             Runner.Find(M + "musicSlider").GetComponent<Slider>().value = 0.3f;
             Runner.Find(M + "sfxSlider").GetComponent<Slider>().value = 0.2f;
-            Runner.Find(M + "camSpeedSlider").GetComponent<Slider>().value = 1.5f;
+            Runner.Find(M + "camSpeedSlider").GetComponent<Slider>().value = 0.5f;
             Play.Run("choose " + M + "qualityDropdown 2", "choose " + M + "resolutionsDropdown 1", "choose " + M + "windowDropdown 2",
                 "choose " + M + "frameRateDropdown 2", "choose " + M + "corpsePersistenceDropdown 4", "click " + M + "vsyncToggle",
                 "click " + M + "destructionPhysicsToggle", "click " + M + "camBorderMovement", "click " + M + "cursorLock", "wait 1");
@@ -88,7 +88,7 @@ namespace Tests
 
             string ini = File.ReadAllText(Path.Combine(data, "Settings.ini"));
             foreach (string line in new[] { "MasterVolume=0.8", "MusicVolume=0.3", "SFXVolume=0.2", "Quality=2", "Fullscreen=False", "Windowed=True",
-                "Width=1600", "Height=900", "FrameRate=120", "Vsync=False", "DestructionPhysics=False", "CameraSpeed=1.5", "EdgeScroling=False",
+                "Width=1600", "Height=900", "FrameRate=120", "Vsync=False", "DestructionPhysics=False", "CameraSpeed=0.5", "EdgeScroling=False",
                 "CursorLock=True", "CorpsePersistence=300" })
             {
                 Assert.Contains(line, ini);
@@ -110,7 +110,7 @@ namespace Tests
             Assert.Contains("CamMove_Up=I", File.ReadAllText(Path.Combine(data, "KeyBindings.ini")));
 
             Play.Start(data);
-            Assert.True(CameraController.instance != null, string.Join("\n", Play.Run("show").Split("\n").Where(l => !l.Contains("/"))) + string.Join("\n", Play.Log.Split("\n").Where(l => l.Contains("xception") || l.Contains("  at So"))));
+            Play.Run("wait 6");
             Vector3 before = CameraController.instance.transform.position;
             Play.Run("hold I", "wait 1", "release I");
             Assert.NotEqual(before, CameraController.instance.transform.position);

@@ -21,7 +21,7 @@ namespace Host.Content
     /// </summary>
     public static partial class Assets
     {
-        public static readonly string[] MapScenes = { "Map1" };
+        public static readonly string[] MapScenes = { "Map1", "Map2" };
 
         public static Level TutorialLevel;
         public static Resource Gold, Flag, Wood, Stone, Iron, Mana;
@@ -86,6 +86,8 @@ namespace Host.Content
             MakeMenuCards();
             MakeMaps();
             MakeMods();
+            MakeChaos();
+            MakeExtras();
         }
 
         static Resource Res(string name, ResourceStorage storage)
@@ -115,14 +117,6 @@ namespace Host.Content
         static partial void MakeCards();
 
         static partial void MakeMods();
-
-        static void MakeMaps()
-        {
-            Maps = new List<MapObject>
-            {
-                Kit.Asset<MapObject>("Map1", new { Scene = "Map1", Name = "map_name_1", Description = "map_descr_1", goldPerMinute = 100 }),
-            };
-        }
 
         /// <summary>
         /// CardsManager's inspector data: tiers (Bronze, Silver, Gold), heroes and the basic deck.

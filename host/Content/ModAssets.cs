@@ -19,6 +19,14 @@ namespace Host.Content
             ModMap = Kit.Asset<MapObject>("ModMap", new { Scene = "ModMap", Name = "map_name_mod", Description = "map_descr_mod" });
             Maps.Add(ModMap);
             Prefabs.ModRow = Prefabs.MakeModRow();
+            // Mod units have no banner carrier of their own: they get the army's, whose cloth
+            // takes the army's banner material.
+            var carrier = Prefabs.Banner.GetComponent<SoltaVex.Citizens.Battlefield.Units.SubUnit>();
+            if (carrier.BannerMaterialObject == null)
+            {
+                carrier.BannerMaterialObject = Prefabs.New("Cloth", carrier.transform);
+                carrier.BannerMaterialObject.AddComponent<MeshRenderer>();
+            }
         }
     }
 

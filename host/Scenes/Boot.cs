@@ -28,7 +28,7 @@ namespace Host.Scenes
             Kit.Add<ImageLibrary>("ImageLibrary");
             Kit.Add<AchievementManager>("AchievementManager");
             Kit.Add<ModManager>("ModManager");
-            Kit.Add<SoundLibrary>("SoundManager");
+            Kit.Add<SoundLibrary>("SoundManager", Assets.SoundLibraryData());
             Kit.Add<SoundManager>("SoundManager", new
             {
                 MasterVolumeAudioMixerGroup = Assets.Mixer("Master"),
@@ -50,7 +50,8 @@ namespace Host.Scenes
             Kit.Add<BaseSaveManager>("BaseSaveManager");
             Kit.Add<CardsManager>("GameManagers/CardsManager", Assets.CardsManagerData());
             Kit.Add<NightmareModeManager>("GameManagers/NightmareModeManager");
-            var chaos = Kit.Add<ChaosModeManager>("GameManagers/ChaosModeManager", new { ChaosOptions = Assets.ChaosOptions });
+            var chaos = Kit.Add<ChaosModeManager>("GameManagers/ChaosModeManager");
+            chaos.FindAllOptions();
             // Twitch sign-in and the chat commands the chaos mode listens to ("!vote N", "!join def|attack").
             Kit.Add<TwitchConnect.TwitchOAuth>("GameManagers/Twitch");
             Kit.Add<TwitchConnect.TwitchChat>("GameManagers/Twitch/Vote", new { Command = "vote" }).OnCommand.AddListener(chaos.ReceiveVoteMessage);

@@ -238,12 +238,15 @@ namespace Host.Scenes
 
         static void Helper()
         {
-            var tips = new List<Tip>
+            const string P = "HUD/Helper/panel";
+            var helper = Add<UI_HelperPanel>("HUD/Helper", new
             {
-                Kit.Asset<Tip>("Tip_Build", new { ID = "tip_build", Name = "tip_build_name", Description = "tip_1", Icon = Blank.Sprite }),
-                Kit.Asset<Tip>("Tip_Hero", new { ID = "tip_hero", Name = "tip_hero_name", Description = "tip_2", Icon = Blank.Sprite }),
-            };
-            var helper = Add<UI_HelperPanel>("HUD/Helper", new { tips });
+                tips = Assets.Tips,
+                text_Name = Add<TextMeshProUGUI>(P + "/text_Name"),
+                text_Description = Add<TextMeshProUGUI>(P + "/text_Description"),
+                icon = Add<Image>(P + "/icon"),
+            });
+            Button("HUD/Helper/Button_Help", helper.ShowPanel);
             Button("HUD/Helper/panel/Button_Next", helper.Button_NextTip);
             Button("HUD/Helper/panel/Button_Prev", helper.Button_PrevTip);
             Button("HUD/Helper/panel/Button_Close", helper.HidePanel);
@@ -331,7 +334,11 @@ namespace Host.Scenes
             Button("HUD/GameOver/panel/Button_MainMenu", pause.Button_MainMenu);
             Button("HUD/GameOver/panel/Button_Restart", pause.Button_Restart);
             Hide(Add<UI_VictoryPanel>("HUD/Victory", new { gameOverPanel = gameOver }), "panel");
-            var welcome = Add<UI_WelcomePanel>("HUD/Welcome");
+            var welcome = Add<UI_WelcomePanel>("HUD/Welcome", new
+            {
+                text_title = Add<TextMeshProUGUI>("HUD/Welcome/panel/text_title"),
+                text_description = Add<TextMeshProUGUI>("HUD/Welcome/panel/text_description"),
+            });
             Button("HUD/Welcome/panel/Button_Close", welcome.ClosePanel);
             Hide(welcome, "panel");
         }

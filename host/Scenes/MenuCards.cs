@@ -26,7 +26,7 @@ namespace Host.Scenes
             InfoPanel();
             UI_CardLibraryPanel library = Library();
             Button(Buttons + "Button_Library", library.ShowPanel, menu.HideMainMenu);
-            SpellBook(library);
+            SpellBook();
         }
 
         static partial void ShopScreens()
@@ -159,7 +159,7 @@ namespace Host.Scenes
         /// Spell book: one entry per global skill (level and unlock button) and the five skill
         /// slots of the deck being edited.
         /// </summary>
-        static void SpellBook(UI_CardLibraryPanel library)
+        static void SpellBook()
         {
             const string P = "Canvas/SpellBook/panel";
             var book = Add<UI_SpellBookPanel>("Canvas/SpellBook", new

@@ -29,7 +29,10 @@ namespace Host.Scenes
                 SlotDefinitions = new List<SlotDefinition> { new SlotDefinition { Id = "Townhall", Prefab = Kit.Obj("Slots/Townhall") } },
                 ScriptLoader = scripts,
             });
-            Kit.Set(Kit.Obj("Managers/ModLoader").GetComponent<ModLoader>(), new { BundleLoader = bundle });
+            // The mod loader starts after BuildingsManager, whose Start builds the Townhall that
+            // World.json moves (the template's own loader would start first).
+            Object.DestroyImmediate(Kit.Obj("Managers/ModLoader").GetComponent<ModLoader>());
+            Prefabs.Part<ModLoader>(Kit.Obj("Managers/ModLoader"), new { BundleLoader = bundle });
         }
     }
 }

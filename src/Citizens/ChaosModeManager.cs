@@ -249,13 +249,16 @@ public class ChaosModeManager : MonoBehaviour
 
 	private void Cleanup()
 	{
+		CancelInvoke("VoteCountdown");
+		VoteEnabled = false;
+		Votes.Clear();
+		NewBattlefield.Instance.WaitingTwitchViewers.Clear();
 	}
 
-	/// <summary>
-	/// Cleanup and StartChaosMode have empty bodies, so the level start and level finish
-	/// subscriptions have no effect.
-	/// </summary>
 	private void StartChaosMode()
 	{
+		CancelInvoke("VoteCountdown");
+		VoteEnabled = false;
+		Votes = new List<Vote>();
 	}
 }

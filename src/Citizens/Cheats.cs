@@ -2,6 +2,7 @@ using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.CardSystem;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -44,9 +45,8 @@ namespace SoltaVex.Citizens
         {
 			if (mainMenu)
 			{
-                // Both keys must go down in the same frame, since GetKeyDown is true only on the
-                // frame of the press.
-                if (Input.GetKeyDown(KeyCode.Delete) && Input.GetKeyDown(KeyCode.End))
+                // The first key is held, the second pressed.
+                if (Input.GetKey(KeyCode.Delete) && Input.GetKeyDown(KeyCode.End))
                 {
                     AddGold();
                 }
@@ -59,27 +59,27 @@ namespace SoltaVex.Citizens
 			{
                 // Checks run in order and only the first match fires, so Delete with End adds
                 // resources and is never read as another combination.
-                if (Input.GetKeyDown(KeyCode.Delete) && Input.GetKeyDown(KeyCode.End))
+                if (Input.GetKey(KeyCode.Delete) && Input.GetKeyDown(KeyCode.End))
                 {
                     AddResources();
                 }
-				else if (Input.GetKeyDown(KeyCode.Delete) && Input.GetKeyDown(KeyCode.Home))
+				else if (Input.GetKey(KeyCode.Delete) && Input.GetKeyDown(KeyCode.Home))
 				{
 					AddFatePoints();
 				}
-				else if (Input.GetKeyDown(KeyCode.Delete) && Input.GetKeyDown(KeyCode.PageUp))
+				else if (Input.GetKey(KeyCode.Delete) && Input.GetKeyDown(KeyCode.PageUp))
 				{
 					KillAllEnemies();
 				}
-				else if (Input.GetKeyDown(KeyCode.Delete) && Input.GetKeyDown(KeyCode.Insert))
+				else if (Input.GetKey(KeyCode.Delete) && Input.GetKeyDown(KeyCode.Insert))
 				{
 					UseAllCards();
 				}
-				else if (Input.GetKeyDown(KeyCode.Delete) && Input.GetKeyDown(KeyCode.PageDown))
+				else if (Input.GetKey(KeyCode.Delete) && Input.GetKeyDown(KeyCode.PageDown))
 				{
 					Win();
 				}
-				else if (Input.GetKeyDown(KeyCode.End) && Input.GetKeyDown(KeyCode.PageDown))
+				else if (Input.GetKey(KeyCode.End) && Input.GetKeyDown(KeyCode.PageDown))
 				{
 					Defeat();
 				}
@@ -93,7 +93,7 @@ namespace SoltaVex.Citizens
 		private void KillAllEnemies()
 		{
 			var player = NewBattlefield.Instance.GetAiBattlePlayer();
-			var playerFlags = player.OwnedFlags;
+			var playerFlags = player.OwnedFlags.ToList();
 
             foreach (var flag in playerFlags)
             {

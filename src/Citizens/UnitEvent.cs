@@ -15,7 +15,7 @@ public class UnitEvent : MusicEvent
 	/// The match is on the UnitStats.Original asset, so every instance of the same unit type
 	/// triggers it.
 	/// </summary>
-	public void CheckUnitKilled(Flag killer, Flag killed)
+	public void CheckUnitKilled(Flag killed, Flag killer)
 	{
 		if (UnitKilled != null && (UnityEngine.Object)killed.UnitStats.Original == UnitKilled)
 		{

@@ -188,6 +188,7 @@ namespace SoltaVex.Citizens
 			}
 
 			FlagPrefab = archers.FlagPrefab;
+			SubUnitPrefab = archers.SubUnitPrefab;
 			SubUnitBannerPrefab = archers.SubUnitBannerPrefab;
 			// Fixed at 10 for mod troops, the same as the field default.
 			maxFlagAmount = 10;

@@ -6,11 +6,11 @@ namespace SoltaVex.Citizens
     public static class WarlordsTools
     {
         /// <summary>
-        /// Always returns a new empty list, whatever T is.
+        /// Every loaded asset of type T.
         /// </summary>
         public static List<T> GetAllInstances<T>() where T : ScriptableObject
         {
-            return new List<T>();
+            return new List<T>(UnityEngine.Resources.FindObjectsOfTypeAll<T>());
         }
     }
 }

@@ -314,12 +314,14 @@ namespace UnityEngine
             Coroutines.Clear();
             Invokes.Clear();
             Destroys.Clear();
+            ScriptableObject.Made.Clear();
             Context.Clear();
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reset();
+            Screen.Reset();
             foreach (Action a in Resetting?.GetInvocationList() ?? Array.Empty<Delegate>())
             {
                 a();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine core): Object, Component, Behaviour, ScriptableObject and object cloning.
+// Stand-in for UnityEngine (Unity engine core): Object, Component, Behaviour, ScriptableObject, Resources (loaded assets) and object cloning.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -197,8 +197,12 @@ namespace UnityEngine
                 ? Activator.CreateInstance(type, true)
                 : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
             so.Wake();
+            Made.Add(so);
             return so;
         }
+
+        /// <summary>Every ScriptableObject made since the last reset (the loaded assets).</summary>
+        internal static readonly List<ScriptableObject> Made = new List<ScriptableObject>();
 
         internal void Wake()
         {
@@ -208,6 +212,13 @@ namespace UnityEngine
                 EngineLoop.Call(mi, this, null);
             }
         }
+    }
+
+    /// <summary>Access to loaded assets.</summary>
+    public static class Resources
+    {
+        /// <summary>Every live asset (ScriptableObject) of the type, in the order they were made.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => ScriptableObject.Made.OfType<T>().Where(o => o).ToArray();
     }
 
     /// <summary>Clones objects and trees following the serialisation rules.</summary>

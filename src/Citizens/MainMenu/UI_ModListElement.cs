@@ -63,9 +63,7 @@ namespace SoltaVex.Citizens.MainMenu
             int count = transform.parent.childCount;
 
             orderButton_Down.gameObject.SetActive(siblingIndex < count - 1);
-            // The threshold is 1, not 0, so the row at sibling index 1 gets no Up button. This
-            // assumes the container's first child is not a mod row.
-            orderButton_Up.gameObject.SetActive(siblingIndex > 1);
+            orderButton_Up.gameObject.SetActive(siblingIndex > 0);
 
             print("Child index: " + siblingIndex);
         }

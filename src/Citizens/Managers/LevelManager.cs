@@ -124,6 +124,7 @@ namespace SoltaVex.Citizens.Managers{
 
         public async void LoadMainMenu()
         {
+			SceneManager.LoadScene("MainMenu");
 		}
 
         [ContextMenu("Load Credits")]
@@ -146,6 +147,11 @@ namespace SoltaVex.Citizens.Managers{
 
 		void LoadCompleted(AsyncOperation obj)
         {
+			if (OnNewLevelCallBack != null) OnNewLevelCallBack();
+			if (OnLevelStart != null) OnLevelStart();
+			// A level with a save continues where it was left.
+			if (isLoaded)
+				SaveGameManager.instance.LoadCurrentLevel();
 		}
 
         /// <summary>

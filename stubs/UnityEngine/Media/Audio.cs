@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine and UnityEngine.Audio (Unity audio module): AudioClip (length from a WAV header), AudioSource (plays silently for the clip's length), AudioMixer values.
+// Stand-in for UnityEngine and UnityEngine.Audio (Unity audio module): AudioClip (length from a WAV header or Create), AudioSource (plays silently for the clip's length), AudioMixer values (set and read).
 using System;
 using System.Text;
 using UnityEngine.Audio;
@@ -15,6 +15,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; internal set; }
+
+        /// <summary>A silent clip of lengthSamples samples at frequency (length = samples / frequency).</summary>
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+        }
 
         /// <summary>A clip named name, with the length a WAV file's header gives (0 if it is not a readable WAV).</summary>
         internal static AudioClip FromWav(string name, byte[] data)
@@ -87,6 +93,13 @@ namespace UnityEngine.Audio
         {
             values.Set(name, value);
             return true;
+        }
+
+        /// <summary>The value last set under name; false when none was set.</summary>
+        public bool GetFloat(string name, out float value)
+        {
+            value = values.Get(name, float.NaN);
+            return !float.IsNaN(value);
         }
     }
 

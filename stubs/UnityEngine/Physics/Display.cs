@@ -6,14 +6,16 @@ namespace UnityEngine
     {
         private static FullScreenMode mode = FullScreenMode.FullScreenWindow;
 
-        static Screen()
+        /// <summary>Display state as at a new start: window, cursor lock, quality, vsync, frame rate.</summary>
+        internal static void Reset()
         {
-            EngineLoop.Resetting += () =>
-            {
-                width = 1920;
-                height = 1080;
-                mode = FullScreenMode.FullScreenWindow;
-            };
+            width = 1920;
+            height = 1080;
+            mode = FullScreenMode.FullScreenWindow;
+            Cursor.lockState = CursorLockMode.None;
+            QualitySettings.SetQualityLevel(0);
+            QualitySettings.vSyncCount = 1;
+            Application.targetFrameRate = -1;
         }
 
         public static int width { get; private set; } = 1920;
