@@ -105,12 +105,35 @@ namespace Host
         /// </summary>
         public static GameObject Find(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = path.Contains('[') ? FindIndexed(path) : GameObject.Find(path);
             if (go == null)
             {
                 throw new ArgumentException("no active object at " + path);
             }
             return go;
+        }
+
+        /// <summary>
+        /// A path whose parts may pick among same-named objects: "Decks/DeckRow(Clone)[2]" is the
+        /// third active "DeckRow(Clone)" under "Decks".
+        /// </summary>
+        static GameObject FindIndexed(string path)
+        {
+            IEnumerable<Transform> level = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+            Transform found = null;
+            foreach (string part in path.Split('/'))
+            {
+                int open = part.IndexOf('[');
+                string name = open < 0 ? part : part.Substring(0, open);
+                int index = open < 0 ? 0 : int.Parse(part.Substring(open + 1, part.Length - open - 2));
+                found = level.Where(t => t.name == name && t.gameObject.activeInHierarchy).Skip(index).FirstOrDefault();
+                if (found == null)
+                {
+                    return null;
+                }
+                level = found.Cast<Transform>();
+            }
+            return found.gameObject;
         }
 
         static void Click(string path, bool right, int count)
@@ -149,8 +172,7 @@ namespace Host
             var sb = new StringBuilder();
             IEnumerable<GameObject> roots = path != null
                 ? new[] { Find(path) }
-                : Enumerable.Range(0, SceneManager.sceneCount).SelectMany(i => SceneManager.GetSceneAt(i).GetRootGameObjects())
-                    .Concat(Builds.Persistent()).Where(g => g.activeInHierarchy).Distinct();
+                : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject);
             foreach (GameObject root in roots)
             {
                 Describe(root.transform, path ?? root.name, sb);

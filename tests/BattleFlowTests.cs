@@ -1,36 +1,223 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Host.Content;
-using SoltaVex.Citizens;
 using SoltaVex.CardSystem;
+using SoltaVex.Citizens;
+using SoltaVex.Citizens.Resources;
+using SoltaVex.Citizens.Steam;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// J20-J24: global skills, waves and their end, fate cards, game speed and pause, and the end
+    /// of a battle with its statistics.
+    /// </summary>
     public class BattleFlowTests
     {
-        [Fact]
-        public void Explore()
+        const string Skill = "HUD/GlobalSkills/Skill1/", Fate = "HUD/FateDraw/", Pause = "HUD/Pause/panel/", Over = "HUD/GameOver/";
+
+        /// <summary>
+        /// Runs frames until the condition holds; loading screens wait in real time.
+        /// </summary>
+        static void Until(Func<bool> done)
         {
-            Play.Start();
-            Play.Run("wait 2");
-            GameplayManager.instance.LoadScene(Assets.Maps[0]);
-            Play.Run("wait 8", "click HUD/Welcome/panel/Button_Close");
-            var sb = new System.Text.StringBuilder();
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < 400 && !done(); i++)
             {
-                Play.Run("wait 10");
-                var ai = NewBattlefield.Instance.GetAiBattlePlayer();
-                var pl = NewBattlefield.Instance.GetPlayerBattlePlayer();
-                sb.AppendLine($"{Clock.Instance.GetTime()} ai={ai.OwnedFlags.Count} pl={pl.OwnedFlags.Count} fate={FateManager.instance.FatePoints}/{FateManager.instance.currentLevel} toUnlock={FateManager.instance.CardsToUnlock} ended={GameStateManager.Instance.IsGameEnded} paused={GameStateManager.Instance.Paused}");
+                Thread.Sleep(20);
+                Play.Run("frames 1");
             }
-            foreach (var f in NewBattlefield.Instance.GetAiBattlePlayer().OwnedFlags.ToList().Concat(NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags))
+            Assert.True(done());
+        }
+
+        static bool Shown(string path) => GameObject.Find(path) != null;
+
+        static void ToMenu()
+        {
+            Play.Run("key Escape", "click " + Pause + "pausePanel/Button_MainMenu");
+            Until(() => Shown("Canvas/MainMenu"));
+            Play.Run("wait 1");
+        }
+
+        /// <summary>
+        /// A start runs the tutorial; from its pause menu to the main menu, then mission selection
+        /// with Map1 (and a mode slot) to the battle, whose welcome panel is closed.
+        /// </summary>
+        static string ToMap(string data = null, int mode = -1)
+        {
+            data = Play.Start(data);
+            Play.Run("wait 6");
+            ToMenu();
+            const string M = "click Canvas/MissionSelection/panel/";
+            Play.Run("click Canvas/MainMenu/mainMenuButtons/Button_Play", M + "MapList/Map1", mode < 0 ? "" : M + "Modificators/Mod" + mode + "/panel/toggle", M + "Button_Start");
+            Until(() => Shown("HUD/Timer"));
+            Play.Run("wait 1", Shown("HUD/Welcome/panel") ? "click HUD/Welcome/panel/Button_Close" : "");
+            return data;
+        }
+
+        static string Text(string path) => Regex.Match(Play.Run("show " + path), "^[^\\n]* : \"([^\"]*)\"").Groups[1].Value;
+
+        static int Mana => ResourcesManager.instance.GetPlayerResourceAmount("Mana_res_name");
+
+        static List<Flag> Enemies => NewBattlefield.Instance.GetAiBattlePlayer().OwnedFlags.ToList();
+
+        [Fact]
+        public void GlobalSkillCastsOnTheGroundForManaThenCoolsDown()
+        {
+            ToMap();
+            Play.Run("click Slots/Townhall", "click ActionCanvas/panel/Action2");
+            Assert.Equal(1, SoltaVex.Citizens.Managers.GlobalSkillsManager.instance.GetGlobalSkillLevel("GlobalSkill_FireRain"));
+            Play.Run("click " + Skill + "button");
+            Assert.Equal("button(off)", Play.Run("show " + Skill + "button").Split(" : ")[1].Trim());
+            Assert.Equal(SoltaVex.Citizens.Managers.RaycastManager.States.Normal, SoltaVex.Citizens.Managers.RaycastManager.Instance.State);
+
+            Play.Run("wait 12");
+            Assert.Equal(20, Mana);
+            Play.Run("click " + Skill + "button", "clickat 0 25");
+            Assert.Equal(new Vector3(0, 0, 25), GameObject.Find("FireRain(Clone)").transform.position);
+            Assert.Equal(0, Mana);
+            Assert.Equal("30.0s", Text(Skill + "cooldownText"));
+            Play.Run("wait 12", "click " + Skill + "button");
+            Assert.Equal(SoltaVex.Citizens.Managers.RaycastManager.States.Normal, SoltaVex.Citizens.Managers.RaycastManager.Instance.State);
+            Play.Run("wait 35");
+            Assert.Equal("", Text(Skill + "cooldownText"));
+            Assert.Equal("button", Play.Run("show " + Skill + "button").Split(" : ")[1].Trim());
+        }
+
+        [Fact]
+        public void WavesSpawnEachMinuteWithTheBossLastUntilTheTownhallFalls()
+        {
+            ToMap();
+            var spawns = GameObject.Find("Enemy/SpawnArea").transform.Cast<Transform>().Select(t => t.position).ToList();
+            var seen = new Dictionary<Flag, (int minute, Vector3 at)>();
+            string log = "";
+            while (!GameStateManager.Instance.IsGameEnded && Clock.Instance.CurrentMinute < 8)
             {
-                sb.AppendLine($"{f.UnitStats.ID} at {f.transform.position} target={f.Target} obj={(f.ObjectTarget ? f.ObjectTarget.name + "@" + f.ObjectTarget.transform.position : "none")} hp={f.Health} alive={f.IsAlive} soldiers={f.LivingSoldiers}");
+                Play.Run("wait 1");
+                Enemies.Where(f => !seen.ContainsKey(f)).ToList().ForEach(f => seen[f] = (Clock.Instance.CurrentMinute, f.transform.position));
+                if (Clock.Instance.GetTime() == "02:03")
+                {
+                    log = Text("GameLog/logText");
+                    Assert.Contains(Enemies, f => f.ObjectTarget != null && f.ObjectTarget.GetComponentInParent<Flag>()?.OwnerPlayer.OwnerCivilisation.IsPlayer == true);
+                }
             }
-            File.WriteAllText("/tmp/flow/timeline.txt", sb.ToString());
-            File.WriteAllText("/tmp/flow/show2.txt", Play.Run("show"));
-            File.WriteAllText("/tmp/flow/log.txt", Play.Log);
+            Assert.All(seen.Values, s => Assert.Contains(spawns, p => Vector3.Distance(p, s.at) < 1));
+            Assert.Equal(new[] { 0, 1, 2 }, seen.Values.Select(s => s.minute).Distinct().OrderBy(m => m));
+            Assert.All(seen.Where(s => s.Key.UnitStats.ID == "Rock_Troll_enemy"), s => Assert.Equal(2, s.Value.minute));
+            Assert.Contains("A mighty foe approaches!", log);
+            Assert.DoesNotContain(NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Unit_Townhall");
+            Assert.Equal("Defeat", Text("HUD/Victory/victoryText"));
+        }
+
+        [Fact]
+        public void EndlessModeAddsAWaveEachMinuteThatBoostsTheEnemies()
+        {
+            ToMap(null, 1);
+            Assert.Equal(Assets.EndlessMode, NightmareModeManager.instance.Mode);
+            Assert.Equal(2, EnemyWaveManager.Instance.Waves.Count);
+            Play.Run("wait 185");
+            Assert.Equal(5, EnemyWaveManager.Instance.Waves.Count);
+            Assert.True(EnemyWaveManager.Instance.Waves[2].Finished);
+            Assert.Contains(CardsManager.instance.GetActiveCards, c => c.ID == "EndlessFury_card");
+            Assert.False(GameStateManager.Instance.IsGameEnded);
+        }
+
+        [Fact]
+        public void KillsOpenTheFateDrawWhosePickedCardAppliesUntilItExpires()
+        {
+            ToMap();
+            Flag hero = NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags.First(f => f.UnitStats.IsHero);
+            float health = hero.UnitStats.Levels[0].Health;
+            CardsManager.instance.ActiveDeck.Cards = new[] { "TankShout_card", "GoldChest_card", "FreeSwordsmen_card" }.Select(id => Assets.Cards.First(c => c.ID == id)).ToList();
+            while (!Shown(Fate + "fateButton") && Clock.Instance.CurrentMinute < 3)
+            {
+                Play.Run("wait 1");
+            }
+            Assert.Equal(1, FateManager.instance.currentLevel);
+            Play.Run("click " + Fate + "fateButton", "wait 3");
+            string time = Clock.Instance.GetTime();
+            Play.Run("wait 3");
+            Assert.Equal(time, Clock.Instance.GetTime());
+            Assert.Equal("button(off)", Play.Run("show " + Fate + "reRollButton").Split(" : ")[1].Trim());
+            string shout = Regex.Match(Play.Run("show " + Fate + "panel"), "panel/(Card\\d)/title : \"Battle Shout\"").Groups[1].Value;
+            Play.Run("click " + Fate + "panel/" + shout, "wait 3");
+            Assert.False(Shown(Fate + "panel"));
+            Assert.False(GameStateManager.Instance.Paused);
+            Assert.Equal(health * 1.2f, hero.UnitStats.Levels[0].Health, 1);
+            Assert.Contains(hero.Abilities, a => a.Ability.AbilityObject.Id == "ability_Tank_Shout");
+            Play.Run("click HUD/Cards/Button_Cards");
+            Assert.Contains("Battle Shout", Play.Run("show HUD/Cards/container"));
+            Play.Run("key Escape", "wait 31");
+            Assert.DoesNotContain(CardsManager.instance.GetActiveCards, c => c.ID == "TankShout_card");
+            Assert.Equal(health, hero.UnitStats.Levels[0].Health, 1);
+            Assert.DoesNotContain(hero.Abilities, a => a.Ability.AbilityObject.Id == "ability_Tank_Shout");
+        }
+
+        [Fact]
+        public void SpeedKeysSoftPauseAndThePauseMenu()
+        {
+            ToMap();
+            Play.Run("click HUD/Timer/Button_Faster", "key Equals");
+            Assert.Equal((4, 3f), (Clock.Instance.GameSpeedIndex, Time.timeScale));
+            Play.Run("key Minus", "click HUD/Timer/Button_Slower", "click HUD/Timer/Button_Slower");
+            Assert.Equal((1, 0.5f), (Clock.Instance.GameSpeedIndex, Time.timeScale));
+            Assert.Contains("HUD/Timer/Speed1 : on=True", Play.Run("show HUD/Timer"));
+
+            Play.Run("key Space");
+            string time = Clock.Instance.GetTime();
+            Play.Run("wait 5");
+            Assert.True(Shown("HUD/Pause/softPause"));
+            Assert.Equal(time, Clock.Instance.GetTime());
+            Play.Run("key Space", "wait 5");
+            Assert.False(Shown("HUD/Pause/softPause"));
+            Assert.NotEqual(time, Clock.Instance.GetTime());
+
+            Play.Run("key Escape", "click " + Pause + "pausePanel/Button_Settings");
+            Assert.True(GameStateManager.Instance.Paused);
+            Assert.True(Shown(Pause + "Settings/mainPanel"));
+            Assert.False(Shown(Pause + "pausePanel"));
+            Play.Run("click " + Pause + "Settings/mainPanel/Button_Close", "click " + Pause + "pausePanel/Button_Continue");
+            Assert.False(GameStateManager.Instance.Paused);
+
+            Play.Run("key Escape", "click " + Pause + "pausePanel/Button_Restart");
+            Until(() => Shown("HUD/Timer") && Clock.Instance != null && Clock.Instance.TotalSeconds > 0);
+            Assert.True(Clock.Instance.TotalSeconds < 3);
+            Play.Run("key Escape", "click " + Pause + "pausePanel/Button_GiveUp", "wait 3");
+            Assert.Equal("Defeat", Text("HUD/Victory/victoryText"));
+            Assert.True(Shown(Over + "panel"));
+        }
+
+        [Fact]
+        public void VictoryShowsTheStatisticsAndKeepsTheGoldAndTheMapProgress()
+        {
+            string data = Directory.CreateTempSubdirectory("citizens").FullName;
+            File.WriteAllText(Path.Combine(data, "Settings.ini"), "[MISC]\nCheats=True\n");
+            ToMap(data);
+            Play.Run("hold Delete", "key End", "key Home", "release Delete", "click " + Fate + "fateButton", "wait 3");
+            Play.Run("click " + Fate + "reRollButton", "wait 3", "click " + Fate + "reRollButton", "wait 3", "click " + Fate + "panel/Card0", "wait 3");
+            Assert.Equal(-105, StatsManager.instance.GetStat("GoldSpent"));
+
+            Play.Run("wait " + (181 - Clock.Instance.TotalSeconds));
+            int gold = ResourcesManager.instance.GetGoldAmount();
+            Play.Run("hold Delete", "key PageUp", "release Delete", "wait 2");
+            Assert.Equal("Victory", Text("HUD/Victory/victoryText"));
+            Play.Run("wait 3");
+            Assert.Equal(new[] { "Victory", "300", "-105", "195" }, new[] { "txt_Defeat", "txt_GoldTimeSurvived", "txt_GoldSpent", "txt_GoldTotal" }.Select(t => Text(Over + t)));
+            Assert.Equal(gold + 300, ResourcesManager.instance.GetGoldAmount());
+            Assert.True(SteamStatsAndAchievements.IsAchievementUnlocked("Valley_Redeemer_I_name"));
+
+            Play.Run("click " + Over + "panel/Button_MainMenu");
+            Until(() => Shown("Canvas/MainMenu"));
+            string save = File.ReadAllText(Path.Combine(data, "Saves_Main.json"));
+            Assert.Contains("\"Gold\":" + (gold + 300), save);
+            Assert.Matches("\"MapID\":\"map_name_1\",\"Completed\":true", save);
+            Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play");
+            Assert.Equal("button", Play.Run("show Canvas/MissionSelection/panel/MapList/Map2").Split('\n')[0].Split(" : ")[1]);
         }
     }
 }

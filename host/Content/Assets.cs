@@ -21,7 +21,7 @@ namespace Host.Content
     /// </summary>
     public static partial class Assets
     {
-        public static readonly string[] MapScenes = { "Map1", "Map2" };
+        public static readonly string[] MapScenes = { "Map1", "Map2", "Map6", "Map8" };
 
         public static Level TutorialLevel;
         public static Resource Gold, Flag, Wood, Stone, Iron, Mana;
@@ -83,11 +83,14 @@ namespace Host.Content
             MakeUnits();
             MakeBuildings();
             MakeCards();
+            MakeBuildingActions();
             MakeMenuCards();
             MakeMaps();
             MakeMods();
             MakeChaos();
+            MakeSquads();
             MakeExtras();
+            MakeFlow();
         }
 
         static Resource Res(string name, ResourceStorage storage)
@@ -124,14 +127,14 @@ namespace Host.Content
         public static object CardsManagerData()
         {
             UnitObject hero = Units.FirstOrDefault(u => u.IsHero);
-            Card Named(string id) => Cards.FirstOrDefault(c => c.ID == id);
+            string[] start = { "LumberjackT1_card", "StonecutterT1_card", "SwordsmenBarracksT1_card" };
             var basic = new Deck
             {
                 Guid = "basic",
                 Name = "Text_BasicDeckTitle",
                 Hero = hero,
-                StartingCards = new List<Card> { Named("LumberjackT1_card"), Named("StonecutterT1_card"), Named("SwordsmenBarracksT1_card"), null, null, null },
-                Cards = Cards.Where(c => !c.ID.StartsWith("LumberjackT1") && !c.ID.StartsWith("StonecutterT1") && !c.ID.StartsWith("SwordsmenBarracksT1")).ToList(),
+                StartingCards = start.Select(id => Cards.First(c => c.ID == id)).Concat(new Card[3]).ToList(),
+                Cards = Cards.Where(c => !start.Contains(c.ID) && (string.IsNullOrEmpty(c.HeroID) || c.HeroID == hero.ID)).ToList(),
             };
             return new
             {

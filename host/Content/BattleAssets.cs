@@ -105,14 +105,14 @@ namespace Host.Content
             Barracks(Building("SwordsmenBarracksT1", 6000, Cost(Wood, 200, Stone, 100), 2), "Swordsmen");
             Barracks(Building("ArcheryRangeT1", 6000, Cost(Wood, 250, Stone, 50), 2), "Archers");
             Building("ArrowTowerT1", 8000, Cost(Wood, 100, Stone, 200), 0);
-            Building("WarehouseT1", 5000, Cost(Wood, 150, Stone, 150), 0);
+            Building("WarehouseT1", 5000, Cost(Wood, 150, Stone, 150), 0, typeof(Warehouse));
         }
 
         /// <summary>
         /// A building prefab: collider, spawn area with points, one level with a visual, and its
         /// building unit (listed with the units so flags can be made for it).
         /// </summary>
-        static Building Building(string id, float health, List<ResourceAmount> costs, int flagCapacity)
+        static Building Building(string id, float health, List<ResourceAmount> costs, int flagCapacity, System.Type kind = null)
         {
             var unit = Kit.Asset<BuildingObject>("Unit_" + id, new
             {
@@ -147,6 +147,10 @@ namespace Host.Content
             if (flagCapacity > 0)
             {
                 level.AddCapacitiesOnBuild.Add(new Capacity { AcceptedResources = ResourceStorage.Flags, Amount = flagCapacity });
+            }
+            if (kind != null)
+            {
+                go.AddComponent(kind);
             }
             Building building = Prefabs.Part<Building>(go, new
             {

@@ -34,7 +34,9 @@ namespace Host.Content
             Arrow = Blank("Arrow");
             Part<Missile>(Arrow);
             UnitUi = Blank("UnitUi");
-            Kit.Fill(UnitUi.AddComponent<UnitUI>());
+            UnitUi.AddComponent<RectTransform>();
+            // The unit bar is clickable: one click selects its flag, a double click all of its type.
+            UnitUi.AddComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(Kit.Fill(UnitUi.AddComponent<UnitUI>()), "Click");
             FloatingBar = Ui("FloatingBar");
             Kit.Fill(FloatingBar.AddComponent<UI_FloatingBar>());
             SelectionCube = Blank("SelectionCube");

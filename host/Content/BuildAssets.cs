@@ -1,10 +1,13 @@
 using System.Collections.Generic;
+using System.Linq;
 using Host.Scenes;
 using SoltaVex.BattleGame;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens;
+using SoltaVex.Citizens.Buildings;
+using SoltaVex.Citizens.Resources;
+using SoltaVex.Citizens.Troops;
 using SoltaVex.UI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,6 +32,151 @@ namespace Host.Content
             };
             Prefabs.MissionDeck = Prefabs.MakeMissionDeck();
             Prefabs.MissionMap = Prefabs.MakeMissionMap(map1);
+        }
+
+        /// <summary>
+        /// The buildings' own actions: repair, upgrade (the lumberjack has a second level), destroy
+        /// with refund and recruiting at the barracks; the arrow tower's garrison, the gate (a
+        /// building of its own, with its card), the town hall's add-on and market trade; and a
+        /// card of supplies.
+        /// </summary>
+        static void MakeBuildingActions()
+        {
+            Building B(string id) => Buildings.First(b => b.ID == id);
+            Building gate = Building("GateT1", 10000, Cost(Wood, 100, Stone, 100), 0);
+            MakeCard<Card_Building>("GateT1_card", Card.CardType.BUILDINGS, new { BuildingID = "GateT1", BuildingLevel = 0 });
+            MakeCard<Card_Instant>("Supplies_card", Card.CardType.INSTANT, new { AddResources = true, Resources = Cost(Wood, 800, Stone, 600) });
+            Units.First(u => u.ID == "Archers").CanGarrison = true;
+            SecondLevel(B("LumberjackT1"), Cost(Wood, 100, Stone, 100), 8, 40);
+            foreach (Building b in Buildings)
+            {
+                var heal = Prefabs.Part<BuildingHeal>(b.gameObject, new { _building = b });
+                Action(b, "Repair", 1, true, heal, "GetCost", (heal, "StartHeal")).ClickConditions.Add(Condition(heal, "CanHeal"));
+                if (b.ID == "Townhall")
+                {
+                    continue;
+                }
+                if (b.Levels.Count > 1)
+                {
+                    Action(b, "Upgrade", 0, true, b, "GetCosts", (b, "Upgrade")).ShowConditions.Add(Condition(b, "HasExactLevel", 0));
+                }
+                Action(b, "Destroy", 2, true, null, null, (b, "GetResourcesAfterDestroy"), (b, "DestroyBuilding"));
+                Recruitment recruitment = b.GetComponent<Recruitment>();
+                if (recruitment != null)
+                {
+                    ClickActions recruit = Action(b, "Recruit", 3, false, recruitment.Unit, "GetCosts");
+                    recruit.Name = recruitment.Unit.Name;
+                    recruit.Event.AddPersistentListener(recruitment, "Recruit", recruit);
+                    recruit.RightClickEvent.AddPersistentListener(recruitment, "CancelRecruit", recruit);
+                    recruit.ClickConditions.Add(Condition(recruitment.Unit, "HasCapacity"));
+                }
+            }
+            var barrier = Prefabs.New("Barrier", gate.transform);
+            var logic = Prefabs.Part<GateLogic>(gate.gameObject, new { Barrier = barrier });
+            Action(gate, "OpenGate", 3, false, null, null, (logic, "OpenGate")).ShowConditions.Add(Condition(logic, "CurrentState", false));
+            Action(gate, "CloseGate", 3, false, null, null, (logic, "CloseGate")).ShowConditions.Add(Condition(logic, "CurrentState", true));
+            Garrison(B("ArrowTowerT1"));
+            TownhallActions(B("Townhall"));
+        }
+
+        /// <summary>
+        /// A second level: its visual, upgrade costs and production.
+        /// </summary>
+        static void SecondLevel(Building building, List<ResourceAmount> costs, float seconds, int amount)
+        {
+            GameObject visual = Prefabs.New("Visual1", building.transform);
+            visual.SetActive(false);
+            building.Levels.Add(Kit.Fill(new BuildingLevel
+            {
+                Visuals = new List<Visual> { Kit.Fill(new Visual { GameObject = visual, BuildingTime = 1, DisableOnEnd = false }) },
+                Costs = costs,
+            }));
+            UnitLevel first = building.UnitObject.Levels[0];
+            building.UnitObject.Levels.Add(Kit.Fill(new UnitLevel { UnitName = first.UnitName, Health = first.Health * 1.5f, AttackCooldown = first.AttackCooldown }));
+            var time = Kit.Set(Kit.Fill(new ProducedResource.ProductionTime()), new { _level = 1, _baseTime = seconds, _producedAmount = amount });
+            var times = typeof(ProducedResource).GetField("_productionTimes", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            ((List<ProducedResource.ProductionTime>)times.GetValue(building.GetComponent<ProducedResource>())).Add(time);
+        }
+
+        /// <summary>
+        /// The arrow tower's garrison: its entrance (a trigger that takes in a squad sent there),
+        /// the place on top with a position per soldier, and the action that takes the squad out.
+        /// </summary>
+        static void Garrison(Building tower)
+        {
+            GameObject go = Prefabs.New("Garrison", tower.transform);
+            GameObject entrance = Prefabs.New("Entrance", go.transform);
+            entrance.transform.localPosition = new Vector3(0, 0, -5);
+            entrance.layer = Layers.NoClick;
+            var box = entrance.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(3, 3, 3);
+            entrance.AddComponent<Rigidbody>().isKinematic = true;
+            GameObject top = Prefabs.New("Top", go.transform);
+            top.transform.localPosition = new Vector3(0, 6, 0);
+            var places = Enumerable.Range(0, 12).Select(i =>
+            {
+                GameObject p = Prefabs.New("Place" + i, top.transform);
+                p.transform.localPosition = new Vector3(i % 4 - 1.5f, 0, i / 4 - 1f);
+                return p;
+            }).ToList();
+            GameObject remove = Prefabs.New("Ungarrison", go.transform);
+            var action = Prefabs.Part<ClickActions>(remove, new { Description = "action_Ungarrison_desc", ButtonIndex = 4, CloseUIOnClick = true });
+            var garrison = Prefabs.Part<Garrisonable>(go, new
+            {
+                OwnerBuilding = tower,
+                _entrances = new List<Transform> { entrance.transform },
+                _locations = new List<Transform> { top.transform },
+                _spawnPositions = places,
+                RemoveAction = action,
+            });
+            action.Event.AddPersistentListener(garrison, "RemoveFromGarrison");
+            Prefabs.Part<GarrisonEntry>(entrance, new { GarrisonableParent = garrison });
+        }
+
+        /// <summary>
+        /// The town hall's add-on (a watchtower raised on it) and its market: wood for gold.
+        /// </summary>
+        static void TownhallActions(Building townhall)
+        {
+            GameObject tower = Prefabs.New("Watchtower", townhall.transform);
+            GameObject visual = Prefabs.New("Visual", tower.transform);
+            visual.SetActive(false);
+            var addOn = Prefabs.Part<ExternalBuildingUpgrade>(tower, new { Owner = townhall, Id = "Townhall_Watchtower", Costs = Cost(Wood, 100, Stone, 50), Activation = visual });
+            Action(townhall, "Watchtower", 5, true, addOn, "GetCosts", (addOn, "TakeCosts"), (addOn, "Build")).ShowConditions.Add(Condition(townhall, "DoesNotHaveHasUpgrade", addOn));
+            GameObject market = Prefabs.New("Market", townhall.transform);
+            var costs = Prefabs.Part<CustomCosts>(market, new { Cost = Cost(Wood, 100) });
+            var trade = Prefabs.Part<MarketTrade>(market, new { Resource = Gold, Amount = 50 });
+            Action(townhall, "Trade", 6, false, costs, "GetCustomCost", (costs, "TakeCosts"), (trade, "AddResource"));
+        }
+
+        /// <summary>
+        /// An action of a building prefab (a child under "Actions"): its costs and the calls its
+        /// click makes, kept as data so that each built copy calls its own parts.
+        /// </summary>
+        static ClickActions Action(Building building, string name, int index, bool close, Object costs, string costMethod, params (Object target, string method)[] calls)
+        {
+            Transform actions = building.transform.Find("Actions") ?? Prefabs.New("Actions", building.transform).transform;
+            var action = Prefabs.Part<ClickActions>(Prefabs.New(name, actions), new
+            {
+                Name = "action_" + name,
+                Description = "action_" + name + "_desc",
+                Icon = Blank.Sprite,
+                ButtonIndex = index,
+                CloseUIOnClick = close,
+                GetCosts = new ClickActions.Costcondition { target = costs, methodName = costMethod },
+            });
+            foreach (var call in calls)
+            {
+                action.Event.AddPersistentListener(call.target, call.method);
+            }
+            building.Actions.Add(action);
+            return action;
+        }
+
+        static ClickActions.Condition Condition(Object target, string method, params object[] args)
+        {
+            return new ClickActions.Condition { target = target, methodName = method, args = args };
         }
     }
 

@@ -4,7 +4,9 @@ using Host.Scenes;
 using SoltaVex.BattleGame;
 using SoltaVex.Citizens;
 using SoltaVex.Citizens.Troops;
+using SoltaVex.Citizens.Buildings;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host.Content
 {
@@ -16,6 +18,7 @@ namespace Host.Content
     {
         public static List<Tip> Tips;
         public static List<AudioClip> MenuMusic, BattleMusic;
+        public static GameObject DebugUnitPrefab;
         public static AudioClip ButtonClick, ButtonHover, CaravanAppeared, VictoryTheme, DefeatTheme, TrollTheme, TrollFalls, WarHorn;
 
         static void MakeExtras()
@@ -36,6 +39,14 @@ namespace Host.Content
             TrollTheme = Clip("Music_Troll", 60);
             TrollFalls = Clip("Troll_Falls", 3);
             WarHorn = Clip("War_Horn", 4);
+            DebugUnitPrefab = Prefabs.Blank("DebugUnit");
+            DebugUnitPrefab.AddComponent<RectTransform>();
+            var toggle = DebugUnitPrefab.AddComponent<Toggle>();
+            toggle.onValueChanged.AddListener(Kit.Fill(DebugUnitPrefab.AddComponent<Debug_SpawnerUnit>(), new { toggle }).OnToggleValueChanged);
+            foreach (Building building in Buildings)
+            {
+                Prefabs.Part<D_Building>(building.gameObject, new { Building = building });
+            }
         }
 
         static AudioClip Clip(string name, float seconds)

@@ -66,7 +66,7 @@ namespace Host.Content
         /// <summary>
         /// A button whose click calls the given handler (as a scene's persistent listener does).
         /// </summary>
-        public static Button UiButton(string name, Transform parent, UnityAction onClick)
+        static Button UiButton(string name, Transform parent, UnityAction onClick)
         {
             var button = UiPart(name, parent).AddComponent<Button>();
             button.onClick.AddListener(onClick);

@@ -68,10 +68,31 @@ namespace Host.Scenes
             {
                 Add<Recruitment>("Player/HeroRecruiter", new { RecruitOnStart = true, RecruitHero = true, SpawnPoint = player.SpawnArea });
             }
+            BattleExtras.Map(tutorial, player, slots);
+            DialogSpeakers();
             foreach (string name in roots)
             {
                 Kit.Obj(name).SetActive(true);
             }
+        }
+
+        /// <summary>
+        /// The dialogue speakers: the hero and the captain, shown to their own camera while
+        /// they talk.
+        /// </summary>
+        static void DialogSpeakers()
+        {
+            GameObject cam = Kit.Obj("Speakers/Camera");
+            cam.SetActive(false);
+            var speakers = new List<Speaker>();
+            foreach (string id in new[] { "Tank_Hero", "Swordsmen" })
+            {
+                GameObject model = Kit.Obj("Speakers/" + id);
+                model.AddComponent<Animator>().enabled = false;
+                model.SetActive(false);
+                speakers.Add(new Speaker { ID = id, speaker = model });
+            }
+            Add<Speakers>("Speakers", new { speakers, cam = cam.AddComponent<Camera>() });
         }
 
         /// <summary>
@@ -242,7 +263,8 @@ namespace Host.Scenes
                 OverrideFateLevels = tutorial,
                 FateLevelsOverride = new List<int> { 40, 100, 200 },
             });
-            Add<FateManager>("Managers/Fate");
+            Kit.Set(Kit.Obj("Managers/Waves").GetComponent<EnemyWaveManager>(), Assets.EndlessWaveData());
+            Add<FateManager>("Managers/Fate", new { basicFateRerollCost = 50 });
             Add<StatsManager>("Managers/Stats");
             GameObject range = Kit.Obj("Managers/Targeting/CastEffectRange");
             range.layer = Layers.NoClick;
@@ -251,7 +273,7 @@ namespace Host.Scenes
             sphere.AddComponent<SphereCollider>().isTrigger = true;
             sphere.AddComponent<Rigidbody>().isKinematic = true;
             Add<TargetingManager>("Managers/Targeting", new { CastEffectRange = range, MovingSphere = Add<TargetingFlagCatcher>("Managers/Targeting/MovingSphere") });
-            Add<AbilityManager>("Managers/Abilities");
+            Assets.Abilities.ForEach(Add<AbilityManager>("Managers/Abilities", new { ScriptableAbilities = Assets.Abilities }).CreateAbility);
             Add<TickAbilityManager>("Managers/TickAbilities");
             Add<DpsManager>("Managers/Dps");
             Add<ModifierManager>("Managers/Modifiers");

@@ -23,7 +23,7 @@ namespace Host.Scenes
             Scene("ModMap", ModMap.Build);
             foreach (string map in Assets.MapScenes)
             {
-                Scene(map, Battle.BuildMap);
+                Scene(map, () => { Battle.BuildMap(); MapScripts.Add(map); });
             }
         }
 
@@ -35,14 +35,6 @@ namespace Host.Scenes
                 build();
                 Kit.Wake();
             });
-        }
-
-        /// <summary>
-        /// Objects kept across scene loads (DontDestroyOnLoad), for the show command.
-        /// </summary>
-        public static IEnumerable<GameObject> Persistent()
-        {
-            return Object.FindObjectsOfType<Transform>(false).Select(t => t.root.gameObject);
         }
     }
 

@@ -52,11 +52,13 @@ namespace Host.Scenes
             });
             Add<UI_FloatingBarsManager>("HUD/FloatingBars", new { floatingBarPrefab = Prefabs.FloatingBar });
             Hide(Add<UI_ActionInfoBox>("HUD/InfoBox"), "panel");
-            Helper();
             Cards();
             Pause();
+            // After the pause menu: its Escape closes an open helper first (Start order = key order).
+            Helper();
             Endings();
             Chaos();
+            BattleExtras.Hud();
             foreach (string name in Roots)
             {
                 Kit.Obj(name).SetActive(true);
@@ -157,6 +159,7 @@ namespace Host.Scenes
             Button("HUD/UnitPanel/panel/Button_UnitStop", unitPanel.Button_UnitStop);
             Button("HUD/UnitPanel/panel/Button_MoveAndAttack", unitPanel.Button_MoveAndAttack);
             Button("HUD/UnitPanel/panel/Button_ReturnToBarrack", unitPanel.Button_ReturnToBarrack);
+            Button("HUD/UnitPanel/panel/Button_Stance", unitPanel.SetGuardStance);
             Hide(unitPanel, "panel");
 
             var selected = new List<UI_SelectedUnitPrefab>();
@@ -190,7 +193,7 @@ namespace Host.Scenes
         /// </summary>
         static void Resources()
         {
-            foreach (var res in new[] { Assets.Gold, Assets.Wood, Assets.Stone, Assets.Iron, Assets.Flag })
+            foreach (var res in new[] { Assets.Gold, Assets.Wood, Assets.Stone, Assets.Iron, Assets.Mana, Assets.Flag })
             {
                 Add<UI_Resource>("HUD/Resources/" + res.Name, new { resource = res, showCapacity = res == Assets.Flag });
             }
@@ -260,6 +263,7 @@ namespace Host.Scenes
         {
             var big = Add<UI_Card_Prefab>("HUD/Cards/bigCardObj/BigCard");
             var cards = Add<UI_CardPanel>("HUD/Cards", new { uiCardPrefab = Prefabs.UiCard, bigCard = big, bigCardObj = Ui("HUD/Cards/bigCardObj") });
+            Button("HUD/Cards/Button_Cards", cards.ShowPanel);
             Button("HUD/Cards/panel/Button_Close", cards.HidePanel);
             Hide(cards, "panel", "bigCardObj");
 

@@ -21,9 +21,15 @@ namespace Host.Scenes
             var citizens = ScriptableObject.CreateInstance<AssemblyReferenceAsset>();
             citizens.AssemblyName = "Citizens";
             var scripts = Prefabs.Part<ScriptLoader>(Kit.Obj("Managers/ScriptLoader"), new { assemblyReferences = new[] { citizens } });
+            // The graphs BundleLoader.ScanGraph scans: two recast graphs and the flyers' grid.
+            var astar = Kit.Obj("AstarPath").GetComponent<AstarPath>();
+            astar.data = new AstarData();
+            astar.data.AddGraph<RecastGraph>("Main Ground");
+            astar.data.AddGraph<RecastGraph>("Burrow Graph");
+            astar.data.AddGraph<GridGraph>("Flying");
             var bundle = Prefabs.Part<BundleLoader>(Kit.Obj("Managers/BundleLoader"), new
             {
-                PathFinder = Kit.Obj("AstarPath").GetComponent<AstarPath>(),
+                PathFinder = astar,
                 EnemySpawnArea = Kit.Obj("Enemy/SpawnArea").GetComponent<SpawnArea>(),
                 PlayerSpawnArea = Kit.Obj("Player/SpawnArea"),
                 SlotDefinitions = new List<SlotDefinition> { new SlotDefinition { Id = "Townhall", Prefab = Kit.Obj("Slots/Townhall") } },

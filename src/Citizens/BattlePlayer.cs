@@ -75,6 +75,7 @@ namespace SoltaVex.Citizens
 			selectionFactory = ObjectFactory.Instance.GetFactory("SelectionCube");
 			ActionsManager.instance.Ui.OnClickUnitMoveAndAttackCallback += SetMoveAndAttack;
 			ActionsManager.instance.Buildings.OnBuildingClickedCallback += BuildingClicked;
+			ActionsManager.instance.Units.OnSelectUnitsOfTypeCallback += SelectUnitsOfType;
 			InvokeRepeating("CooldownStatusEffects", 0.1f, 0.1f);
 		}
 
@@ -82,7 +83,20 @@ namespace SoltaVex.Citizens
 		{
 			ActionsManager.instance.Ui.OnClickUnitMoveAndAttackCallback -= SetMoveAndAttack;
 			ActionsManager.instance.Buildings.OnBuildingClickedCallback -= BuildingClicked;
+			ActionsManager.instance.Units.OnSelectUnitsOfTypeCallback -= SelectUnitsOfType;
 			CancelInvoke("CooldownStatusEffects");
+		}
+
+		/// <summary>
+		/// A double click on a soldier or a unit bar adds every living flag of that unit type to the
+		/// player's selection.
+		/// </summary>
+		private void SelectUnitsOfType(UnitObject unit)
+		{
+			if (OwnerCivilisation.IsAi)
+				return;
+			foreach (var flag in OwnedFlags.Where(n => n.IsAlive && !n.IsSelected && n.UnitStats.Original == unit).ToList())
+				addSelected(flag);
 		}
 
 		private void BuildingClicked(Building building)
@@ -319,6 +333,7 @@ namespace SoltaVex.Citizens
 		public void UpdateFormation()
 		{
 			HoldFormationButton();
+			SetCenteredLine();
 			EndHoldFormationButton();
 		}
 		
@@ -566,10 +581,6 @@ namespace SoltaVex.Citizens
 								closest.Free = false;
 								positions.Remove(closest);
 							}
-
-							MoveAndAttack = false;
-							if (CursorManager.instance != null)
-								CursorManager.instance.SetNormalCursor();
 						}
 
 						flagSelect.Value.SetBaseStoppingDistance();
@@ -595,6 +606,10 @@ namespace SoltaVex.Citizens
 					}
 				}
 
+				// Move-and-attack applies to the whole order (every selected flag), then resets.
+				MoveAndAttack = false;
+				if (CursorManager.instance != null)
+					CursorManager.instance.SetNormalCursor();
 				if (ActiveFlags.Count > 0)
 					SoundManager.Instance.RandomSoundEffect(SoundLibrary.Instance.UnitMoveSounds);
 				var voiceFlag2 = ActiveFlags.FirstOrDefault(n =>

@@ -198,7 +198,7 @@ namespace SoltaVex.Citizens
             // this reroll's price.
             ResourcesManager.instance.TakeGold(GetFateRerollCost());
             ActionsManager.instance.Ui.CallOnUIRefreshDemand(); 
-            StatsManager.instance.SetStat("GoldSpent", -GetFateRerollCost());
+            StatsManager.instance.SetStat("GoldSpent", StatsManager.instance.GetStat("GoldSpent") - GetFateRerollCost());
             fateRerolls++;
         }
     }

@@ -2020,16 +2020,9 @@ namespace SoltaVex.Citizens{
             if(!IsAlive)
                 return;
 
-            if (_canClick)
-            {
-                
-                _canClick = false;
-
-                if(mouseButton == 0 && OwnerPlayer.OwnerCivilisation.IsPlayer){
-                    RaycastManager.Instance.DeselectBuilding();
-                    OwnerPlayer.SelectFlag(this);
-                }
-                
+            if(mouseButton == 0 && OwnerPlayer.OwnerCivilisation.IsPlayer){
+                RaycastManager.Instance.DeselectBuilding();
+                OwnerPlayer.SelectFlag(this);
             }
         }
 

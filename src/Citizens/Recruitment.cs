@@ -81,7 +81,7 @@ namespace SoltaVex.Citizens
                     if (item.Resource.Name == "Gold_res_name")
                     {
 
-                        StatsManager.instance.SetStat("GoldSpent", -item.Amount);
+                        StatsManager.instance.SetStat("GoldSpent", StatsManager.instance.GetStat("GoldSpent") - item.Amount);
                         break;
                     }
                 }

@@ -32,14 +32,13 @@ namespace SoltaVex.Citizens
         void KeepCopies()
         {
             DirectoryInfo di = new DirectoryInfo(Path.Combine(Application.persistentDataPath, "SaveArchive"));
-            List<FileInfo> files = di.GetFiles().ToList();
+            // In number order, so the two kept below are never "1" or "2" themselves.
+            List<FileInfo> files = di.GetFiles().OrderBy(f => f.Name.Length).ThenBy(f => f.Name).ToList();
             // Above 50 files, all but two are deleted and those two are renamed to "1" and "2".
             int maxLimit = 50;
 
             if (files.Count > maxLimit)
             {
-                // GetFiles makes no promise about order, so which two files survive depends on the
-                // order it returns.
                 FileInfo file1 = files[maxLimit - 1];
                 FileInfo file2 = files[maxLimit - 2];
 

@@ -49,6 +49,7 @@ namespace SoltaVex.Citizens
         public bool HasStonecutter;
         public bool FirstGoblinRaid;
         public bool SecondGoblinRaid;
+        public bool SecondGoblinRaidQueued;
         public bool GoblinRaidFinished;
         public bool SecondGoblinRaidFinished;
         public bool OrcRaid;
@@ -229,11 +230,10 @@ namespace SoltaVex.Citizens
                     HasWoodcutter = true;
                 }
 
-                // This is true on every building built after both cutters exist, until the second
-                // raid is finished. Each such build plays the dialogue again and queues another
-                // DoSecondGoblinRaid, and each of those adds cards and spawns more goblins.
-                if (HasWoodcutter && HasStonecutter && !SecondGoblinRaidFinished)
+                // The first building that completes both cutters queues the second raid, once.
+                if (HasWoodcutter && HasStonecutter && !SecondGoblinRaidQueued)
                 {
+                    SecondGoblinRaidQueued = true;
                     DialogManager.instance.ShowDialogue("Tank_Hero", "", "dia_galahad_stakes_01", true, true, 0f, "dia_galahad_stakes_01");
                     DialogManager.instance.ShowDialogue("Swordsmen", "dia_captain_name", "dia_captain_stakes_01",
                         false, true, 0f, "dia_captain_stakes_01");

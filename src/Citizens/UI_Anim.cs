@@ -123,7 +123,7 @@ namespace SoltaVex.Citizens
             if (showInfo)
             {
                 UI_MenuInfoPanel.instance.ShowPanel(_title, _desc, rectTransform.position, infoPanelOffset,
-                    infoPanelPivot);
+                    infoPanelPivot, false);
             }
         }
 

@@ -163,6 +163,7 @@ namespace SoltaVex.Citizens
         /// </summary>
         public void SetWeather(GameWeatherProfile newProfile,bool expireCards = true, int duration = -1)
         {
+            var oldProfile = CurrentProfile != null ? CurrentProfile.Profile : null;
             if (CurrentProfile != null && expireCards)
             {
                 foreach (var card in CurrentProfile.Cards)
@@ -189,7 +190,7 @@ namespace SoltaVex.Citizens
             {
                 TimeLeft = duration;
             }
-
+            ActionsManager.instance.Weather.CallOnWeatherChanged(oldProfile, newProfile.Profile);
 
         }
         

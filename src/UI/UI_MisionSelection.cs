@@ -227,14 +227,8 @@ namespace SoltaVex.UI
                 map_Description.text += System.Environment.NewLine + System.Environment.NewLine;
                 map_GoldPerMinute.text = "<size=150%>" + LocalizationManager.instance.GetText("Text_GoldPerMinute") + ": " + currentMap.GetGoldPerMinute().ToString() + "<sprite=3>";
 
-                DirectoryInfo maps = null;
-                // Looks for a subfolder of the mod path named like the mod's map; throws if the
-                // mod path does not exist.
-                var subfolders = new DirectoryInfo(currentMod.Mod.Path).GetDirectories().ToList();
-                if (subfolders.Count > 0)
-                {
-                    maps = subfolders.FirstOrDefault(n => n.Name == currentMod.MapObject.Name);
-                }
+                // The mission's own folder, where ModLoader reads EndlessWaves.json.
+                DirectoryInfo maps = currentMod.MapFolder;
 
                 if (maps != null)
                 {

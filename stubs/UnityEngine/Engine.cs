@@ -187,7 +187,10 @@ namespace UnityEngine
     /// <summary>Random numbers: int Range excludes max, float Range includes it.</summary>
     public static class Random
     {
-        private static readonly System.Random Rng = new System.Random();
+        private static System.Random Rng = new System.Random();
+
+        /// <summary>Seeds the generator: the same seed gives the same numbers.</summary>
+        public static void InitState(int seed) => Rng = new System.Random(seed);
 
         public static float value => (float)Rng.Next(0, 16777217) / 16777216f;
 

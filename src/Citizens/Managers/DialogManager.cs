@@ -127,6 +127,7 @@ namespace SoltaVex.Citizens.Managers
                 // characters gives 0.05 s per character. Without a clip, the fixed per-character
                 // delay is used.
                 float _timeBetweenChars = audioLength == -1f ? timeBtwChars : audioLength / dialog.DialogText.Length;
+                Speakers.instance.ActiveSpeaker(dialog.NpcId, _timeBetweenChars * dialog.DialogText.Length);
 
                 bool skipped = false;
                 foreach (char letter in dialog.DialogText)
@@ -176,6 +177,7 @@ namespace SoltaVex.Citizens.Managers
                 // Waits for the fade-out before reporting the end, so the next line starts on a
                 // hidden panel.
                 yield return new WaitForSeconds(0.2f);
+                Speakers.instance.DeactiveSpeaker();
                 ActionsManager.instance.Ui.CallOnDialogEnd(dialog.DialogKey);
             }
 
@@ -253,6 +255,7 @@ namespace SoltaVex.Citizens.Managers
     public class DialogClass
     {
         [SerializeField] public float Delay;
+        [SerializeField] public string NpcId;
         [SerializeField] public string NpcName;
         [SerializeField] public string DialogText;
         [SerializeField] public string DialogKey;
@@ -265,6 +268,7 @@ namespace SoltaVex.Citizens.Managers
         {
             AvatarOnLeft = avatarOnLeft;
             Delay = delay;
+            NpcId = npcID;
             // Looks up the speaker by ID; an unknown ID is shown as the name and has no avatar.
             UnitObject unit = UnitsManager.instance.GameUnitObjects.FirstOrDefault(n => n.ID == npcID);
 
@@ -294,7 +298,8 @@ namespace SoltaVex.Citizens.Managers
         {
             AvatarOnLeft = avatarOnLeft;
             Delay = delay;
-            // This constructor always translates the name but never the text.
+            // This constructor always translates the name but never the text; it has no speaker.
+            NpcId = string.Empty;
             NpcName = LocalizationManager.instance.GetText(name);
             Avatar = avatar;
             DialogText = dialogText;

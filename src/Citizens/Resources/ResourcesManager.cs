@@ -365,11 +365,10 @@ namespace SoltaVex.Citizens.Resources {
         }
 
         /// <summary>
-        /// Only Main and Flags change here. With Main at int.MaxValue, adding a positive amount
-        /// overflows.
+        /// Only Main and Flags change here. Main stops at int.MaxValue, its unlimited start.
         /// </summary>
         public void ChangeAllStorageCapacity(int amount) {
-            _storageCapacities[ResourceStorage.Main] += amount;
+            _storageCapacities[ResourceStorage.Main] = (int)Math.Min((long)_storageCapacities[ResourceStorage.Main] + amount, int.MaxValue);
             _storageCapacities[ResourceStorage.Flags] += amount;
         }
     }

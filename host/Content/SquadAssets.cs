@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host.Scenes;
+using SoltaVex.Citizens;
+using SoltaVex.Citizens.Battlefield.Units;
+using SoltaVex.Citizens.Buildings;
+using SoltaVex.Citizens.Enums;
+using SoltaVex.Citizens.Resources;
+using SoltaVex.Citizens.Troops;
+using UnityEngine;
+
+namespace Host.Content
+{
+    /// <summary>
+    /// Squad content: the hero's abilities (one per kind of target, a ticking one, a lifesteal), a
+    /// parrying second level for swordsmen, charging knights, brigands that drop loot, soldiers
+    /// without an animator for missile units, the arrow tower's weapon and the cast objects of the
+    /// fire rain and lightning global skills.
+    /// </summary>
+    public static partial class Assets
+    {
+        public static List<ScriptableAbility> Abilities;
+
+        static void MakeSquads()
+        {
+            UnitObject U(string id) => Units.First(u => u.ID == id);
+            var summon = Ability("Skill_Summon", true, new AbilityProperties
+            {
+                IsTargetable = true, PrimaryTargetCast = CastTarget.Position, CastRange = 40, CastRangeEffect = 4, CooldownSeconds = 30,
+                SummonDatas = { new SummonData { SummonItems = { new SummonItem { UnitToSummon = U("Swordsmen"), Id = "guard", KillOnOwnerDeath = true } } } },
+            });
+            var heal = Ability("Skill_Heal", true, new AbilityProperties
+            {
+                IsTargetable = true, PrimaryTargetCast = CastTarget.AllyFlag, CastRange = 40, CooldownSeconds = 20,
+                AreaHealDatas = { new AreaHealthData { _affectCaster = true, _affectFriends = true, _range = 20, _healType = DataType.FlatValue, _healValue = 150 } },
+            });
+            var bash = Ability("Skill_Bash", true, new AbilityProperties
+            {
+                IsTargetable = true, PrimaryTargetCast = CastTarget.EnemyFlag, CastRange = 40, CooldownSeconds = 20,
+                StatusDatas = { new StatusData { TargetCast = Target.CastOnTargetFlag, AffectTarget = true, Status = "Stunned", OverrideDuration = true, Duration = 3 } },
+                DpsDatas = { new DpsData { TargetCast = Target.CastOnTargetFlag, DamagePerSecond = 20, Duration = 3, DamageType = "Fire", EffectId = "Fire" } },
+            });
+            var warCry = Ability("Skill_WarCry", true, new AbilityProperties
+            {
+                IsTickAbility = true, TickRateInSeconds = 2, CooldownSeconds = 30, CastDuration = 5,
+                ModDatas = { new ModData { AffectSelf = true, AffectFriends = true, Range = 20, Modifiers = { new UnitAbilityModifier { Id = "WarCry", Name = "mod_WarCry", ModType = ModifierType.DamageAmplification, Percentage = 50, AppliesToUnitWithKeyword = "ANY", DamageDealerKeyword = "ANY" } } } },
+                RewardDatas = { new RewardData { Rewards = { new ResourceAmount { Resource = Gold, Amount = 10, Chance = 100 } } } },
+            });
+            var lifesteal = Ability("Passive_Lifesteal", false, new AbilityProperties
+            {
+                Type = AbilityType.Passive, CastOnAttack = true,
+                LifestealDatas = { new LifestealData { DamageType = DataType.Percentile, Value = 50 } },
+            });
+            var parry = Ability("Passive_Parry", false, new AbilityProperties
+            {
+                Type = AbilityType.Passive, CastOnAdd = true,
+                StatusDatas = { new StatusData { AffectCaster = true, Status = "Parry", Values = { 101 }, IsPermanent = true } },
+            });
+            U("Tank_Hero").Levels[0].Abilities.AddRange(new[] { summon, heal, bash, warCry, lifesteal });
+
+            GameObject bare = BareSoldier();
+            U("Archers").SubUnitPrefab = bare;
+            U("Goblin_Archer_enemy").SubUnitPrefab = bare;
+            UnitObject swordsmen = U("Swordsmen");
+            swordsmen.Levels[0].Abilities.Add(parry);
+            swordsmen.Levels.Add(Kit.Fill(new UnitLevel { UnitName = "unit_Swordsmen", RequiredExp = 10, Health = 70, Damage = 12, MovementSpeed = 4, AttackRange = 2, AggroRange = 16, AttackCooldown = 1.5f, Abilities = { parry } }));
+            var knights = Unit("Knights", UnitFormationName.HumanDefault, 6, 80, 12, 2, 30, new { KeyWords = new List<string> { "KWord_Human", "KWord_Charge" } });
+            knights.SubUnitPrefab = bare;
+            Kit.Set(knights.Levels[0], new { ChargeDistance = 25f, ChargeSpeedBonus = 50f, MovementSpeed = 6f });
+            GameObject loot = Prefabs.Blank("Loot");
+            Prefabs.Part<FlagPickupItem>(loot);
+            loot.AddComponent<SphereCollider>().isTrigger = true;
+            loot.AddComponent<Rigidbody>().isKinematic = true;
+            var brigand = Unit("Brigand_enemy", UnitFormationName.OrcDefault, 8, 30, 6, 2, 14, new
+            {
+                KeyWords = new List<string> { "KWord_Small" },
+                PointsPerUnit = 5,
+                PickupItemVisual = loot,
+                PossibleRewards = new List<CaravanReward> { new CaravanReward { Probability = 1, Reward = Cost(Gold, 40) } },
+            });
+            brigand.SubUnitPrefab = bare;
+            brigand.Levels[0].DefenceModifiers.Add(new DamageOutputModifier { Keyword = "KWord_Human", Percentage = 50 });
+            Abilities = new List<ScriptableAbility> { summon, heal, bash, warCry, lifesteal, parry };
+
+            Building tower = Buildings.First(b => b.ID == "ArrowTowerT1");
+            GameObject top = Prefabs.New("Weapon", tower.transform);
+            top.transform.localPosition = new Vector3(0, 6, 0);
+            tower.BuildingWeapons.Add(Prefabs.Part<BuildingWeapon>(top, new
+            {
+                Missile = Prefabs.Arrow.GetComponent<Missile>(), MissileReleasePosition = top.transform, Damage = 25f, Cooldown = 2f,
+                MinimumDistance = 0f, MaximumDistance = 25f, AttackClosest = true, AttackRandom = false,
+            }));
+            CastObjects();
+        }
+
+        /// <summary>
+        /// A ScriptableAbility; its properties get the serializer's defaults for what is not given.
+        /// </summary>
+        static ScriptableAbility Ability(string id, bool showInUi, AbilityProperties properties)
+        {
+            return Kit.Asset<ScriptableAbility>(id, new { Id = id, ShowInUi = showInUi, Description = id + "_desc", Icon = Blank.Sprite, Properties = Kit.Fill(properties) });
+        }
+
+        /// <summary>
+        /// A soldier without an animator: attacks end at once and missiles leave at once, as the
+        /// code does when no clip raises the animation events.
+        /// </summary>
+        static GameObject BareSoldier()
+        {
+            GameObject go = Prefabs.Blank("BareSoldier");
+            go.AddComponent<CapsuleCollider>();
+            var audio = go.AddComponent<AudioSource>();
+            Prefabs.Part<SubUnit>(go, new { AudioSource = audio, SoldierAnimation = Prefabs.Part<SoldierAnimation>(go) });
+            return go;
+        }
+
+        /// <summary>
+        /// The cast objects of two global skills (when no one set them): the fire rain's burning
+        /// area and the lightning pylon whose trigger strikes enemy flags inside.
+        /// </summary>
+        static void CastObjects()
+        {
+            GlobalSkill fire = GlobalSkills.First(s => s.Name == "GlobalSkill_FireRain");
+            GameObject rain = Prefabs.Blank("FireRain");
+            Area(rain, 8);
+            Prefabs.Part<FireRain>(rain, new { Fire = Prefabs.New("Fire", rain.transform), FireTwo = Prefabs.New("FireTwo", rain.transform) });
+            rain.transform.Find("Fire").gameObject.SetActive(false);
+            rain.transform.Find("FireTwo").gameObject.SetActive(false);
+            fire.OnCastGameObject ??= rain;
+            fire.OnClickGameObject ??= Prefabs.Blank("FireRainPreview");
+
+            GlobalSkill lightning = GlobalSkills.First(s => s.Name == "GlobalSkill_Lightning");
+            GameObject pylon = Prefabs.Blank("Pylon");
+            var levels = new[] { "LevelOne", "LevelTwo", "LevelThree" }.Select(n => Prefabs.New(n, pylon.transform)).ToList();
+            levels.ForEach(l => l.SetActive(false));
+            Prefabs.Part<Pylon>(pylon, new { LevelOne = levels[0], LevelTwo = levels[1], LevelThree = levels[2] });
+            GameObject strike = Prefabs.New("Strike", pylon.transform);
+            Area(strike, 10);
+            Prefabs.Part<DamagePylon>(strike, new { Unit = Units.First(u => u.ID == "Archers"), Cooldown = 1f, MaxHitFlags = 2, DamageType = "StandardPlayer", VisualDamagePrefab = Prefabs.Blank("LightningHit") });
+            lightning.OnCastGameObject ??= pylon;
+            lightning.OnClickGameObject ??= Prefabs.Blank("LightningPreview");
+        }
+
+        /// <summary>
+        /// A trigger sphere that notices flags entering it (kinematic body, not clickable).
+        /// </summary>
+        static void Area(GameObject go, float radius)
+        {
+            go.layer = Layers.NoClick;
+            var sphere = go.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = radius;
+            go.AddComponent<Rigidbody>().isKinematic = true;
+        }
+    }
+}
