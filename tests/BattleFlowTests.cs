@@ -7,6 +7,8 @@ using System.Threading;
 using Host.Content;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens;
+using SoltaVex.Citizens.Buildings;
+using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Steam;
 using UnityEngine;
@@ -60,35 +62,58 @@ namespace Tests
             return data;
         }
 
+        /// <summary>
+        /// Map1 with the settings' cheats on (Delete held with End: resources, Home: fate points,
+        /// PageUp: every enemy dies).
+        /// </summary>
+        static string CheatMap()
+        {
+            string data = Directory.CreateTempSubdirectory("citizens").FullName;
+            File.WriteAllText(Path.Combine(data, "Settings.ini"), "[MISC]\nCheats=True\n");
+            return ToMap(data);
+        }
+
+        static void Cheat(string key) => Play.Run("hold Delete", "key " + key, "release Delete");
+
         static string Text(string path) => Regex.Match(Play.Run("show " + path), "^[^\\n]* : \"([^\"]*)\"").Groups[1].Value;
+
+        static string Button(string path) => Play.Run("show " + path).Split(" : ")[1].Trim();
 
         static int Mana => ResourcesManager.instance.GetPlayerResourceAmount("Mana_res_name");
 
         static List<Flag> Enemies => NewBattlefield.Instance.GetAiBattlePlayer().OwnedFlags.ToList();
 
+        /// <summary>
+        /// J20: the Townhall teaches fire rain; without mana the skill cannot be chosen; with mana a ground
+        /// click casts it there, takes the mana and starts the cooldown.
+        /// </summary>
         [Fact]
         public void GlobalSkillCastsOnTheGroundForManaThenCoolsDown()
         {
             ToMap();
             Play.Run("click Slots/Townhall", "click ActionCanvas/panel/Action2");
-            Assert.Equal(1, SoltaVex.Citizens.Managers.GlobalSkillsManager.instance.GetGlobalSkillLevel("GlobalSkill_FireRain"));
+            Assert.Equal(1, GlobalSkillsManager.instance.GetGlobalSkillLevel("GlobalSkill_FireRain"));
             Play.Run("click " + Skill + "button");
-            Assert.Equal("button(off)", Play.Run("show " + Skill + "button").Split(" : ")[1].Trim());
-            Assert.Equal(SoltaVex.Citizens.Managers.RaycastManager.States.Normal, SoltaVex.Citizens.Managers.RaycastManager.Instance.State);
+            Assert.Equal("button(off)", Button(Skill + "button"));
+            Assert.Equal(RaycastManager.States.Normal, RaycastManager.Instance.State);
 
             Play.Run("wait 12");
             Assert.Equal(20, Mana);
             Play.Run("click " + Skill + "button", "clickat 0 25");
-            Assert.Equal(new Vector3(0, 0, 25), GameObject.Find("FireRain(Clone)").transform.position);
+            Assert.True(Vector3.Distance(new Vector3(0, 0, 25), GameObject.Find("FireRain(Clone)").transform.position) < 0.01f);
             Assert.Equal(0, Mana);
             Assert.Equal("30.0s", Text(Skill + "cooldownText"));
             Play.Run("wait 12", "click " + Skill + "button");
-            Assert.Equal(SoltaVex.Citizens.Managers.RaycastManager.States.Normal, SoltaVex.Citizens.Managers.RaycastManager.Instance.State);
+            Assert.Equal(RaycastManager.States.Normal, RaycastManager.Instance.State);
             Play.Run("wait 35");
             Assert.Equal("", Text(Skill + "cooldownText"));
-            Assert.Equal("button", Play.Run("show " + Skill + "button").Split(" : ")[1].Trim());
+            Assert.Equal("button", Button(Skill + "button"));
         }
 
+        /// <summary>
+        /// J21: a wave a minute from the enemy spawn points, the boss wave last and logged; the enemies
+        /// go for the town until the Townhall falls, which is a defeat.
+        /// </summary>
         [Fact]
         public void WavesSpawnEachMinuteWithTheBossLastUntilTheTownhallFalls()
         {
@@ -96,24 +121,28 @@ namespace Tests
             var spawns = GameObject.Find("Enemy/SpawnArea").transform.Cast<Transform>().Select(t => t.position).ToList();
             var seen = new Dictionary<Flag, (int minute, Vector3 at)>();
             string log = "";
+            bool targeted = false;
             while (!GameStateManager.Instance.IsGameEnded && Clock.Instance.CurrentMinute < 8)
             {
                 Play.Run("wait 1");
                 Enemies.Where(f => !seen.ContainsKey(f)).ToList().ForEach(f => seen[f] = (Clock.Instance.CurrentMinute, f.transform.position));
-                if (Clock.Instance.GetTime() == "02:03")
-                {
-                    log = Text("GameLog/logText");
-                    Assert.Contains(Enemies, f => f.ObjectTarget != null && f.ObjectTarget.GetComponentInParent<Flag>()?.OwnerPlayer.OwnerCivilisation.IsPlayer == true);
-                }
+                targeted |= Enemies.Any(f => f.ObjectTarget != null && (f.ObjectTarget.GetComponentInParent<Flag>()?.OwnerPlayer.OwnerCivilisation.IsPlayer == true
+                    || f.ObjectTarget.GetComponentInParent<Building>()?.Owner.IsPlayer == true));
+                log = Clock.Instance.GetTime() == "02:03" ? Text("GameLog/logText") : log;
             }
             Assert.All(seen.Values, s => Assert.Contains(spawns, p => Vector3.Distance(p, s.at) < 1));
             Assert.Equal(new[] { 0, 1, 2 }, seen.Values.Select(s => s.minute).Distinct().OrderBy(m => m));
-            Assert.All(seen.Where(s => s.Key.UnitStats.ID == "Rock_Troll_enemy"), s => Assert.Equal(2, s.Value.minute));
+            Assert.Equal(new[] { 2 }, seen.Where(s => s.Key.UnitStats.ID == "Rock_Troll_enemy").Select(s => s.Value.minute).Distinct());
             Assert.Contains("A mighty foe approaches!", log);
+            Assert.True(targeted);
             Assert.DoesNotContain(NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Unit_Townhall");
             Assert.Equal("Defeat", Text("HUD/Victory/victoryText"));
         }
 
+        /// <summary>
+        /// J21: the endless mode slot: two base waves, then one more each minute; each endless wave uses
+        /// the mode's boost cards and the battle never ends in victory.
+        /// </summary>
         [Fact]
         public void EndlessModeAddsAWaveEachMinuteThatBoostsTheEnemies()
         {
@@ -127,6 +156,10 @@ namespace Tests
             Assert.False(GameStateManager.Instance.IsGameEnded);
         }
 
+        /// <summary>
+        /// J22: kills fill the first fate level; the draw pauses the game, a reroll needs gold, the picked
+        /// hero card gives health and an ability, is listed as active and ends after its time.
+        /// </summary>
         [Fact]
         public void KillsOpenTheFateDrawWhosePickedCardAppliesUntilItExpires()
         {
@@ -143,7 +176,7 @@ namespace Tests
             string time = Clock.Instance.GetTime();
             Play.Run("wait 3");
             Assert.Equal(time, Clock.Instance.GetTime());
-            Assert.Equal("button(off)", Play.Run("show " + Fate + "reRollButton").Split(" : ")[1].Trim());
+            Assert.Equal("button(off)", Button(Fate + "reRollButton"));
             string shout = Regex.Match(Play.Run("show " + Fate + "panel"), "panel/(Card\\d)/title : \"Battle Shout\"").Groups[1].Value;
             Play.Run("click " + Fate + "panel/" + shout, "wait 3");
             Assert.False(Shown(Fate + "panel"));
@@ -158,6 +191,33 @@ namespace Tests
             Assert.DoesNotContain(hero.Abilities, a => a.Ability.AbilityObject.Id == "ability_Tank_Shout");
         }
 
+        /// <summary>
+        /// One fate level per card kind, with the deck holding only that card: a building becomes
+        /// buildable, a resource gains a production boost, the flag capacity grows.
+        /// </summary>
+        [Fact]
+        public void EachKindOfFateCardApplies()
+        {
+            CheatMap();
+            void Pick(string id)
+            {
+                CardsManager.instance.ActiveDeck.Cards = new List<Card> { Assets.Cards.First(c => c.ID == id) };
+                Cheat("Home");
+                Play.Run("click " + Fate + "fateButton", "wait 2", "click " + Fate + "panel/Card0", "wait 2");
+                Assert.Contains(CardsManager.instance.GetActiveCards, c => c.ID == id);
+            }
+            Pick("FarmT1_card");
+            Assert.Contains("FarmT1_0", BuildingsManager.instance.AvailableBuildings);
+            Pick("WoodBoost_card");
+            Assert.Equal(0.25f, ResourcesManager.instance.GetMultiplierBoost(Assets.Wood));
+            Pick("ExtraFlag_card");
+            Assert.EndsWith("/6", Text("HUD/Resources/Flag_res_name/text"));
+        }
+
+        /// <summary>
+        /// J23: speed by buttons and =/-, soft pause with Space, the pause menu's settings, continue,
+        /// restart and give up.
+        /// </summary>
         [Fact]
         public void SpeedKeysSoftPauseAndThePauseMenu()
         {
@@ -184,40 +244,47 @@ namespace Tests
             Play.Run("click " + Pause + "Settings/mainPanel/Button_Close", "click " + Pause + "pausePanel/Button_Continue");
             Assert.False(GameStateManager.Instance.Paused);
 
+            Clock clock = Clock.Instance;
             Play.Run("key Escape", "click " + Pause + "pausePanel/Button_Restart");
-            Until(() => Shown("HUD/Timer") && Clock.Instance != null && Clock.Instance.TotalSeconds > 0);
+            Until(() => Clock.Instance != clock && Shown("HUD/Timer"));
             Assert.True(Clock.Instance.TotalSeconds < 3);
             Play.Run("key Escape", "click " + Pause + "pausePanel/Button_GiveUp", "wait 3");
             Assert.Equal("Defeat", Text("HUD/Victory/victoryText"));
             Assert.True(Shown(Over + "panel"));
         }
 
+        /// <summary>
+        /// J24: two rerolls and a victory; the banner, the statistics (gold spent adds up), the gold for
+        /// the minutes kept in the save, the map completed (Map2 opens) and its achievement.
+        /// </summary>
         [Fact]
         public void VictoryShowsTheStatisticsAndKeepsTheGoldAndTheMapProgress()
         {
-            string data = Directory.CreateTempSubdirectory("citizens").FullName;
-            File.WriteAllText(Path.Combine(data, "Settings.ini"), "[MISC]\nCheats=True\n");
-            ToMap(data);
-            Play.Run("hold Delete", "key End", "key Home", "release Delete", "click " + Fate + "fateButton", "wait 3");
+            string data = CheatMap();
+            Cheat("End");
+            Cheat("Home");
+            Play.Run("click " + Fate + "fateButton", "wait 3");
             Play.Run("click " + Fate + "reRollButton", "wait 3", "click " + Fate + "reRollButton", "wait 3", "click " + Fate + "panel/Card0", "wait 3");
             Assert.Equal(-105, StatsManager.instance.GetStat("GoldSpent"));
 
             Play.Run("wait " + (181 - Clock.Instance.TotalSeconds));
             int gold = ResourcesManager.instance.GetGoldAmount();
-            Play.Run("hold Delete", "key PageUp", "release Delete", "wait 2");
+            Cheat("PageUp");
+            Play.Run("wait 2");
             Assert.Equal("Victory", Text("HUD/Victory/victoryText"));
             Play.Run("wait 3");
-            Assert.Equal(new[] { "Victory", "300", "-105", "195" }, new[] { "txt_Defeat", "txt_GoldTimeSurvived", "txt_GoldSpent", "txt_GoldTotal" }.Select(t => Text(Over + t)));
+            Assert.Equal(new[] { "Green Valley", "Victory", "Galahad", "300", "-105", "195" },
+                new[] { "txt_MapName", "txt_Defeat", "txt_HeroName", "txt_GoldTimeSurvived", "txt_GoldSpent", "txt_GoldTotal" }.Select(t => Text(Over + t)));
             Assert.Equal(gold + 300, ResourcesManager.instance.GetGoldAmount());
             Assert.True(SteamStatsAndAchievements.IsAchievementUnlocked("Valley_Redeemer_I_name"));
 
             Play.Run("click " + Over + "panel/Button_MainMenu");
             Until(() => Shown("Canvas/MainMenu"));
             string save = File.ReadAllText(Path.Combine(data, "Saves_Main.json"));
-            Assert.Contains("\"Gold\":" + (gold + 300), save);
-            Assert.Matches("\"MapID\":\"map_name_1\",\"Completed\":true", save);
+            Assert.Matches("\"Gold\": " + (gold + 300) + ",", save);
+            Assert.Matches("\"MapID\": \"map_name_1\",\\s*\"Completed\": true", save);
             Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play");
-            Assert.Equal("button", Play.Run("show Canvas/MissionSelection/panel/MapList/Map2").Split('\n')[0].Split(" : ")[1]);
+            Assert.Equal("button", Button("Canvas/MissionSelection/panel/MapList/Map2").Split('\n')[0]);
         }
     }
 }

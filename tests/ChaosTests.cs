@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens;
+using SoltaVex.Citizens.Managers;
 using UnityEngine;
 using Xunit;
 
@@ -40,7 +41,16 @@ namespace Tests
             string data = Directory.CreateTempSubdirectory("citizens").FullName;
             File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), "{\"WelcomePanel\":1" + prefs + "}");
             Play.Start(data);
-            Play.Run("wait 6", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
+            Play.Run("wait 6");
+            ToMission(map, chaos);
+        }
+
+        /// <summary>
+        /// From a battle through its pause menu and mission selection into a map.
+        /// </summary>
+        static void ToMission(string map, bool chaos = false)
+        {
+            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
             Until(() => GameObject.Find("Canvas/MainMenu") != null);
             Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play", "click " + Mission + "MapList/" + map);
             if (chaos)
@@ -96,7 +106,72 @@ namespace Tests
             Until(() => WeatherController.Instance.CurrentProfile.Id == "weather_name_thunderStorm", "wait 1", 240);
             Assert.Contains("\"Thunderstorm\"", Play.Run("hover HUD/Weather", "show HUD/InfoBox"));
             Assert.True(CardsManager.instance.HasActiveCard("Storm_card"));
+            Assert.Equal(WeatherController.Instance.CurrentProfile.Icon, GameObject.Find("HUD/Weather/icon").GetComponent<UnityEngine.UI.Image>().sprite);
             Assert.Matches("timer : \"[1-4]:\\d\\d\"", Play.Run("show HUD/Weather/timer"));
+        }
+
+        [Fact]
+        public void TutorialSetsItsDeckTalksAndSendsItsRaidsAsScripted()
+        {
+            Play.Start();
+            Until(() => Play.Run("show").Contains("Dialog/text_Name_Left : \"Galahad\""), "frames 5", 200);
+            Assert.Equal("Tank_Hero", CardsManager.instance.ActiveDeck.Hero.ID);
+            Assert.Equal(new[] { "LumberjackT1_card", "StonecutterT1_card" }, CardsManager.instance.ActiveDeck.Cards.Select(c => c.ID));
+            string typed = Regex.Match(Play.Run("show Dialog/text_Dialog"), "\"(.*)\"").Groups[1].Value;
+            Assert.StartsWith(typed, "So this is the town we must hold.");
+            Assert.NotEqual("So this is the town we must hold.", typed);
+            Assert.Equal("Speakers\nSpeakers/Camera\nSpeakers/Tank_Hero\n", Play.Run("show Speakers"));
+            Assert.Contains("Captain", Play.Run("key Space", "wait 0.3", "show Dialog/text_Name_Left"));
+            Assert.Equal("Speakers\nSpeakers/Camera\nSpeakers/Swordsmen\n", Play.Run("show Speakers"));
+            var tutorial = UnityEngine.Object.FindObjectOfType<TutorialScript>();
+            BattlePlayer ai = NewBattlefield.Instance.GetAiBattlePlayer();
+            Play.Run("wait 30", "click HUD/Welcome/panel/Button_Close", "click HUD/Hero", "wait 0.5", "clickat 0 17 right");
+            Until(() => tutorial.FirstGoblinRaid, "wait 1", 30);
+            Assert.Equal(5, ai.OwnedFlags.Count(f => f.Id == "Goblin_Scout_enemy"));
+            Until(() => tutorial.GoblinRaidFinished && !GameStateManager.Instance.Paused, "wait 1", 120);
+            Play.Run("click HUD/FateDraw/fateButton", "wait 3");
+            int card = Regex.Match(Play.Run("show HUD/FateDraw/panel"), "Card(\\d)/title : \"Lumberjack\"").Groups[1].Value[0] - '0';
+            Play.Run("click HUD/FateDraw/panel/Card" + card, "wait 3");
+            Assert.True(Vector3.Distance(tutorial.WoodPlacement.transform.position, CameraController.instance.transform.position) < 0.1f);
+            Play.Run("click HUD/FateDraw/fateButton", "wait 3", "click HUD/FateDraw/panel/Card0", "wait 3");
+            Play.Run("click Slots/Wood", "click ActionCanvas/panel/Action0", "wait 3", "click Slots/Stone", "click ActionCanvas/panel/Action1");
+            Until(() => tutorial.SecondGoblinRaid, "wait 1", 40);
+            Assert.Equal(7, ai.OwnedFlags.Count);
+            Assert.Contains("ArrowTowerT1_card", CardsManager.instance.ActiveDeck.Cards.Select(c => c.ID));
+            // The goblins burn the lumberjack; building it again does not call a second raid.
+            Flag lumberjack = BuildingsManager.instance.CurrentBuildingsScripts.First(b => b.ID == "LumberjackT1").BuildingFlag;
+            lumberjack.TakeDamage(1000000, null, DataManager.Instance.GetDamageType("StandardEnemy"));
+            Play.Run("wait 16", "click Slots/Wood", "click ActionCanvas/panel/Action0", "wait 1");
+            Assert.True(tutorial.HasWoodcutter && BuildingsManager.instance.CurrentBuildingsScripts.Count(b => b.ID == "LumberjackT1") == 1);
+            Assert.DoesNotContain("Dialog/panel", Play.Run("show Dialog"));
+        }
+
+        [Fact]
+        public void Map6RaidsEachMinuteAndItsTowerGivesFateAndMap8RollsFateEveryThirdMinute()
+        {
+            ToMap("Map6");
+            BattlePlayer ai = NewBattlefield.Instance.GetAiBattlePlayer();
+            int Spearmen() => ai.OwnedFlags.Count(f => f.Id == "Barb_Spearman_enemy");
+            Until(() => Spearmen() == 1 && ai.OwnedFlags.Any(f => f.Id == "Unit_BarbArrowTowerT1"), "wait 1", 5);
+            Until(() => Clock.Instance.CurrentMinute == 1 && Clock.Instance.CurrentSecond == 2, "wait 1", 70);
+            Assert.Equal(2, Spearmen());
+            FateManager fate = FateManager.instance;
+            int points = fate.FatePoints, level = fate.currentLevel, next = fate.FatePointsToNextLevel;
+            Play.Run("click HUD/Hero", "wait 0.5", "click MapScript/TowerSlot/Placement/BarbArrowTowerT1 right");
+            Until(() => ai.OwnedFlags.All(f => f.Id != "Unit_BarbArrowTowerT1"), "wait 1", 60);
+            Play.Run("wait 2");
+            Assert.Equal(5, ai.OwnedFlags.Count(f => f.Id == "Barb_Spearman_enemy" && Vector3.Distance(f.transform.position, new Vector3(30, 0, 25)) < 15));
+            Assert.True(fate.FatePoints - points + (fate.currentLevel > level ? next : 0) >= 200);
+
+            ToMission("Map8");
+            fate = FateManager.instance;
+            int Rolls() => fate.CardsToUnlock - fate.currentLevel;
+            Play.Run("wait 2");
+            Assert.Equal(1, Rolls());
+            Until(() => Clock.Instance.CurrentMinute == 2 && Clock.Instance.CurrentSecond == 59, "wait 1", 190);
+            Assert.Equal(1, Rolls());
+            Play.Run("wait 3");
+            Assert.Equal(2, Rolls());
         }
     }
 }

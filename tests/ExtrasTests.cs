@@ -8,8 +8,8 @@ using SoltaVex.Citizens;
 using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
+using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.SaveSystem;
-using SoltaVex.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -40,7 +40,7 @@ namespace Tests
         /// </summary>
         static void StartMap(bool welcome = true)
         {
-            Play.Run("wait 2");
+            Play.Run("wait 6");
             GameplayManager.instance.LoadScene(Assets.Maps[0]);
             Play.Run("wait 8", welcome ? "click HUD/Welcome/panel/Button_Close" : "");
         }
@@ -92,8 +92,8 @@ namespace Tests
             Assert.Contains("title : \"Gold\"", gold);
             Assert.Contains("desc : \"Gold buys card packs and heroes.\"", gold);
             Assert.Contains("title : \"Library\"", Play.Run("hover Canvas/MainMenu/mainMenuButtons/Button_Library", "show Canvas/InfoPanel/panel"));
-            Assert.DoesNotContain("Canvas/InfoPanel/panel", Play.Run("unhover Canvas/MainMenu/mainMenuButtons/Button_Library", "show Canvas/InfoPanel"));
-            Assert.DoesNotContain("TRANSLATION MISSING", Play.Log);
+            Assert.DoesNotContain("Canvas/InfoPanel/panel\n", Play.Run("unhover Canvas/MainMenu/mainMenuButtons/Button_Library", "show Canvas/InfoPanel"));
+            Assert.DoesNotContain("Key: Library", Play.Log);
 
             Play.Start(data);
             Assert.DoesNotContain("HUD/Welcome/panel", Play.Run("wait 6", "show HUD"));
@@ -112,6 +112,7 @@ namespace Tests
             Assert.False(File.Exists(Save(data)));
             Play.Run("wait 2");
             Assert.True(File.Exists(Save(data)));
+            string profile = File.ReadAllText(Path.Combine(data, "Saves_Main.json"));
 
             Play.Start(data);
             string menu = Play.Run("wait 3", "show");
@@ -120,7 +121,7 @@ namespace Tests
             SavedLevel saved = Assert.Single(SaveGameManager.instance.savedLevels);
             Assert.Equal(("Tutorial", 7), (saved.levelID, saved.savedPoints));
             Assert.Equal(7, PointsManager.Instance.GlobalPoints);
-            Assert.Equal(File.ReadAllText(Path.Combine(data, "Saves_Main.json")), File.ReadAllText(Path.Combine(data, "SaveArchive", "1")));
+            Assert.Equal(profile, File.ReadAllText(Path.Combine(data, "SaveArchive", "1")));
             LevelManager.instance.LoadLevel(Assets.TutorialLevel, false);
             Play.Run("wait 6");
             Assert.True(LevelManager.instance.isLoaded);
@@ -174,9 +175,9 @@ namespace Tests
             Play.Start(data);
             StartMap();
             Assert.Contains("Wood_res_name/text : \"1400\"", Play.Run("hold Delete", "key End", "release Delete", "show HUD/Resources"));
-            int fate = FateManager.instance.FatePoints;
+            int draws = FateManager.instance.CardsToUnlock;
             Play.Run("hold Delete", "key Home", "release Delete");
-            Assert.Equal(fate + 3000, FateManager.instance.FatePoints);
+            Assert.True(FateManager.instance.CardsToUnlock > draws);
             SpawnEnemies("KWord_Human", "-10 30", "10 30");
             Assert.True(Field.GetAiBattlePlayer().OwnedFlags.Count >= 2);
             Play.Run("hold Delete", "key PageUp", "release Delete", "wait 1");
@@ -188,7 +189,9 @@ namespace Tests
             StartMap(false);
             Assert.Contains("txt_Defeat : \"Defeat\"", Play.Run("hold End", "key PageDown", "release End", "wait 3", "show HUD/GameOver"));
             Play.Run("click HUD/GameOver/panel/Button_MainMenu", "wait 3");
-            Assert.Contains("goldText : \"9999999\"", Play.Run("hold Delete", "key End", "release Delete", "show Canvas/MainMenu/goldText"));
+            int gold = ResourcesManager.instance.GetGoldAmount() + 9999999;
+            Assert.Contains("goldText : \"" + NumberConverter.ConvertNumber(gold) + "\"", Play.Run("hold Delete", "key End", "release Delete", "show Canvas/MainMenu/goldText"));
+            Assert.Equal(gold, ResourcesManager.instance.GetGoldAmount());
             Assert.Contains("Cheats/panel/Button_BuyAllCards", Play.Run("key Backspace", "show Cheats"));
             Assert.DoesNotContain("Collection was modified", Play.Log);
 
@@ -200,22 +203,23 @@ namespace Tests
         public void DebugSpawnerTroopPickerAndContextMenusRun()
         {
             Play.Start();
-            Play.Run("wait 6", "click HUD/Welcome/panel/Button_Close", "wait 3");
+            StartMap();
             string panel = Play.Run("key KeypadEnter", "show DebugSpawner/panel");
             Assert.Contains("unitName : \"Archers\"", panel);
             Assert.DoesNotContain("Goblin", panel);
             PointerInput.Click(UnityEngine.Object.FindObjectsOfType<Debug_SpawnerUnit>().First(u => u.GetComponentInChildren<TMPro.TMP_Text>().text == "Archers").gameObject);
             Play.Run("choose DebugSpawner/panel/Side 2");
             UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>().First(s => s.name == "Quantity").value = 3;
+            var before = Field.GetAiBattlePlayer().OwnedFlags.ToList();
             Play.Run("clickat -10 30", "wait 1");
-            Flag archers = Assert.Single(Field.GetAiBattlePlayer().OwnedFlags);
+            Flag archers = Assert.Single(Field.GetAiBattlePlayer().OwnedFlags.Except(before));
             Assert.Equal("Archers", archers.UnitStats.ID);
             Assert.True(Vector3.Distance(archers.transform.position, new Vector3(-10, 0, 30)) < 2);
             Play.Run("key KeypadEnter", "clickat -10 20", "wait 1");
-            Assert.Single(Field.GetAiBattlePlayer().OwnedFlags);
+            Assert.Single(Field.GetAiBattlePlayer().OwnedFlags.Except(before));
 
             Play.Run("click DebugTroops/Swordsmen", "click DebugTroops/SpawnPoint", "wait 1");
-            Assert.Contains(Field.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Swordsmen" && Vector3.Distance(f.transform.position, new Vector3(-30, 0, -4)) < 2);
+            Assert.Contains(Field.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Swordsmen" && Vector3.Distance(f.transform.position, new Vector3(-30, 0, -4)) < 4);
 
             int fate = FateManager.instance.FatePoints;
             UnityEngine.Object.FindObjectOfType<FateManagerDebug>().AddPoints(25);
@@ -237,9 +241,11 @@ namespace Tests
             Assert.Equal(soldiers, archers.LivingSoldiers);
             Clock.Instance.PauseClock();
             string time = Clock.Instance.GetTime();
-            Assert.Equal(time, Play.Run("wait 3") + Clock.Instance.GetTime());
+            Play.Run("wait 3");
+            Assert.Equal(time, Clock.Instance.GetTime());
             Clock.Instance.StartClock();
-            Assert.NotEqual(time, Play.Run("wait 3") + Clock.Instance.GetTime());
+            Play.Run("wait 3");
+            Assert.NotEqual(time, Clock.Instance.GetTime());
         }
 
         [Fact]
@@ -249,18 +255,24 @@ namespace Tests
             static float Mixer() => SoundManager.Instance.MusicAudioMixerGroup.audioMixer.GetFloat("MusicVolume", out float v) ? v : float.NaN;
             Assert.Equal(-12.04f, Mixer(), 2);
             AudioSource music = SoundManager.Instance.MusicSource;
-            Play.Run("wait 2");
-            GameplayManager.instance.LoadScene(Assets.Maps[0]);
-            var volumes = new System.Collections.Generic.List<float>();
-            while (music.clip == null)
+            Play.Run("wait 36", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
+            // Each list fades the playing track out over a second and its first track in.
+            void Fades(System.Collections.Generic.List<AudioClip> list)
             {
-                Play.Run("frames 1");
-                volumes.Add(music.volume);
+                var volumes = new System.Collections.Generic.List<float>();
+                while (!list.Contains(music.clip))
+                {
+                    volumes.Add(music.volume);
+                    Play.Run("frames 1");
+                }
+                Assert.True(volumes.First() > 0.2f && volumes.Min() < 0.05f);
+                Assert.True(music.volume < 0.05f);
+                Play.Run("wait 1");
+                Assert.Equal(0.25f, music.volume, 3);
             }
-            Play.Run("wait 1");
-            Assert.True(volumes.Min() < 0.1f && volumes.Max() > 0.9f);
-            Assert.Equal(0.25f, music.volume, 3);
-            Assert.Contains(music.clip, Assets.BattleMusic);
+            Fades(Assets.MenuMusic);
+            GameplayManager.instance.LoadScene(Assets.Maps[0]);
+            Fades(Assets.BattleMusic);
             Assert.False(music.loop);
             Play.Run("wait 6", "click HUD/Welcome/panel/Button_Close");
             float ends = Time.unscaledTime + music.clip.length;

@@ -123,7 +123,7 @@ namespace Tests
             Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu", "wait 3");
             string isle = Battle("MissionMap(Clone)[1]");
             Assert.Contains("\"Isle\"", isle);
-            Assert.True(!isle.Contains("Modificators/Mod1/panel"), isle);
+            Assert.DoesNotContain("Modificators/Mod1/panel", isle);
             Assert.Contains("MapScript: 1 waves", Play.Log);
             Assert.Equal(new Vector3(5, 0, 5), GameObject.Find("Slots/Townhall").transform.position);
             Assert.Equal("Goblin_Scout_enemy", EnemyWaveManager.Instance.Waves.Single().Wave.Definitions.Single().Enemy.ID);

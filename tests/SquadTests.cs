@@ -1,25 +1,57 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text;
+using System.Threading;
 using Host.Content;
 using SoltaVex.Citizens;
+using SoltaVex.Citizens.Managers;
+using SoltaVex.Citizens.Resources;
+using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>
+    /// J17-J19 on Map1, reached through mission selection: selecting and ordering squads, a
+    /// scripted fight beside an arrow tower, the hero's abilities and two global-skill casts.
+    /// </summary>
     public class SquadTests
     {
-        static BattlePlayer StartMap()
+        readonly List<(Flag target, Flag dealer, float amount, string type, float dealerDamage)> hits = new();
+
+        /// <summary>
+        /// The tutorial's pause menu to the main menu, mission selection with Map1, the welcome
+        /// panel closed; random numbers seeded; every hit recorded.
+        /// </summary>
+        BattlePlayer ToMap()
         {
             Play.Start();
-            SoltaVex.Citizens.Managers.SettingsManager.Instance.ResetKeyBindings();
-            Play.Run("wait 2");
-            GameplayManager.instance.LoadScene(Assets.Maps[0]);
-            Play.Run("wait 8", "click HUD/Welcome/panel/Button_Close");
+            SettingsManager.Instance.ResetKeyBindings();
+            Play.Run("wait 6", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
+            Until(() => GameObject.Find("Canvas/MainMenu") != null);
+            const string M = "click Canvas/MissionSelection/panel/";
+            Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play", M + "MapList/Map1", M + "Button_Start");
+            Until(() => GameObject.Find("HUD/Welcome/panel") != null);
+            Play.Run("wait 1", "click HUD/Welcome/panel/Button_Close");
             UnityEngine.Random.InitState(7);
+            ActionsManager.instance.Combat.onUnitTakeDamageCallback += (t, d, amount, type) => hits.Add((t, d, amount, type.Id, d == null ? 0 : d.TotalUnitDamage));
             return NewBattlefield.Instance.GetPlayerBattlePlayer();
+        }
+
+        /// <summary>
+        /// Frames at wall-clock pace (the loading scene awaits in real time) until done.
+        /// </summary>
+        static void Until(Func<bool> done)
+        {
+            for (int i = 0; i < 400 && !done(); i++)
+            {
+                Thread.Sleep(20);
+                Play.Run("frames 1");
+            }
+            Assert.True(done());
         }
 
         static Flag Spawn(BattlePlayer side, string unit, float x, float z)
@@ -29,94 +61,193 @@ namespace Tests
             return flag;
         }
 
-        static string At(Vector3 p, string extra = "")
+        static string At(Vector3 p, string button = "")
         {
-            return string.Format(CultureInfo.InvariantCulture, "clickat {0} {1} {2}", p.x, p.z, extra);
+            return string.Format(CultureInfo.InvariantCulture, "clickat {0} {1} {2}", p.x, p.z, button);
         }
 
-        static string Flags()
-        {
-            var sb = new StringBuilder();
-            foreach (var p in NewBattlefield.Instance.Players)
-            {
-                foreach (var f in p.OwnedFlags)
-                {
-                    sb.AppendLine($"{p.name} {f.UnitStats.ID} sel={f.IsSelected} hp={f.Health} living={f.LivingSoldiers} pos={f.transform.position} tgt={f.Target} order={f.CurrentOrder} lvl={f.CurrentLevel} xp={f.Experience} guard={f.GuardMode}");
-                }
-            }
-            return sb.ToString();
-        }
+        static Flag[] Selected(BattlePlayer player) => player.ActiveFlags.Values.ToArray();
 
-        static string Sel() => string.Join(",", NewBattlefield.Instance.GetPlayerBattlePlayer().ActiveFlags.Values.Select(f => f.UnitStats.ID + "@" + f.transform.position.x.ToString("F0")));
+        static int Gold => ResourcesManager.instance.GetGoldAmount();
 
-        static void ClickUi(GameObject go)
+        /// <summary>
+        /// The unit bar over a flag is one of many pooled "UnitUi(Clone)" objects, so it is
+        /// clicked by reference.
+        /// </summary>
+        static void ClickBar(Flag flag)
         {
-            UnityEngine.EventSystems.PointerInput.Click(go);
+            PointerInput.Click(flag.UnitUi.gameObject);
             Play.Run("frames 1");
         }
 
+        /// <summary>
+        /// J17: a soldier click, Shift, Tab, Ctrl+1 and 1, a double click on a unit bar; moves in
+        /// a single and a double line, move-and-attack, stop, return to barracks and guard stance;
+        /// the unit and mini panels show the squad's numbers.
+        /// </summary>
         [Fact]
-        public void ExploreFight()
+        public void SquadsAreSelectedGroupedAndOrdered()
         {
-            var sb = new StringBuilder();
-            BattlePlayer player = StartMap();
-            BattlePlayer enemy = NewBattlefield.Instance.GetAiBattlePlayer();
-            var hits = new System.Collections.Generic.List<string>();
-            ActionsManager.instance.Combat.onUnitTakeDamageCallback += (t, d, amt, type) => hits.Add($"{UnityEngine.Time.time:F1} {t.UnitStats.ID} <- {(d == null ? "null" : d.UnitStats.ID)} {amt} {type.Id} dealerTotal={(d == null ? 0 : d.TotalUnitDamage)}");
-            GameObject.Find("Slots/Tower").GetComponent<SoltaVex.Citizens.Buildings.BuildingSlot>().Build(Assets.Buildings.First(x => x.ID == "ArrowTowerT1"));
-            Play.Run("wait 2");
-            Flag sw = Spawn(player, "Swordsmen", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
-            Flag br = Spawn(enemy, "Brigand_enemy", -22, 30);
-            int gold = SoltaVex.Citizens.Resources.ResourcesManager.instance.GetGoldAmount();
-            bool stunned = false, charged = false;
-            for (int i = 0; i < 40; i++)
-            {
-                Play.Run("wait 0.5");
-                stunned |= br != null && br.StatusEffects.Any(x => x.Id == "Stunned");
-                charged |= kn != null && kn.StatusEffects.Any(x => x.Id == "Charge");
-                sb.AppendLine($"t={UnityEngine.Time.time:F1} missiles={NewBattlefield.Instance.Missiles.Count(m => m.IsActive)} stunned={stunned} charged={charged}");
-                sb.AppendLine(Flags());
-            }
-            sb.AppendLine("gold " + gold + " -> " + SoltaVex.Citizens.Resources.ResourcesManager.instance.GetGoldAmount());
-            sb.AppendLine(string.Join("\n", hits));
-            File.WriteAllText("/tmp/squads_fight.txt", sb.ToString());
-            File.WriteAllText("/tmp/squads_show.txt", Play.Run("show"));
-            File.WriteAllText("/tmp/squads_log.txt", Play.Log);
+            BattlePlayer player = ToMap();
+            Flag a = Spawn(player, "Swordsmen", -26, -2), b = Spawn(player, "Swordsmen", -16, -2), c = Spawn(player, "Archers", -21, -8);
+            Play.Run("wait 2", At(a.SubUnits[1].transform.position));
+            Assert.Equal(new[] { a }, Selected(player));
+            string panels = Play.Run("show HUD/UnitPanel", "show HUD/MiniUnitPanel");
+            Assert.Contains("HUD/UnitPanel/unitName : \"Swordsmen\"", panels);
+            Assert.Contains("HUD/UnitPanel/flagAmountText : \"8/8\"", panels);
+            Assert.Contains("HUD/UnitPanel/statText_Hp : \"480/480\"", panels);
+            Assert.Contains("HUD/MiniUnitPanel/statText_Attack : \"80\"", panels);
+
+            Play.Run("hold LeftShift", At(c.transform.position), "release LeftShift", "key Tab");
+            Assert.Equal(new[] { a, c }, Selected(player));
+            Assert.Contains("\"Archers\"", Play.Run("show HUD/UnitPanel/unitName"));
+            Play.Run("hold LeftControl", "key Alpha1", "release LeftControl", At(new Vector3(-21, 0, 2)));
+            Assert.Empty(Selected(player));
+            Play.Run("key Alpha1");
+            Assert.Equal(new[] { a, c }, Selected(player));
+            ClickBar(b);
+            ClickBar(b);
+            Assert.Equal(new[] { b, a }, Selected(player));
+
+            // A single line sets the two squads side by side across their way.
+            Vector3 goal = new Vector3(-20, 0, -4), way = (goal - b.transform.position).normalized;
+            Play.Run("wait 0.5", At(goal, "right"), "wait 5");
+            Assert.True(Vector3.Distance(b.transform.position, goal) < 1.5f);
+            Assert.All(b.SubUnits, s => Assert.True(Vector3.Distance(s.transform.position, b.transform.position) < 4));
+            Assert.True(Mathf.Abs(Vector3.Dot((a.Target - b.Target).normalized, way)) < 0.2f);
+            // A double line re-forms them where they are and puts one behind the other.
+            Play.Run("click HUD/Formation/Button_Open", "click HUD/Formation/formationsPanel/Formation1", "wait 3");
+            Assert.All(new[] { a, b }, f => Assert.True(Vector3.Distance(f.transform.position, goal) < 7));
+            goal = new Vector3(-24, 0, 0);
+            way = (goal - b.transform.position).normalized;
+            Play.Run(At(goal, "right"));
+            Assert.True(Mathf.Abs(Vector3.Dot((a.Target - b.Target).normalized, way)) > 0.95f);
+
+            Play.Run("wait 3", "click HUD/UnitPanel/panel/Button_MoveAndAttack", At(new Vector3(-18, 0, -6), "right"));
+            Assert.Equal(new[] { "MoveAndAttack", "MoveAndAttack" }, new[] { a.CurrentOrder, b.CurrentOrder });
+            Play.Run("wait 0.5", "click HUD/UnitPanel/panel/Button_UnitStop");
+            Assert.Equal(("", "MoveAndAttack"), (b.CurrentOrder, a.CurrentOrder));
+            Assert.True(Vector3.Distance(b.Target, b.transform.position) < 0.01f);
+            Play.Run("click HUD/UnitPanel/panel/Button_ReturnToBarrack", "click HUD/UnitPanel/panel/Button_Stance");
+            Assert.Equal(GameObject.Find("Player/SpawnArea").transform.position, b.Target);
+            Assert.True(b.GuardMode);
+            string stance = Play.Run("show HUD/UnitPanel");
+            Assert.Contains("HUD/UnitPanel/stance_Guard", stance);
+            Assert.DoesNotContain("HUD/UnitPanel/stance_Attack", stance);
         }
 
+        /// <summary>
+        /// J18: swordsmen, archers and charging knights meet brigands beside a new arrow tower:
+        /// missiles fly, damage follows the brigands' defence against humans and the charge bonus,
+        /// the charge stuns, the swordsmen parry every blow, the brigands die and drop gold that is
+        /// picked up, and the swordsmen reach their second level.
+        /// </summary>
         [Fact]
-        public void Explore()
+        public void SquadsFightWithMissilesATowerChargeAndParry()
         {
-            var sb = new StringBuilder();
-            BattlePlayer player = StartMap();
-            Flag a = Spawn(player, "Swordsmen", -26, -2), b = Spawn(player, "Swordsmen", -16, -2), c = Spawn(player, "Archers", -21, -8);
+            BattlePlayer player = ToMap();
+            BuildingsManager.instance.GetBuildingSlot("Tower").Build(Assets.Buildings.First(x => x.ID == "ArrowTowerT1"));
             Play.Run("wait 2");
-            sb.AppendLine(string.Join(" ", new[] { a, b, c }.Select(f => Camera.main.WorldToScreenPoint(f.transform.position).ToString())));
-            Play.Run(At(a.SubUnits[1].transform.position));
-            sb.AppendLine("1 " + Sel() + Play.Run("show HUD/UnitPanel", "show HUD/MiniUnitPanel"));
-            Play.Run("hold LeftShift", At(c.transform.position), "release LeftShift");
-            sb.AppendLine("2 " + Sel() + Play.Run("show HUD/UnitPanel/unitName"));
-            Play.Run("key Tab");
-            sb.AppendLine("3 " + Sel() + Play.Run("show HUD/UnitPanel/unitName"));
-            Play.Run("hold LeftControl", "key Alpha1", "release LeftControl", At(new Vector3(-21, 0, 2)));
-            sb.AppendLine("4 " + Sel());
-            Play.Run("key Alpha1");
-            sb.AppendLine("5 " + Sel());
-            ClickUi(b.UnitUi.gameObject);
-            ClickUi(b.UnitUi.gameObject);
-            sb.AppendLine("6 " + Sel());
-            Play.Run("wait 0.5", At(new Vector3(-20, 0, -4), "right"), "wait 6");
-            sb.AppendLine("7 " + Sel() + "\n" + Flags());
-            Play.Run("click HUD/Formation/Button_Open", "click HUD/Formation/formationsPanel/Formation1", "wait 4");
-            sb.AppendLine("8 " + Sel() + "\n" + Flags());
-            Play.Run("click HUD/UnitPanel/panel/Button_MoveAndAttack", At(new Vector3(-24, 0, 0), "right"), "wait 0.5");
-            sb.AppendLine("9 " + Sel() + "\n" + Flags());
-            Play.Run("click HUD/UnitPanel/panel/Button_UnitStop", "wait 1");
-            sb.AppendLine("10 " + Sel() + "\n" + Flags());
-            Play.Run("click HUD/UnitPanel/panel/Button_ReturnToBarrack", "click HUD/UnitPanel/panel/Button_Stance", "wait 1");
-            sb.AppendLine("11 " + Sel() + "\n" + Flags() + Play.Run("show HUD/UnitPanel"));
-            File.WriteAllText("/tmp/squads_state.txt", sb.ToString());
-            File.WriteAllText("/tmp/squads_log.txt", Play.Log);
+            Flag tower = BuildingsManager.instance.GetBuildingSlot("Tower").Building.BuildingFlag;
+            Flag sw = Spawn(player, "Swordsmen", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
+            Flag br = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -22, 30);
+            int gold = Gold;
+            bool flying = false, stunned = false, charged = false, parried = false;
+            Vector3 fell = br.transform.position;
+            for (int i = 0; i < 450 && br != null; i++)
+            {
+                Play.Run("frames 1");
+                flying |= NewBattlefield.Instance.Missiles.Any(m => m.IsActive && m.OwnerFlag == ar);
+                fell = br != null ? br.transform.position : fell;
+                stunned |= br != null && br.StatusEffects.Any(s => s.Id == "Stunned");
+                charged |= kn.StatusEffects.Any(s => s.Id == "Charge");
+                parried |= UnityEngine.Object.FindObjectsOfType<TMP_Text>().Any(t => t.text == "Parry!");
+            }
+            // The knights walk onto the brigands' last place, where the gold fell.
+            ClickBar(kn);
+            Play.Run("wait 0.5", At(fell, "right"), "wait 3");
+
+            Assert.True(br == null);
+            Assert.True(flying && charged && stunned && parried);
+            Assert.Contains(hits, h => h.target == br && h.dealer == tower && h.amount == 25);
+            Assert.Contains(hits, h => h.dealer == ar && h.type == "StandardPlayer");
+            Assert.All(hits.Where(h => h.dealer == sw || h.dealer == ar), h => Assert.Equal(Math.Ceiling(h.dealerDamage / 2), h.amount));
+            Assert.Contains(hits, h => h.dealer == kn && h.amount == Math.Ceiling(h.dealerDamage * 1.5));
+            Assert.DoesNotContain(hits, h => h.target == sw);
+            Assert.Equal(gold + 40, Gold);
+            Assert.Equal((1, 560f), (sw.CurrentLevel, sw.Health));
+        }
+
+        /// <summary>
+        /// J19: the hero's four skill buttons (a summon on a position, a heal on an ally, a stun
+        /// and burn on an enemy, a war cry that re-casts on its own for a modifier and gold), a
+        /// right click that cancels aiming, its lifesteal; the fire rain and lightning global
+        /// skills hurt the enemies inside them and go away after their time.
+        /// </summary>
+        [Fact]
+        public void HeroAbilitiesAndGlobalSkillCastsDoWhatTheirDataSays()
+        {
+            BattlePlayer player = ToMap();
+            BattlePlayer enemy = NewBattlefield.Instance.GetAiBattlePlayer();
+            Play.Run("wait 2", "click HUD/Hero");
+            Flag hero = UnitsManager.instance.HeroFlag;
+            Assert.Equal(new[] { hero }, Selected(player));
+            string skills = Play.Run("show HUD/UnitPanel/panel/skillsPanel");
+            Assert.All(Enumerable.Range(1, 4), i => Assert.Contains("Skill" + i + "/button : button", skills));
+            const string Skill = "click HUD/UnitPanel/panel/skillsPanel/Skill";
+
+            Play.Run("wait 0.5", At(new Vector3(-22, 0, -4), "right"), "wait 5");
+            Spawn(enemy, "Orc_Warrior_enemy", -22, 8);
+            Play.Run("wait 4");
+            float taken = hits.Where(h => h.target == hero).Sum(h => h.amount);
+            Assert.True(taken > 0 && hero.Health > hero.HealthToNextUnit - taken);
+
+            Play.Run(Skill + "1/button", At(hero.transform.position + new Vector3(4, 0, 0), "right"), "wait 0.2");
+            Assert.False(TargetingManager.Instance.IsTargetingGlobal);
+            Assert.Equal(0, hero.Abilities[0].Cooldown);
+            Play.Run(Skill + "1/button", At(hero.transform.position + new Vector3(-4, 0, 4)));
+            Flag guard = hero.Summons.Single().Flag;
+            Assert.Equal(("Swordsmen", player), (guard.UnitStats.ID, guard.OwnerPlayer));
+            Assert.True(hero.Health < hero.HealthToNextUnit);
+            Play.Run(Skill + "2/button", At(hero.transform.position));
+            Assert.Equal(hero.HealthToNextUnit, hero.Health);
+
+            int gold = Gold;
+            Play.Run(Skill + "4/button", "wait 0.1");
+            Assert.Contains(hero.StatModifiers, m => m.Id == "WarCry");
+            Assert.Contains(guard.StatModifiers, m => m.Id == "WarCry");
+            Assert.Equal(gold + 10, Gold);
+            Play.Run("wait 6");
+            Assert.Equal(gold + 30, Gold);
+            Assert.Empty(TickAbilityManager.Instance.AbilityInstances);
+            Play.Run("wait 6");
+            Assert.DoesNotContain(hero.StatModifiers, m => m.Id == "WarCry");
+
+            // The brigands resist fire by half: the burn of 20 a second hits for 10, three times.
+            Flag far = Spawn(enemy, "Brigand_enemy", -40, 20);
+            Play.Run(Skill + "3/button", At(far.transform.position), "wait 0.1");
+            Assert.Contains(far.StatusEffects, s => s.Id == "Stunned");
+            Play.Run("wait 6");
+            Assert.DoesNotContain(far.StatusEffects, s => s.Id == "Stunned");
+            Assert.Equal(new[] { 10f, 10f, 10f }, hits.Where(h => h.target == far).Select(h => h.amount));
+            Assert.All(hits.Where(h => h.target == far), h => Assert.Equal("Fire", h.type));
+
+            Flag target = Spawn(enemy, "Brigand_enemy", -40, 40);
+            hits.Clear();
+            foreach (string name in new[] { "GlobalSkill_FireRain", "GlobalSkill_Lightning" })
+            {
+                GlobalSkill skill = Assets.GlobalSkills.First(s => s.Name == name);
+                GlobalSkillsManager.instance.UnlockSkill(skill);
+                GlobalSkillsManager.instance.SelectSkill(skill);
+                Play.Run(At(target.transform.position));
+            }
+            Assert.NotNull(GameObject.Find("FireRain(Clone)"));
+            Assert.NotNull(GameObject.Find("Pylon(Clone)"));
+            Play.Run("wait 12");
+            Assert.Null(GameObject.Find("FireRain(Clone)"));
+            Assert.Null(GameObject.Find("Pylon(Clone)"));
+            Assert.Equal(5, hits.Count(h => h.target == target && h.type == "KWord_Fire"));
+            Assert.Contains(hits, h => h.target == target && h.type == "StandardPlayer" && h.amount == 8);
         }
     }
 }

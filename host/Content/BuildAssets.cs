@@ -100,7 +100,7 @@ namespace Host.Content
 
         /// <summary>
         /// The arrow tower's garrison: its entrance (a trigger that takes in a squad sent there),
-        /// the place on top with a position per soldier, and the action that takes the squad out.
+        /// the wall behind it with a position per soldier, and the action that takes the squad out.
         /// </summary>
         static void Garrison(Building tower)
         {
@@ -112,8 +112,8 @@ namespace Host.Content
             box.isTrigger = true;
             box.size = new Vector3(3, 3, 3);
             entrance.AddComponent<Rigidbody>().isKinematic = true;
-            GameObject top = Prefabs.New("Top", go.transform);
-            top.transform.localPosition = new Vector3(0, 6, 0);
+            GameObject top = Prefabs.New("Wall", go.transform);
+            top.transform.localPosition = new Vector3(0, 3, 5);
             var places = Enumerable.Range(0, 12).Select(i =>
             {
                 GameObject p = Prefabs.New("Place" + i, top.transform);

@@ -40,10 +40,11 @@ namespace Host.Content
         }
 
         /// <summary>
-        /// The thunderstorm slows every human unit while it lasts.
+        /// The thunderstorm (with its own icon) slows every human unit while it lasts.
         /// </summary>
         static void MakeWeatherCards()
         {
+            Weathers[1].Icon = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             Weathers[1].Cards.Add(Kit.Asset<Card_UnitBoost>("Storm_card", new
             {
                 ID = "Storm_card",

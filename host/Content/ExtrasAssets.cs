@@ -11,8 +11,9 @@ using UnityEngine.UI;
 namespace Host.Content
 {
     /// <summary>
-    /// The helper panel's tips, the sounds of the sound library and the music the menu and the
-    /// battles play (silent clips with their lengths).
+    /// The helper panel's tips, the sounds of the sound library, the music the menu and the
+    /// battles play (silent clips with their lengths), the debug spawner's unit toggle and the
+    /// debug helper on every building prefab.
     /// </summary>
     public static partial class Assets
     {

@@ -49,7 +49,7 @@ namespace Host.Content
             var lifesteal = Ability("Passive_Lifesteal", false, new AbilityProperties
             {
                 Type = AbilityType.Passive, CastOnAttack = true,
-                LifestealDatas = { new LifestealData { DamageType = DataType.Percentile, Value = 50 } },
+                LifestealDatas = { new LifestealData { DamageType = DataType.Percentile, Value = 10 } },
             });
             var parry = Ability("Passive_Parry", false, new AbilityProperties
             {
@@ -71,7 +71,7 @@ namespace Host.Content
             Prefabs.Part<FlagPickupItem>(loot);
             loot.AddComponent<SphereCollider>().isTrigger = true;
             loot.AddComponent<Rigidbody>().isKinematic = true;
-            var brigand = Unit("Brigand_enemy", UnitFormationName.OrcDefault, 8, 30, 6, 2, 14, new
+            var brigand = Unit("Brigand_enemy", UnitFormationName.OrcDefault, 8, 60, 6, 2, 14, new
             {
                 KeyWords = new List<string> { "KWord_Small" },
                 PointsPerUnit = 5,
@@ -79,7 +79,7 @@ namespace Host.Content
                 PossibleRewards = new List<CaravanReward> { new CaravanReward { Probability = 1, Reward = Cost(Gold, 40) } },
             });
             brigand.SubUnitPrefab = bare;
-            brigand.Levels[0].DefenceModifiers.Add(new DamageOutputModifier { Keyword = "KWord_Human", Percentage = 50 });
+            brigand.Levels[0].DefenceModifiers.AddRange(new[] { new DamageOutputModifier { Keyword = "KWord_Human", Percentage = 50 }, new DamageOutputModifier { Keyword = "Fire", Percentage = 50 } });
             Abilities = new List<ScriptableAbility> { summon, heal, bash, warCry, lifesteal, parry };
 
             Building tower = Buildings.First(b => b.ID == "ArrowTowerT1");

@@ -105,6 +105,7 @@ namespace SoltaVex.Citizens
 
 		public void AddGold() {
             ResourcesManager.instance.AddGold(9999999);
+            UI_MainMenu.instance.UpdateGold();
 			PlaySound();
 		}
 

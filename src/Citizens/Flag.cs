@@ -1737,7 +1737,8 @@ namespace SoltaVex.Citizens{
 
         public void Die(Flag dealer = null, bool selfDestroy = false){
 
-            
+            // Until the object is gone at the end of the frame, Update must not let it die again.
+            initialised = false;
             if(!UnitStats.IsBuilding){
                 UnitUi.CancelSetup();
                 ObjectFactory.Instance.GetFactory("UnitUi").ReturnObject(UnitUi.gameObject);

@@ -69,8 +69,9 @@ namespace SoltaVex.Citizens
                 mapStartCallBack();
             }
 
-            // These handlers are removed again in SetLevelFinished; calling this twice without
-            // finishing the level subscribes each handler twice.
+            // These handlers are removed again in SetLevelFinished, and first here (OnDestroy
+            // removes them), so a level left without finishing leaves no second subscription.
+            OnDestroy();
             ActionsManager.instance.Buildings.OnDestroyBuildingCallback += CheckGameOver;
             ActionsManager.instance.Game.OnLevelFinishCallback += SetLevelFinished;
             ActionsManager.instance.Time.OnMinuteTickCallback += CheckMaxTimePlayed;
