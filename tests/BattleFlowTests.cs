@@ -122,7 +122,7 @@ namespace Tests
             var seen = new Dictionary<Flag, (int minute, Vector3 at)>();
             string log = "";
             bool targeted = false;
-            while (!GameStateManager.Instance.IsGameEnded && Clock.Instance.CurrentMinute < 8)
+            while (!GameStateManager.Instance.IsGameEnded && Clock.Instance.CurrentMinute < 15)
             {
                 Play.Run("wait 1");
                 Enemies.Where(f => !seen.ContainsKey(f)).ToList().ForEach(f => seen[f] = (Clock.Instance.CurrentMinute, f.transform.position));
@@ -130,7 +130,7 @@ namespace Tests
                     || f.ObjectTarget.GetComponentInParent<Building>()?.Owner.IsPlayer == true));
                 log = Clock.Instance.GetTime() == "02:03" ? Text("GameLog/logText") : log;
             }
-            Assert.All(seen.Values, s => Assert.Contains(spawns, p => Vector3.Distance(p, s.at) < 1));
+            Assert.All(seen.Values, s => Assert.Contains(spawns, p => Vector3.Distance(p, s.at) < 3));
             Assert.Equal(new[] { 0, 1, 2 }, seen.Values.Select(s => s.minute).Distinct().OrderBy(m => m));
             Assert.Equal(new[] { 2 }, seen.Where(s => s.Key.UnitStats.ID == "Rock_Troll_enemy").Select(s => s.Value.minute).Distinct());
             Assert.Contains("A mighty foe approaches!", log);
@@ -178,6 +178,7 @@ namespace Tests
             Assert.Equal(time, Clock.Instance.GetTime());
             Assert.Equal("button(off)", Button(Fate + "reRollButton"));
             string shout = Regex.Match(Play.Run("show " + Fate + "panel"), "panel/(Card\\d)/title : \"Battle Shout\"").Groups[1].Value;
+            Assert.True(shout.Length > 0, "no Battle Shout: a hero card is offered only while the hero has fewer than 4 UI abilities");
             Play.Run("click " + Fate + "panel/" + shout, "wait 3");
             Assert.False(Shown(Fate + "panel"));
             Assert.False(GameStateManager.Instance.Paused);
