@@ -6,6 +6,7 @@ using Host.Scenes;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens;
 using SoltaVex.Citizens.Buildings;
+using SoltaVex.Citizens.Enums;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Resources;
 using SoltaVex.Citizens.Troops;
@@ -50,7 +51,11 @@ namespace Host.Content
                 Description = "ability_Tank_Shout_desc",
                 ShowInUi = true,
                 Icon = Blank.Sprite,
-                Properties = Kit.Fill(new AbilityProperties { CooldownSeconds = 20, CastRange = 10 }),
+                Properties = Kit.Fill(new AbilityProperties
+                {
+                    IsTargetable = true, PrimaryTargetCast = CastTarget.AllyFlag, CastRange = 30, CooldownSeconds = 20,
+                    AreaHealDatas = { new AreaHealthData { _affectCaster = true, _affectFriends = true, _range = 12, _healType = DataType.FlatValue, _healValue = 80 } },
+                }),
             });
             Abilities.Add(shout);
             MakeCard<Card_HeroAbility>("TankShout_card", Card.CardType.HERO, new
