@@ -137,10 +137,10 @@ namespace Tests
         }
 
         /// <summary>
-        /// J18: swordsmen, archers and charging knights meet brigands beside a new arrow tower:
+        /// J18: shieldbearers, archers and charging knights meet brigands beside a new arrow tower:
         /// missiles fly, damage follows the brigands' defence against humans and the charge bonus,
-        /// the charge stuns, the swordsmen parry every blow, the brigands die and drop gold that is
-        /// picked up, and the swordsmen reach their second level.
+        /// the charge stuns, the shieldbearers parry every blow, the brigands die and drop gold that is
+        /// picked up, and the shieldbearers reach their second level.
         /// </summary>
         [Fact]
         public void SquadsFightWithMissilesATowerChargeAndParry()
@@ -149,7 +149,7 @@ namespace Tests
             BuildingsManager.instance.GetBuildingSlot("Tower").Build(Assets.Buildings.First(x => x.ID == "ArrowTowerT1"));
             Play.Run("wait 2");
             Flag tower = BuildingsManager.instance.GetBuildingSlot("Tower").Building.BuildingFlag;
-            Flag sw = Spawn(player, "Swordsmen", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
+            Flag sw = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
             Flag br = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -22, 30);
             int gold = Gold;
             bool flying = false, stunned = false, charged = false, parried = false;

@@ -13,7 +13,7 @@ namespace Host.Content
 {
     /// <summary>
     /// Squad content: the hero's abilities (one per kind of target, a ticking one, a lifesteal), a
-    /// parrying second level for swordsmen, charging knights, brigands that drop loot, soldiers
+    /// parrying shieldbearers with a second level, charging knights, brigands that drop loot, soldiers
     /// without an animator for missile units, the arrow tower's weapon and the cast objects of the
     /// fire rain and lightning global skills.
     /// </summary>
@@ -61,9 +61,9 @@ namespace Host.Content
             GameObject bare = BareSoldier();
             U("Archers").SubUnitPrefab = bare;
             U("Goblin_Archer_enemy").SubUnitPrefab = bare;
-            UnitObject swordsmen = U("Swordsmen");
-            swordsmen.Levels[0].Abilities.Add(parry);
-            swordsmen.Levels.Add(Kit.Fill(new UnitLevel { UnitName = "unit_Swordsmen", RequiredExp = 10, Health = 70, Damage = 12, MovementSpeed = 4, AttackRange = 2, AggroRange = 16, AttackCooldown = 1.5f, Abilities = { parry } }));
+            var shields = Unit("Shieldbearers", UnitFormationName.HumanDefault, 8, 60, 10, 2, 16, new { KeyWords = new List<string> { "KWord_Human" } });
+            shields.Levels[0].Abilities.Add(parry);
+            shields.Levels.Add(Kit.Fill(new UnitLevel { UnitName = "unit_Shieldbearers", RequiredExp = 5, Health = 70, Damage = 12, MovementSpeed = 4, AttackRange = 2, AggroRange = 16, AttackCooldown = 1.5f, Abilities = { parry } }));
             var knights = Unit("Knights", UnitFormationName.HumanDefault, 6, 80, 12, 2, 30, new { KeyWords = new List<string> { "KWord_Human", "KWord_Charge" } });
             knights.SubUnitPrefab = bare;
             Kit.Set(knights.Levels[0], new { ChargeDistance = 25f, ChargeSpeedBonus = 50f, MovementSpeed = 6f });

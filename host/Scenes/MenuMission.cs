@@ -20,8 +20,9 @@ namespace Host.Scenes
             const string P = "Canvas/MissionSelection/panel/";
             var maps = Assets.Maps.Where(m => m.Scene.StartsWith("Map")).Select(m => MapRow(P + "MapList/" + m.name, m)).ToList();
             var modes = Enumerable.Range(0, 2).Select(i => ModeSlot(P + "Modificators/Mod" + i)).ToList();
-            var chaos = Add<UI_MapModificator_ChaosMode>(P + "ChaosToggle", new { panel = Ui(P + "ChaosToggle/panel"), skull_eye = Add<RectTransform>(P + "ChaosToggle/skull/eye") });
-            ToggleOf(chaos).onValueChanged.AddListener(chaos.Click);
+            Toggle chaosToggle = Add<Toggle>(P + "ChaosToggle/toggle");
+            var chaos = Add<UI_MapModificator_ChaosMode>(P + "ChaosToggle", new { panel = Ui(P + "ChaosToggle/panel"), skull_eye = Add<RectTransform>(P + "ChaosToggle/skull/eye"), toggle = chaosToggle });
+            chaosToggle.onValueChanged.AddListener(chaos.Click);
             var mission = Add<UI_MisionSelection>("Canvas/MissionSelection", new
             {
                 panel = Ui(P.TrimEnd('/')),
@@ -72,14 +73,6 @@ namespace Host.Scenes
             toggle.onValueChanged.AddListener(slot.Click);
             Kit.Obj(path + "/selection_BG").SetActive(false);
             return slot;
-        }
-
-        /// <summary>
-        /// The toggle a component holds in its private serialized field "toggle".
-        /// </summary>
-        static Toggle ToggleOf(Component owner)
-        {
-            return (Toggle)owner.GetType().GetField("toggle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
         }
     }
 }
