@@ -74,7 +74,7 @@ namespace Tests
             string vote = "!vote " + new[] { 2, 1, 3 }[card];
             Play.Run("twitch anna " + vote, "twitch bob " + vote, "twitch carl !vote " + (card == 0 ? 1 : 2), "twitch anna " + vote);
             Assert.Contains("Card" + card + "/VotesAmount : \"2\"", Play.Run("show HUD/Chaos/panel"));
-            Play.Run("wait 11");
+            Play.Run("wait 14");
             string cards = Play.Run("show HUD/Chaos/panel");
             Assert.Contains("Card" + card + "/button : button\n", cards);
             Assert.Equal(2, Regex.Matches(cards, "button : button\\(off\\)").Count);
@@ -82,6 +82,12 @@ namespace Tests
             Assert.Null(GameObject.Find("HUD/Chaos/panel"));
             Assert.False(GameStateManager.Instance.Paused);
             Assert.Contains("Wood_res_name/text : \"0\"", Play.Run("show HUD/Resources"));
+            // The next minute's plague slows the player's units for 30 seconds, shown with a countdown.
+            Until(() => GameObject.Find("HUD/Chaos/panel") != null, "wait 1", 70);
+            card = Regex.Match(Play.Run("show HUD/Chaos/panel"), "Card(\\d)/text_title : \"Plague\"").Groups[1].Value[0] - '0';
+            Play.Run("twitch anna !vote " + new[] { 2, 1, 3 }[card], "wait 14", "click HUD/Chaos/panel/Card" + card + "/button", "wait 3");
+            Assert.Matches("ChaosEffect\\(Clone\\)/timer : \"0:2\\d\"", Play.Run("show HUD/ChaosEffects"));
+            Assert.Matches("ChaosEffect\\(Clone\\)/timer : \"0:00\"", Play.Run("wait 32", "show HUD/ChaosEffects"));
         }
 
         [Fact]
@@ -156,12 +162,18 @@ namespace Tests
             Until(() => Clock.Instance.CurrentMinute == 1 && Clock.Instance.CurrentSecond == 2, "wait 1", 70);
             Assert.Equal(2, Spearmen());
             FateManager fate = FateManager.instance;
-            int points = fate.FatePoints, level = fate.currentLevel, next = fate.FatePointsToNextLevel;
+            int points = 0, level = 0, next = 0;
             Play.Run("click HUD/Hero", "wait 0.5", "click MapScript/TowerSlot/Placement/BarbArrowTowerT1 right");
-            Until(() => ai.OwnedFlags.All(f => f.Id != "Unit_BarbArrowTowerT1"), "wait 1", 60);
+            Until(() =>
+            {
+                // The fate points as they stand in the frame before the tower falls.
+                bool standing = ai.OwnedFlags.Any(f => f.Id == "Unit_BarbArrowTowerT1");
+                (points, level, next) = standing ? (fate.FatePoints, fate.currentLevel, fate.FatePointsToNextLevel) : (points, level, next);
+                return !standing;
+            }, "frames 2", 900);
             Play.Run("wait 2");
             Assert.Equal(5, ai.OwnedFlags.Count(f => f.Id == "Barb_Spearman_enemy" && Vector3.Distance(f.transform.position, new Vector3(30, 0, 25)) < 15));
-            Assert.True(fate.FatePoints - points + (fate.currentLevel > level ? next : 0) >= 200);
+            Assert.True(fate.FatePoints - points + (fate.currentLevel > level ? next : 0) >= 200, $"{points}/{level}/{next} -> {fate.FatePoints}/{fate.currentLevel}/{fate.FatePointsToNextLevel}");
 
             ToMission("Map8");
             fate = FateManager.instance;

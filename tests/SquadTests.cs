@@ -149,7 +149,7 @@ namespace Tests
             BuildingsManager.instance.GetBuildingSlot("Tower").Build(Assets.Buildings.First(x => x.ID == "ArrowTowerT1"));
             Play.Run("wait 2");
             Flag tower = BuildingsManager.instance.GetBuildingSlot("Tower").Building.BuildingFlag;
-            Flag sw = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
+            Flag sh = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
             Flag br = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -22, 30);
             int gold = Gold;
             bool flying = false, stunned = false, charged = false, parried = false;
@@ -171,11 +171,11 @@ namespace Tests
             Assert.True(flying && charged && stunned && parried);
             Assert.Contains(hits, h => h.target == br && h.dealer == tower && h.amount == 25);
             Assert.Contains(hits, h => h.dealer == ar && h.type == "StandardPlayer");
-            Assert.All(hits.Where(h => h.dealer == sw || h.dealer == ar), h => Assert.Equal(Math.Ceiling(h.dealerDamage / 2), h.amount));
+            Assert.All(hits.Where(h => h.dealer == sh || h.dealer == ar), h => Assert.Equal(Math.Ceiling(h.dealerDamage / 2), h.amount));
             Assert.Contains(hits, h => h.dealer == kn && h.amount == Math.Ceiling(h.dealerDamage * 1.5));
-            Assert.DoesNotContain(hits, h => h.target == sw);
+            Assert.DoesNotContain(hits, h => h.target == sh);
             Assert.Equal(gold + 40, Gold);
-            Assert.Equal((1, 560f), (sw.CurrentLevel, sw.Health));
+            Assert.Equal((1, 560f), (sh.CurrentLevel, sh.Health));
         }
 
         /// <summary>

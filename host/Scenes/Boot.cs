@@ -51,6 +51,7 @@ namespace Host.Scenes
             Kit.Add<CardsManager>("GameManagers/CardsManager", Assets.CardsManagerData());
             Kit.Add<NightmareModeManager>("GameManagers/NightmareModeManager");
             var chaos = Kit.Add<ChaosModeManager>("GameManagers/ChaosModeManager");
+            // The chaos cards, listed as the inspector's "find all options" lists every loaded one.
             chaos.FindAllOptions();
             // Twitch sign-in and the chat commands the chaos mode listens to ("!vote N", "!join def|attack").
             Kit.Add<TwitchConnect.TwitchOAuth>("GameManagers/Twitch");

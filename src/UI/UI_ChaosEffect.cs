@@ -45,13 +45,12 @@ namespace SoltaVex.UI
 
         private void RefreshTimer(int currentSecond = 0)
         {
-            // When the time has run out, the icon hides and unsubscribes. Execution still
-            // continues, so timeLeft drops below zero and the text is still rewritten.
+            // When the time has run out, the icon hides and unsubscribes.
             if (timeLeft <= 0)
             {
                 ActionsManager.instance.Time.OnSecondTickCallback -= RefreshTimer;
                 panel.SetActive(false);
-
+                return;
             }
 
             timeLeft--;
