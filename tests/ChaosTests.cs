@@ -162,18 +162,14 @@ namespace Tests
             Until(() => Clock.Instance.CurrentMinute == 1 && Clock.Instance.CurrentSecond == 2, "wait 1", 70);
             Assert.Equal(2, Spearmen());
             FateManager fate = FateManager.instance;
-            int points = 0, level = 0, next = 0;
+            var levels = (System.Collections.Generic.List<int>)typeof(FateManager).GetField("fateLevels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fate);
+            int Earned() => fate.FatePoints + levels.Take(fate.currentLevel).Sum();
+            int before = Earned();
             Play.Run("click HUD/Hero", "wait 0.5", "click MapScript/TowerSlot/Placement/BarbArrowTowerT1 right");
-            Until(() =>
-            {
-                // The fate points as they stand in the frame before the tower falls.
-                bool standing = ai.OwnedFlags.Any(f => f.Id == "Unit_BarbArrowTowerT1");
-                (points, level, next) = standing ? (fate.FatePoints, fate.currentLevel, fate.FatePointsToNextLevel) : (points, level, next);
-                return !standing;
-            }, "frames 2", 900);
+            Until(() => ai.OwnedFlags.All(f => f.Id != "Unit_BarbArrowTowerT1"), "wait 1", 60);
             Play.Run("wait 2");
             Assert.Equal(5, ai.OwnedFlags.Count(f => f.Id == "Barb_Spearman_enemy" && Vector3.Distance(f.transform.position, new Vector3(30, 0, 25)) < 15));
-            Assert.True(fate.FatePoints - points + (fate.currentLevel > level ? next : 0) >= 200, $"{points}/{level}/{next} -> {fate.FatePoints}/{fate.currentLevel}/{fate.FatePointsToNextLevel}");
+            Assert.InRange(Earned() - before, 200, 260);
 
             ToMission("Map8");
             fate = FateManager.instance;

@@ -29,6 +29,7 @@ namespace Tests
         BattlePlayer ToMap()
         {
             Play.Start();
+            // Play.Start leaves the key bindings at None (their static initializer does not run again).
             SettingsManager.Instance.ResetKeyBindings();
             Play.Run("wait 6", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
             Until(() => GameObject.Find("Canvas/MainMenu") != null);
@@ -197,7 +198,8 @@ namespace Tests
             const string Skill = "click HUD/UnitPanel/panel/skillsPanel/Skill";
 
             Play.Run("wait 0.5", At(new Vector3(-22, 0, -4), "right"), "wait 5");
-            Spawn(enemy, "Orc_Warrior_enemy", -22, 8);
+            Spawn(enemy, "Orc_Warrior_enemy", -24, 8);
+            Spawn(enemy, "Orc_Warrior_enemy", -18, 8);
             Play.Run("wait 4");
             float taken = hits.Where(h => h.target == hero).Sum(h => h.amount);
             Assert.True(taken > 0 && hero.Health > hero.HealthToNextUnit - taken);
