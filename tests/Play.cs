@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -34,21 +36,39 @@ namespace Tests
         }
 
         /// <summary>
+        /// The game's static fields as a new process has them, read when the tests load.
+        /// </summary>
+        static Dictionary<FieldInfo, object> fresh;
+
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void ReadFreshStatics()
+        {
+            fresh = typeof(SoltaVex.Citizens.KeyBindings).Assembly.GetTypes()
+                .Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                .ToDictionary(f => f, f => f.GetValue(null));
+        }
+
+        /// <summary>
         /// The game's static fields start as in a new process (after the old world is gone):
-        /// cleared, then set by their type's initializer again (singletons, key bindings, caches).
+        /// singletons, key bindings and caches get their first values back; lists are new copies.
         /// </summary>
         static void FreshStatics()
         {
-            foreach (Type t in typeof(SoltaVex.Citizens.KeyBindings).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            foreach (KeyValuePair<FieldInfo, object> field in fresh)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                object value = field.Value;
+                if (value is IList list && value.GetType().GetConstructor(Type.EmptyTypes) != null)
                 {
-                    if (!f.IsLiteral && !f.IsInitOnly)
+                    var copy = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (object item in list)
                     {
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                        copy.Add(item);
                     }
+                    value = copy;
                 }
-                t.TypeInitializer?.Invoke(null, null);
+                field.Key.SetValue(null, value);
             }
         }
 

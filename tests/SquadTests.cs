@@ -29,8 +29,6 @@ namespace Tests
         BattlePlayer ToMap()
         {
             Play.Start();
-            // Play.Start leaves the key bindings at None (their static initializer does not run again).
-            SettingsManager.Instance.ResetKeyBindings();
             Play.Run("wait 6", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
             Until(() => GameObject.Find("Canvas/MainMenu") != null);
             const string M = "click Canvas/MissionSelection/panel/";
@@ -183,7 +181,8 @@ namespace Tests
         /// J19: the hero's four skill buttons (a summon on a position, a heal on an ally, a stun
         /// and burn on an enemy, a war cry that re-casts on its own for a modifier and gold), a
         /// right click that cancels aiming, its lifesteal; the fire rain and lightning global
-        /// skills hurt the enemies inside them and go away after their time.
+        /// skills, taught at the Townhall and cast from their slots, hurt the enemies inside them
+        /// and go away after their time.
         /// </summary>
         [Fact]
         public void HeroAbilitiesAndGlobalSkillCastsDoWhatTheirDataSays()
@@ -194,7 +193,7 @@ namespace Tests
             Flag hero = UnitsManager.instance.HeroFlag;
             Assert.Equal(new[] { hero }, Selected(player));
             string skills = Play.Run("show HUD/UnitPanel/panel/skillsPanel");
-            Assert.All(Enumerable.Range(1, 4), i => Assert.Contains("Skill" + i + "/button : button", skills));
+            Assert.All(Enumerable.Range(1, 3), i => Assert.Contains("Skill" + i + "/button : button", skills));
             const string Skill = "click HUD/UnitPanel/panel/skillsPanel/Skill";
 
             Play.Run("wait 0.5", At(new Vector3(-22, 0, -4), "right"), "wait 5");
@@ -214,6 +213,9 @@ namespace Tests
             Play.Run(Skill + "2/button", At(hero.transform.position));
             Assert.Equal(hero.HealthToNextUnit, hero.Health);
 
+            // The war cry comes the way a hero card gives an ability.
+            hero.AddAbility(Assets.Abilities.First(a => a.Id == "Skill_WarCry"), false);
+            Play.Run("click HUD/Hero");
             int gold = Gold;
             Play.Run(Skill + "4/button", "wait 0.1");
             Assert.Contains(hero.StatModifiers, m => m.Id == "WarCry");
@@ -235,14 +237,10 @@ namespace Tests
             Assert.All(hits.Where(h => h.target == far), h => Assert.Equal("Fire", h.type));
 
             Flag target = Spawn(enemy, "Brigand_enemy", -40, 40);
+            // The Townhall's actions teach the fire rain and the lightning; their slots cast them.
+            Play.Run("click Slots/Townhall", "click ActionCanvas/panel/Action2", "click Slots/Townhall", "click ActionCanvas/panel/Action4");
             hits.Clear();
-            foreach (string name in new[] { "GlobalSkill_FireRain", "GlobalSkill_Lightning" })
-            {
-                GlobalSkill skill = Assets.GlobalSkills.First(s => s.Name == name);
-                GlobalSkillsManager.instance.UnlockSkill(skill);
-                GlobalSkillsManager.instance.SelectSkill(skill);
-                Play.Run(At(target.transform.position));
-            }
+            Play.Run("click HUD/GlobalSkills/Skill1/button", At(target.transform.position), "click HUD/GlobalSkills/Skill2/button", At(target.transform.position));
             Assert.NotNull(GameObject.Find("FireRain(Clone)"));
             Assert.NotNull(GameObject.Find("Pylon(Clone)"));
             Play.Run("wait 12");

@@ -27,6 +27,7 @@ namespace Host.Content
             GoldBag = Blank("GoldBag");
             Kit.Fill(GoldBag.AddComponent<FlagPickupItem>());
             GoldBag.AddComponent<SphereCollider>().isTrigger = true;
+            GoldBag.AddComponent<Rigidbody>().isKinematic = true;
             Range2D = Blank("Range2D");
             New("Sprite", Range2D.transform).AddComponent<SpriteRenderer>();
             DamageNumber = Blank("DamageNumber").AddComponent<DamageNumber>();

@@ -12,7 +12,8 @@ using UnityEngine;
 namespace Host.Content
 {
     /// <summary>
-    /// Squad content: the hero's abilities (one per kind of target, a ticking one, a lifesteal), a
+    /// Squad content: the hero's abilities (one per kind of target, a lifesteal; a ticking one that a
+    /// hero card can add, as the hero has room for one more skill), a
     /// parrying shieldbearers with a second level, charging knights, brigands that drop loot, soldiers
     /// without an animator for missile units, the arrow tower's weapon and the cast objects of the
     /// fire rain and lightning global skills.
@@ -56,7 +57,7 @@ namespace Host.Content
                 Type = AbilityType.Passive, CastOnAdd = true,
                 StatusDatas = { new StatusData { AffectCaster = true, Status = "Parry", Values = { 101 }, IsPermanent = true } },
             });
-            U("Tank_Hero").Levels[0].Abilities.AddRange(new[] { summon, heal, bash, warCry, lifesteal });
+            U("Tank_Hero").Levels[0].Abilities.AddRange(new[] { summon, heal, bash, lifesteal });
 
             GameObject bare = BareSoldier();
             U("Archers").SubUnitPrefab = bare;
