@@ -311,6 +311,12 @@ namespace Host.Scenes
         static UI_SettingsPanel Settings(string path)
         {
             var s = Add<UI_SettingsPanel>(path);
+            // The ranges of the menu's settings panel, so values chosen there are kept here.
+            foreach (string volume in new[] { "masterSlider", "musicSlider", "sfxSlider", "camSpeedSlider" })
+            {
+                View<Slider>(s, volume).minValue = volume == "camSpeedSlider" ? 0.2f : 0.0001f;
+                View<Slider>(s, volume).maxValue = 2f;
+            }
             View<Slider>(s, "masterSlider").onValueChanged.AddListener(s.SetMasterSound);
             View<Slider>(s, "musicSlider").onValueChanged.AddListener(s.SetMusicSound);
             View<Slider>(s, "sfxSlider").onValueChanged.AddListener(s.SetSFXSound);
