@@ -55,24 +55,18 @@ namespace Host.Scenes
         public static readonly List<GameObject> Roots = new List<GameObject>();
 
         /// <summary>
-        /// Roots that the scene holds inactive.
-        /// </summary>
-        public static readonly List<GameObject> Hidden = new List<GameObject>();
-
-        /// <summary>
         /// Wakes the scene's roots in order, as a scene load does once all data is in place.
         /// </summary>
         public static void Wake()
         {
             foreach (GameObject root in Roots.ToList())
             {
-                if (root != null && !Hidden.Contains(root))
+                if (root != null)
                 {
                     root.SetActive(true);
                 }
             }
             Roots.Clear();
-            Hidden.Clear();
         }
 
         /// <summary>
