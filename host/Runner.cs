@@ -189,7 +189,7 @@ namespace Host
                 {
                     case TMP_Text tmp: values.Add("\"" + tmp.text + "\""); break;
                     case Text text: values.Add("\"" + text.text + "\""); break;
-                    case TMP_InputField input: values.Add("input=\"" + input.text + "\""); break;
+                    case InputField input: values.Add("input=\"" + input.text + "\""); break;
                     case Slider slider: values.Add("value=" + slider.value.ToString(CultureInfo.InvariantCulture)); break;
                     case Toggle toggle: values.Add("on=" + toggle.isOn); break;
                     case TMP_Dropdown dd: values.Add("choice=" + dd.value); break;

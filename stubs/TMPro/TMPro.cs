@@ -30,25 +30,10 @@ namespace TMPro
     {
     }
 
-    /// <summary>A TextMeshPro text input; setting text runs onValueChanged when it changes and shows it in textComponent.</summary>
-    public class TMP_InputField : Selectable
+    /// <summary>A TextMeshPro text input: the text input that also shows its text in textComponent.</summary>
+    public class TMP_InputField : InputField
     {
-        [SerializeField] private string m_Text = "";
         [SerializeField] private TMP_Text m_TextComponent;
-        [SerializeField] private UnityEvent<string> m_OnValueChanged = new UnityEvent<string>();
-        [SerializeField] private UnityEvent<string> m_OnEndEdit = new UnityEvent<string>();
-
-        public UnityEvent<string> onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        public UnityEvent<string> onEndEdit
-        {
-            get => m_OnEndEdit;
-            set => m_OnEndEdit = value;
-        }
 
         public TMP_Text textComponent
         {
@@ -56,38 +41,17 @@ namespace TMPro
             set
             {
                 m_TextComponent = value;
-                Show();
+                Shown();
             }
-        }
-
-        public string text
-        {
-            get => m_Text;
-            set => Set(value, true);
         }
 
         public void SetTextWithoutNotify(string input) => Set(input, false);
 
-        private void Set(string input, bool notify)
-        {
-            input ??= "";
-            if (m_Text == input)
-            {
-                return;
-            }
-            m_Text = input;
-            Show();
-            if (notify)
-            {
-                m_OnValueChanged.Invoke(input);
-            }
-        }
-
-        private void Show()
+        private protected override void Shown()
         {
             if (m_TextComponent != null)
             {
-                m_TextComponent.text = m_Text;
+                m_TextComponent.text = text;
             }
         }
     }

@@ -100,7 +100,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>Types text into an InputField or TMP_InputField: the text is set (onValueChanged), then onEndEdit.</summary>
+        /// <summary>Types text into an InputField (a TMP_InputField is one): the text is set (onValueChanged), then onEndEdit.</summary>
         public static void Type(GameObject target, string text)
         {
             if (!Hittable(target))
@@ -111,11 +111,6 @@ namespace UnityEngine.EventSystems
             {
                 Guard(() => field.text = text);
                 Guard(() => field.onEndEdit.Invoke(field.text));
-            }
-            else if (target.GetComponent<TMP_InputField>() is TMP_InputField tmp && tmp.CanUse)
-            {
-                Guard(() => tmp.text = text);
-                Guard(() => tmp.onEndEdit.Invoke(tmp.text));
             }
         }
 

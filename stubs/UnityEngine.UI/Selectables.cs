@@ -311,16 +311,27 @@ namespace UnityEngine.UI
         public string text
         {
             get => m_Text;
-            set
+            set => Set(value, true);
+        }
+
+        private protected void Set(string input, bool notify)
+        {
+            input ??= "";
+            if (m_Text == input)
             {
-                value ??= "";
-                if (m_Text == value)
-                {
-                    return;
-                }
-                m_Text = value;
-                m_OnValueChanged.Invoke(value);
+                return;
             }
+            m_Text = input;
+            Shown();
+            if (notify)
+            {
+                m_OnValueChanged.Invoke(input);
+            }
+        }
+
+        /// <summary>Shows the new text where the field has a view of it.</summary>
+        private protected virtual void Shown()
+        {
         }
     }
 }
