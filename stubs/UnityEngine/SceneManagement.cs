@@ -245,6 +245,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            Build.Clear();
             Loaded.Clear();
             Queue.Clear();
             active = null;
