@@ -34,10 +34,7 @@ namespace DamageNumbersPro
         /// </summary>
         public DamageNumber Spawn(Vector3 position)
         {
-            DamageNumber clone = Instantiate(this, position, Quaternion.identity);
-            clone.spawned = true;
-            clone.UpdateText();
-            return clone;
+            return Spawn(position, number, text);
         }
 
         /// <summary>
@@ -45,11 +42,7 @@ namespace DamageNumbersPro
         /// </summary>
         public DamageNumber Spawn(Vector3 position, float newNumber)
         {
-            DamageNumber clone = Instantiate(this, position, Quaternion.identity);
-            clone.spawned = true;
-            clone.number = newNumber;
-            clone.UpdateText();
-            return clone;
+            return Spawn(position, newNumber, text);
         }
 
         /// <summary>
@@ -57,8 +50,14 @@ namespace DamageNumbersPro
         /// </summary>
         public DamageNumber Spawn(Vector3 position, string newText)
         {
+            return Spawn(position, number, newText);
+        }
+
+        private DamageNumber Spawn(Vector3 position, float newNumber, string newText)
+        {
             DamageNumber clone = Instantiate(this, position, Quaternion.identity);
             clone.spawned = true;
+            clone.number = newNumber;
             clone.text = newText;
             clone.UpdateText();
             return clone;
