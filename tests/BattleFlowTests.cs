@@ -172,11 +172,12 @@ namespace Tests
                 Play.Run("wait 1");
             }
             Assert.Equal(1, FateManager.instance.currentLevel);
+            Assert.DoesNotContain("reRoll", Play.Run("show HUD/FateDraw"));
             Play.Run("click " + Fate + "fateButton", "wait 3");
             string time = Clock.Instance.GetTime();
             Play.Run("wait 3");
             Assert.Equal(time, Clock.Instance.GetTime());
-            Assert.Equal("button(off)", Button(Fate + "reRollButton"));
+            Assert.Equal("button(off)", Button(Fate + "panel/rerollPanel/reRollButton"));
             string shout = Regex.Match(Play.Run("show " + Fate + "panel"), "panel/(Card\\d)/title : \"Battle Shout\"").Groups[1].Value;
             Assert.True(shout.Length > 0, "no Battle Shout: a hero card is offered only while the hero has fewer than 4 UI abilities");
             Play.Run("click " + Fate + "panel/" + shout, "wait 3");
@@ -265,7 +266,8 @@ namespace Tests
             Cheat("End");
             Cheat("Home");
             Play.Run("click " + Fate + "fateButton", "wait 3");
-            Play.Run("click " + Fate + "reRollButton", "wait 3", "click " + Fate + "reRollButton", "wait 3", "click " + Fate + "panel/Card0", "wait 3");
+            const string Reroll = "click " + Fate + "panel/rerollPanel/reRollButton";
+            Play.Run(Reroll, "wait 3", Reroll, "wait 3", "click " + Fate + "panel/Card0", "wait 3");
             Assert.Equal(-105, StatsManager.instance.GetStat("GoldSpent"));
 
             Play.Run("wait " + (181 - Clock.Instance.TotalSeconds));

@@ -275,9 +275,21 @@ namespace Host.Scenes
                 Button(path, card.Click);
                 drawn.Add(card);
             }
-            var fate = Add<UI_FateDrawPanel>("HUD/FateDraw", new { ui_Cards = drawn, cardAnimsSpeed_Show = 0.3f, cardAnimsSpeed_Hide = 0.3f });
+            const string R = "HUD/FateDraw/panel/rerollPanel";
+            var fate = Add<UI_FateDrawPanel>("HUD/FateDraw", new
+            {
+                canvasGroup = Add<CanvasGroup>("HUD/FateDraw/panel"),
+                ui_Cards = drawn,
+                reRollButton = Add<Button>(R + "/reRollButton"),
+                rerollPanel = Ui(R),
+                reRollText = Add<TextMeshProUGUI>(R + "/reRollText"),
+                reRollCostText = Add<TextMeshProUGUI>(R + "/reRollCostText"),
+                cardAnimsSpeed_Show = 0.3f,
+                cardAnimsSpeed_Hide = 0.3f,
+                fateSphere = Ui("HUD/FateDraw/fateButton/fateSphere"),
+            });
             Button("HUD/FateDraw/fateButton", fate.ShowPanel);
-            View<Button>(fate, "reRollButton").onClick.AddListener(fate.Button_Reroll);
+            Button(R + "/reRollButton", fate.Button_Reroll);
             Hide(fate, "panel", "fateButton");
         }
 
