@@ -241,7 +241,7 @@ namespace Tests
 
             Play.Run("key Escape", "click " + Pause + "pausePanel/Button_Settings");
             Assert.True(GameStateManager.Instance.Paused);
-            Assert.True(Shown(Pause + "Settings/mainPanel"));
+            Assert.True(Shown(Pause + "Settings/mainPanel/masterSlider"));
             Assert.False(Shown(Pause + "pausePanel"));
             Play.Run("click " + Pause + "Settings/mainPanel/Button_Close", "click " + Pause + "pausePanel/Button_Continue");
             Assert.False(GameStateManager.Instance.Paused);

@@ -299,7 +299,7 @@ namespace Host.Scenes
         /// </summary>
         static void Pause()
         {
-            var settings = Settings("HUD/Pause/panel/Settings");
+            var settings = Hide(Menu.SettingsPanel("HUD/Pause/panel/Settings"), "mainPanel", "raycastBlocker", "kbPanel");
             var pause = Add<UI_PausePanel>("HUD/Pause", new
             {
                 panel = Ui("HUD/Pause/panel"),
@@ -315,35 +315,6 @@ namespace Host.Scenes
             Button("HUD/Pause/panel/Settings/mainPanel/Button_Close", pause.Button_CloseSettings);
             Hide(pause, "panel", "softPause");
             Kit.Obj("HUD/Pause/panel/KeyBindings").SetActive(false);
-        }
-
-        /// <summary>
-        /// The settings panel with the listeners of its controls.
-        /// </summary>
-        static UI_SettingsPanel Settings(string path)
-        {
-            var s = Add<UI_SettingsPanel>(path);
-            // The ranges of the menu's settings panel, so values chosen there are kept here.
-            foreach (string volume in new[] { "masterSlider", "musicSlider", "sfxSlider", "camSpeedSlider" })
-            {
-                View<Slider>(s, volume).minValue = volume == "camSpeedSlider" ? 0.2f : 0.0001f;
-                View<Slider>(s, volume).maxValue = 2f;
-            }
-            View<Slider>(s, "masterSlider").onValueChanged.AddListener(s.SetMasterSound);
-            View<Slider>(s, "musicSlider").onValueChanged.AddListener(s.SetMusicSound);
-            View<Slider>(s, "sfxSlider").onValueChanged.AddListener(s.SetSFXSound);
-            View<Slider>(s, "camSpeedSlider").onValueChanged.AddListener(s.SetCamSpeedValue);
-            View<TMP_Dropdown>(s, "windowDropdown").onValueChanged.AddListener(s.SetFullScreen);
-            View<TMP_Dropdown>(s, "resolutionsDropdown").onValueChanged.AddListener(s.SetResolutions);
-            View<TMP_Dropdown>(s, "frameRateDropdown").onValueChanged.AddListener(s.SetFrameRate);
-            View<TMP_Dropdown>(s, "qualityDropdown").onValueChanged.AddListener(s.SetQuality);
-            View<TMP_Dropdown>(s, "languagesDropdown").onValueChanged.AddListener(s.SetLanguage);
-            View<TMP_Dropdown>(s, "corpsePersistenceDropdown").onValueChanged.AddListener(s.SetCorspePersistence);
-            View<Toggle>(s, "vsyncToggle").onValueChanged.AddListener(s.SetVsync);
-            View<Toggle>(s, "destructionPhysicsToggle").onValueChanged.AddListener(s.SetDestructionPhysics);
-            View<Toggle>(s, "camBorderMovement").onValueChanged.AddListener(s.SetCamBorderMovement);
-            View<Toggle>(s, "cursorLock").onValueChanged.AddListener(s.SetCursorLock);
-            return Hide(s, "mainPanel", "raycastBlocker", "kbPanel");
         }
 
         /// <summary>

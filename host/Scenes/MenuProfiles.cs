@@ -71,12 +71,12 @@ namespace Host.Scenes
         }
 
         /// <summary>
-        /// The settings panel with its controls, the key-bindings panel (a button per binding) and
-        /// the menu button that opens it.
+        /// A settings panel at a path: its controls inside its mainPanel with their listeners, the
+        /// raycast blocker and the key-bindings panel. The menu and the pause menu each hold one.
         /// </summary>
-        static void Settings()
+        public static UI_SettingsPanel SettingsPanel(string path)
         {
-            const string M = "Canvas/Settings/mainPanel/", K = "Canvas/Settings/kbPanel/";
+            string M = path + "/mainPanel/";
             var c = new
             {
                 masterSlider = Pk.Slider(M + "masterSlider", 0.0001f, 2f),
@@ -93,11 +93,11 @@ namespace Host.Scenes
                 camSpeedSlider = Pk.Slider(M + "camSpeedSlider", 0.2f, 2f),
                 cursorLock = Pk.Add<Toggle>(M + "cursorLock"),
                 corpsePersistenceDropdown = Pk.Dropdown(M + "corpsePersistenceDropdown"),
-                raycastBlocker = Pk.Ui("Canvas/Settings/raycastBlocker"),
+                raycastBlocker = Pk.Ui(path + "/raycastBlocker"),
                 mainPanel = Pk.Ui(M.TrimEnd('/')),
-                kbPanel = Pk.Ui(K.TrimEnd('/')),
+                kbPanel = Pk.Ui(path + "/kbPanel"),
             };
-            var s = Pk.Add<UI_SettingsPanel>("Canvas/Settings", c);
+            var s = Pk.Add<UI_SettingsPanel>(path, c);
             c.masterSlider.onValueChanged.AddListener(s.SetMasterSound);
             c.musicSlider.onValueChanged.AddListener(s.SetMusicSound);
             c.sfxSlider.onValueChanged.AddListener(s.SetSFXSound);
@@ -112,8 +112,20 @@ namespace Host.Scenes
             c.destructionPhysicsToggle.onValueChanged.AddListener(s.SetDestructionPhysics);
             c.camBorderMovement.onValueChanged.AddListener(s.SetCamBorderMovement);
             c.cursorLock.onValueChanged.AddListener(s.SetCursorLock);
+            return s;
+        }
+
+        /// <summary>
+        /// The settings panel with its controls, the key-bindings panel (a button per binding) and
+        /// the menu button that opens it.
+        /// </summary>
+        static void Settings()
+        {
+            const string M = "Canvas/Settings/mainPanel/", K = "Canvas/Settings/kbPanel/";
+            UI_SettingsPanel s = SettingsPanel("Canvas/Settings");
+            GameObject main = Kit.Obj(M.TrimEnd('/')), kb = Kit.Obj(K.TrimEnd('/'));
             Pk.Label(M + "Title", "Text_Settings");
-            Pk.Button(M + "Button_KeyBindings", () => { c.kbPanel.SetActive(true); c.mainPanel.SetActive(false); }, "Text_KeyBindings");
+            Pk.Button(M + "Button_KeyBindings", () => { kb.SetActive(true); main.SetActive(false); }, "Text_KeyBindings");
             Pk.Button(M + "Button_Close", s.HidePanel, "Text_Close");
 
             var keys = typeof(KeyBindings).GetFields().Select(f => Pk.Add<UI_KeyBindingsButton>(K + f.Name, new
@@ -124,7 +136,7 @@ namespace Host.Scenes
             keys.ForEach(k => Pk.Button(K + k.name, k.Edit));
             Button reset = Pk.Button(K + "Button_Reset", s.ResetkeyBindings, "Text_Reset");
             keys.ForEach(k => reset.onClick.AddListener(k.SetText));
-            Pk.Button(K + "Button_Back", () => { c.kbPanel.SetActive(false); c.mainPanel.SetActive(true); }, "Text_Back");
+            Pk.Button(K + "Button_Back", () => { kb.SetActive(false); main.SetActive(true); }, "Text_Back");
 
             var menu = Kit.Obj("Canvas/MainMenu").GetComponent<UI_MainMenu>();
             Button open = Pk.Button("Canvas/MainMenu/mainMenuButtons/Button_Settings", s.ShowPanel, "Text_Settings");
