@@ -22,7 +22,7 @@ namespace Tests
     /// </summary>
     public class BattleFlowTests
     {
-        const string Skill = "HUD/GlobalSkills/Skill1/", Fate = "HUD/FateDraw/", Pause = "HUD/Pause/panel/", Over = "HUD/GameOver/";
+        const string Skill = "HUD/GlobalSkills/Skill1/panel/", Fate = "HUD/FateDraw/", Pause = "HUD/Pause/panel/", Over = "HUD/GameOver/";
 
         /// <summary>
         /// Runs frames until the condition holds; loading screens wait in real time.

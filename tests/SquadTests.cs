@@ -193,7 +193,7 @@ namespace Tests
             Flag hero = UnitsManager.instance.HeroFlag;
             Assert.Equal(new[] { hero }, Selected(player));
             string skills = Play.Run("show HUD/UnitPanel/panel/skillsPanel");
-            Assert.All(Enumerable.Range(1, 3), i => Assert.Contains("Skill" + i + "/button : button", skills));
+            Assert.All(Enumerable.Range(1, 3), i => Assert.Contains("Skill" + i + "/panel/button : button", skills));
             const string Skill = "click HUD/UnitPanel/panel/skillsPanel/Skill";
 
             Play.Run("wait 0.5", At(new Vector3(-22, 0, -4), "right"), "wait 5");
@@ -203,21 +203,21 @@ namespace Tests
             float taken = hits.Where(h => h.target == hero).Sum(h => h.amount);
             Assert.True(taken > 0 && hero.Health > hero.HealthToNextUnit - taken);
 
-            Play.Run(Skill + "1/button", At(hero.transform.position + new Vector3(4, 0, 0), "right"), "wait 0.2");
+            Play.Run(Skill + "1/panel/button", At(hero.transform.position + new Vector3(4, 0, 0), "right"), "wait 0.2");
             Assert.False(TargetingManager.Instance.IsTargetingGlobal);
             Assert.Equal(0, hero.Abilities[0].Cooldown);
-            Play.Run(Skill + "1/button", At(hero.transform.position + new Vector3(-4, 0, 4)));
+            Play.Run(Skill + "1/panel/button", At(hero.transform.position + new Vector3(-4, 0, 4)));
             Flag guard = hero.Summons.Single().Flag;
             Assert.Equal(("Swordsmen", player), (guard.UnitStats.ID, guard.OwnerPlayer));
             Assert.True(hero.Health < hero.HealthToNextUnit);
-            Play.Run(Skill + "2/button", At(hero.transform.position));
+            Play.Run(Skill + "2/panel/button", At(hero.transform.position));
             Assert.Equal(hero.HealthToNextUnit, hero.Health);
 
             // The war cry comes the way a hero card gives an ability.
             hero.AddAbility(Assets.Abilities.First(a => a.Id == "Skill_WarCry"), false);
             Play.Run("click HUD/Hero");
             int gold = Gold;
-            Play.Run(Skill + "4/button", "wait 0.1");
+            Play.Run(Skill + "4/panel/button", "wait 0.1");
             Assert.Contains(hero.StatModifiers, m => m.Id == "WarCry");
             Assert.Contains(guard.StatModifiers, m => m.Id == "WarCry");
             Assert.Equal(gold + 10, Gold);
@@ -229,7 +229,7 @@ namespace Tests
 
             // The brigands resist fire by half: the burn of 20 a second hits for 10, three times.
             Flag far = Spawn(enemy, "Brigand_enemy", -40, 20);
-            Play.Run(Skill + "3/button", At(far.transform.position), "wait 0.1");
+            Play.Run(Skill + "3/panel/button", At(far.transform.position), "wait 0.1");
             Assert.Contains(far.StatusEffects, s => s.Id == "Stunned");
             Play.Run("wait 6");
             Assert.DoesNotContain(far.StatusEffects, s => s.Id == "Stunned");
@@ -240,7 +240,7 @@ namespace Tests
             // The Townhall's actions teach the fire rain and the lightning; their slots cast them.
             Play.Run("click Slots/Townhall", "click ActionCanvas/panel/Action2", "click Slots/Townhall", "click ActionCanvas/panel/Action4");
             hits.Clear();
-            Play.Run("click HUD/GlobalSkills/Skill1/button", At(target.transform.position), "click HUD/GlobalSkills/Skill2/button", At(target.transform.position));
+            Play.Run("click HUD/GlobalSkills/Skill1/panel/button", At(target.transform.position), "click HUD/GlobalSkills/Skill2/panel/button", At(target.transform.position));
             Assert.NotNull(GameObject.Find("FireRain(Clone)"));
             Assert.NotNull(GameObject.Find("Pylon(Clone)"));
             Play.Run("wait 12");

@@ -150,12 +150,26 @@ namespace Host.Scenes
             var skills = new List<UI_SkillButton>();
             for (int i = 1; i <= 4; i++)
             {
-                var skill = Add<UI_SkillButton>("HUD/UnitPanel/panel/skillsPanel/Skill" + i, new { keyBindingsField = "Skill_" + i });
-                View<Button>(skill, "button").onClick.AddListener(skill.UseAbility);
+                string p = "HUD/UnitPanel/panel/skillsPanel/Skill" + i + "/panel";
+                var skill = Add<UI_SkillButton>("HUD/UnitPanel/panel/skillsPanel/Skill" + i, new
+                {
+                    keyBindingsField = "Skill_" + i,
+                    icon = Add<Image>(p + "/icon"),
+                    button = Add<Button>(p + "/button"),
+                    iconObj = Ui(p + "/iconObj"),
+                    slider = Add<Image>(p + "/slider"),
+                    shortcutText = Add<TextMeshProUGUI>(p + "/shortcutText"),
+                });
+                Button(p + "/button", skill.UseAbility);
                 skills.Add(skill);
             }
-            var unitPanel = Add<UI_UnitPanel>("HUD/UnitPanel", new { skillButtons = skills, skillsPanel = Ui("HUD/UnitPanel/panel/skillsPanel") });
-            View<Button>(unitPanel, "recruitNewUnitButton").onClick.AddListener(unitPanel.Button_RecruitNewUnit);
+            var unitPanel = Add<UI_UnitPanel>("HUD/UnitPanel", new
+            {
+                skillButtons = skills,
+                skillsPanel = Ui("HUD/UnitPanel/panel/skillsPanel"),
+                recruitNewUnitButton = Add<Button>("HUD/UnitPanel/panel/recruitNewUnitButton"),
+            });
+            Button("HUD/UnitPanel/panel/recruitNewUnitButton", unitPanel.Button_RecruitNewUnit);
             Button("HUD/UnitPanel/panel/Button_UnitStop", unitPanel.Button_UnitStop);
             Button("HUD/UnitPanel/panel/Button_MoveAndAttack", unitPanel.Button_MoveAndAttack);
             Button("HUD/UnitPanel/panel/Button_ReturnToBarrack", unitPanel.Button_ReturnToBarrack);
@@ -232,9 +246,18 @@ namespace Host.Scenes
             var slots = new List<UI_GlobalSkill>();
             for (int i = 1; i <= 4; i++)
             {
-                var slot = Add<UI_GlobalSkill>("HUD/GlobalSkills/Skill" + i, new { keyBindingsField = "GlobalSkill_" + i });
-                View<Button>(slot, "button").onClick.AddListener(slot.SelectSkill);
-                slots.Add(slot);
+                string p = "HUD/GlobalSkills/Skill" + i + "/panel";
+                var slot = Add<UI_GlobalSkill>("HUD/GlobalSkills/Skill" + i, new
+                {
+                    keyBindingsField = "GlobalSkill_" + i,
+                    button = Add<Button>(p + "/button"),
+                    icon = Add<Image>(p + "/icon"),
+                    cooldownImage = Add<Image>(p + "/cooldownImage"),
+                    cooldownText = Add<TextMeshProUGUI>(p + "/cooldownText"),
+                    selectedFrame = Ui(p + "/selectedFrame"),
+                });
+                Button(p + "/button", slot.SelectSkill);
+                slots.Add(Hide(slot, "panel"));
             }
             Add<UI_GlobalSkillsPanel>("HUD/GlobalSkills", new { prefabs = slots });
         }
