@@ -70,22 +70,22 @@ namespace Tests
             Until(() => GameObject.Find("HUD/Chaos/panel") != null, "wait 1", 70);
             Assert.True(GameStateManager.Instance.Paused);
             // Card 1 counts the votes for "1", card 0 for "2", card 2 for "3".
-            int card = Regex.Match(Play.Run("show HUD/Chaos/panel"), "Card(\\d)/text_title : \"Termites\"").Groups[1].Value[0] - '0';
+            int card = Regex.Match(Play.Run("show HUD/Chaos/panel"), "Card(\\d)/panel/text_title : \"Termites\"").Groups[1].Value[0] - '0';
             string vote = "!vote " + new[] { 2, 1, 3 }[card];
             Play.Run("twitch anna " + vote, "twitch bob " + vote, "twitch carl !vote " + (card == 0 ? 1 : 2), "twitch anna " + vote);
-            Assert.Contains("Card" + card + "/VotesAmount : \"2\"", Play.Run("show HUD/Chaos/panel"));
+            Assert.Contains("Card" + card + "/panel/VotePanel/VotesAmount : \"2\"", Play.Run("show HUD/Chaos/panel"));
             Play.Run("wait 14");
             string cards = Play.Run("show HUD/Chaos/panel");
-            Assert.Contains("Card" + card + "/button : button\n", cards);
+            Assert.Contains("Card" + card + "/panel/button : button\n", cards);
             Assert.Equal(2, Regex.Matches(cards, "button : button\\(off\\)").Count);
-            Play.Run("click HUD/Chaos/panel/Card" + card + "/button", "wait 3");
+            Play.Run("click HUD/Chaos/panel/Card" + card + "/panel/button", "wait 3");
             Assert.Null(GameObject.Find("HUD/Chaos/panel"));
             Assert.False(GameStateManager.Instance.Paused);
             Assert.Contains("Wood_res_name/text : \"0\"", Play.Run("show HUD/Resources"));
             // The next minute's plague slows the player's units for 30 seconds, shown with a countdown.
             Until(() => GameObject.Find("HUD/Chaos/panel") != null, "wait 1", 70);
-            card = Regex.Match(Play.Run("show HUD/Chaos/panel"), "Card(\\d)/text_title : \"Plague\"").Groups[1].Value[0] - '0';
-            Play.Run("twitch anna !vote " + new[] { 2, 1, 3 }[card], "wait 14", "click HUD/Chaos/panel/Card" + card + "/button", "wait 3");
+            card = Regex.Match(Play.Run("show HUD/Chaos/panel"), "Card(\\d)/panel/text_title : \"Plague\"").Groups[1].Value[0] - '0';
+            Play.Run("twitch anna !vote " + new[] { 2, 1, 3 }[card], "wait 14", "click HUD/Chaos/panel/Card" + card + "/panel/button", "wait 3");
             Assert.Matches("ChaosEffect\\(Clone\\)/timer : \"0:2\\d\"", Play.Run("show HUD/ChaosEffects"));
             Assert.Matches("ChaosEffect\\(Clone\\)/timer : \"0:00\"", Play.Run("wait 32", "show HUD/ChaosEffects"));
         }

@@ -104,22 +104,6 @@ namespace Host.Scenes
             return owner;
         }
 
-        /// <summary>
-        /// A view a component holds in a private serialized field.
-        /// </summary>
-        static T View<T>(object owner, string field)
-        {
-            for (System.Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return (T)f.GetValue(owner);
-                }
-            }
-            throw new System.MissingFieldException(owner.GetType().Name, field);
-        }
-
         static List<Sprite> Three()
         {
             return new List<Sprite> { Blank.Sprite, Blank.Sprite, Blank.Sprite };
@@ -367,11 +351,27 @@ namespace Host.Scenes
             var cards = new List<UI_ChaosCard_Prefab>();
             for (int i = 0; i < 3; i++)
             {
-                var card = Add<UI_ChaosCard_Prefab>("HUD/Chaos/panel/Card" + i);
-                View<Button>(card, "button").onClick.AddListener(card.Click);
+                string p = "HUD/Chaos/panel/Card" + i + "/panel", v = p + "/VotePanel";
+                var card = Add<UI_ChaosCard_Prefab>("HUD/Chaos/panel/Card" + i, new
+                {
+                    text_title = Add<TextMeshProUGUI>(p + "/text_title"),
+                    text_descr = Add<TextMeshProUGUI>(p + "/text_descr"),
+                    image = Add<Image>(p + "/image"),
+                    button = Add<Button>(p + "/button"),
+                    VotePanel = Ui(v),
+                    VotesAmount = Add<TextMeshProUGUI>(v + "/VotesAmount"),
+                    VotesAmountGO = Ui(v + "/VotesAmount"),
+                });
+                Button(p + "/button", card.Click);
                 cards.Add(card);
             }
-            Hide(Add<UI_ChaosCardsPanel>("HUD/Chaos", new { chaosCards = cards }), "panel");
+            Hide(Add<UI_ChaosCardsPanel>("HUD/Chaos", new
+            {
+                canvasGroup = Add<CanvasGroup>("HUD/Chaos/panel"),
+                chaosCards = cards,
+                votesPanel = Ui("HUD/Chaos/panel/votesPanel"),
+                votesSlider = Add<Image>("HUD/Chaos/panel/votesPanel/votesSlider"),
+            }), "panel", "panel/votesPanel");
             Add<UI_ChaosEffectsPanel>("HUD/ChaosEffects", new { prefab = Prefabs.ChaosEffect });
         }
     }
