@@ -260,7 +260,7 @@ namespace Tests
         public void EncyclopediaShowsStatsLoreAbilitiesAndLevels()
         {
             ToMenu();
-            Play.Run(Menu + "Button_Wiki");
+            Assert.Contains("BUILDING/toggle : on=True", Play.Run(Menu + "Button_Wiki", "show " + Wiki + "Categories"));
             Assert.Equal(new[] { "Wooden Wall", "Stone Wall" }, Texts(Wiki + "Levels", "title"));
             Assert.Equal("1500  <sprite=2>", Texts(Wiki + "Building", "HP").Single());
             Assert.Contains("(Clone)/Wooden\n", Play.Run("show " + Wiki + "Model"));

@@ -338,7 +338,8 @@ namespace Host.Scenes
             foreach (WikipediaObject.WikiCategoryType type in System.Enum.GetValues(typeof(WikipediaObject.WikiCategoryType)))
             {
                 string c = P + "/Categories/" + type;
-                var toggle = Add<Toggle>(c + "/toggle");
+                // The encyclopedia opens on BUILDING (currentType's first value): its toggle starts on.
+                var toggle = Add<Toggle>(c + "/toggle", new { m_IsOn = type == WikipediaObject.WikiCategoryType.BUILDING });
                 toggle.group = categories;
                 toggle.onValueChanged.AddListener(Add<UI_WikipediaCategoryPrefab>(c, new { categoryIndex = (int)type, toggle }).ChangeCategory);
             }
