@@ -208,8 +208,7 @@ namespace Tests
             Assert.Contains("unitName : \"Archers\"", panel);
             Assert.DoesNotContain("Goblin", panel);
             PointerInput.Click(UnityEngine.Object.FindObjectsOfType<Debug_SpawnerUnit>().First(u => u.GetComponentInChildren<TMPro.TMP_Text>().text == "Archers").gameObject);
-            Play.Run("choose DebugSpawner/panel/Side 2");
-            UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>().First(s => s.name == "Quantity").value = 3;
+            Play.Run("choose DebugSpawner/panel/Side 2", "type DebugSpawner/panel/Quantity 3");
             var before = Field.GetAiBattlePlayer().OwnedFlags.ToList();
             Play.Run("clickat -10 30", "wait 1");
             Flag archers = Assert.Single(Field.GetAiBattlePlayer().OwnedFlags.Except(before));
@@ -286,8 +285,7 @@ namespace Tests
             Play.Run("hold Delete", "key PageUp", "release Delete");
             Assert.Contains(SoundManager.Instance.EffectsSources, s => s.clip == Assets.TrollFalls && s.isPlaying);
 
-            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_Settings");
-            UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>().First(s => s.name == "musicSlider").value = 0.5f;
+            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_Settings", "type HUD/Pause/panel/Settings/musicSlider 0.5");
             Assert.Equal(-6.02f, Mixer(), 2);
             Play.Run("click HUD/Pause/panel/Settings/mainPanel/Button_Close", "click HUD/Pause/panel/pausePanel/Button_Continue");
             Play.Run("hold Delete", "key PageDown", "release Delete", "wait 2");

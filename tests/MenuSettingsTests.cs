@@ -1,10 +1,8 @@
 using System.IO;
-using Host;
 using SoltaVex.Citizens;
 using SoltaVex.Citizens.LocalizationSystem;
 using SoltaVex.Citizens.Resources;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -76,12 +74,8 @@ namespace Tests
         public void SettingsLandInTheIniAndTheEngineAndComeBackAfterARestart()
         {
             string data = ToMenu();
-            Play.Run(Buttons + "Button_Settings");
-            Runner.Find(M + "masterSlider").GetComponent<Slider>().value = 0.8f;
-            Runner.Find(M + "musicSlider").GetComponent<Slider>().value = 0.3f;
-            Runner.Find(M + "sfxSlider").GetComponent<Slider>().value = 0.2f;
-            Runner.Find(M + "camSpeedSlider").GetComponent<Slider>().value = 0.5f;
-            Play.Run("choose " + M + "qualityDropdown 2", "choose " + M + "resolutionsDropdown 1", "choose " + M + "windowDropdown 2",
+            Play.Run(Buttons + "Button_Settings", "type " + M + "masterSlider 0.8", "type " + M + "musicSlider 0.3", "type " + M + "sfxSlider 0.2",
+                "type " + M + "camSpeedSlider 0.5", "choose " + M + "qualityDropdown 2", "choose " + M + "resolutionsDropdown 1", "choose " + M + "windowDropdown 2",
                 "choose " + M + "frameRateDropdown 2", "choose " + M + "corpsePersistenceDropdown 4", "click " + M + "vsyncToggle",
                 "click " + M + "destructionPhysicsToggle", "click " + M + "camBorderMovement", "click " + M + "cursorLock", "wait 1");
             string chosen = Play.Run("show " + M.TrimEnd('/'));

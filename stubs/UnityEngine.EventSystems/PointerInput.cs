@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (Unity UI event system): pointer and keyboard UI input fed by the host, dispatched like Unity's input module.
 using System;
+using System.Globalization;
 using TMPro;
 using UnityEngine.UI;
 
@@ -100,7 +101,8 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>Types text into an InputField (a TMP_InputField is one): the text is set (onValueChanged), then onEndEdit.</summary>
+        /// <summary>Types text into an InputField (a TMP_InputField is one): the text is set (onValueChanged), then onEndEdit.
+        /// On a Slider the text is a number, set as a drag sets it (clamped, onValueChanged when it changes).</summary>
         public static void Type(GameObject target, string text)
         {
             if (!Hittable(target))
@@ -111,6 +113,11 @@ namespace UnityEngine.EventSystems
             {
                 Guard(() => field.text = text);
                 Guard(() => field.onEndEdit.Invoke(field.text));
+            }
+            else if (target.GetComponent<Slider>() is Slider slider && slider.CanUse
+                && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+            {
+                Guard(() => slider.value = value);
             }
         }
 
