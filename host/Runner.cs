@@ -6,6 +6,7 @@ using System.Text;
 using Host.Scenes;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -180,6 +181,23 @@ namespace Host
             return sb.ToString();
         }
 
+        /// <summary>
+        /// A source's clip, volume, loop and playing state (a source with neither clip nor sound
+        /// is left out), and the volume its mixer group's mixer holds ("MusicVolume" for the
+        /// group "Music") once one is set.
+        /// </summary>
+        static string Sound(AudioSource audio)
+        {
+            string s = "clip=" + (audio.clip != null ? "\"" + audio.clip.name + "\"" : "none")
+                + " volume=" + audio.volume.ToString("0.###", CultureInfo.InvariantCulture) + " loop=" + audio.loop + " playing=" + audio.isPlaying;
+            AudioMixerGroup group = audio.outputAudioMixerGroup;
+            if (group != null && group.audioMixer != null && group.audioMixer.GetFloat(group.name + "Volume", out float db))
+            {
+                s += " " + group.name + "Volume=" + db.ToString("0.##", CultureInfo.InvariantCulture) + "dB";
+            }
+            return s;
+        }
+
         static void Describe(Transform t, string path, StringBuilder sb)
         {
             var values = new List<string>();
@@ -194,6 +212,7 @@ namespace Host
                     case Toggle toggle: values.Add("on=" + toggle.isOn); break;
                     case TMP_Dropdown dd: values.Add("choice=" + dd.value); break;
                     case Button button: values.Add(button.interactable ? "button" : "button(off)"); break;
+                    case AudioSource audio when audio.clip != null || audio.isPlaying: values.Add(Sound(audio)); break;
                 }
             }
             sb.Append(path);

@@ -289,7 +289,7 @@ namespace Tests
             Assert.Equal(-6.02f, Mixer(), 2);
             Play.Run("click HUD/Pause/panel/Settings/mainPanel/Button_Close", "click HUD/Pause/panel/pausePanel/Button_Continue");
             Play.Run("hold Delete", "key PageDown", "release Delete", "wait 2");
-            Assert.Equal((Assets.VictoryTheme, 0.5f), (music.clip, music.volume));
+            Assert.Contains("MusicSource : clip=\"Music_Victory\" volume=0.5 loop=True playing=True MusicVolume=-6.02dB", Play.Run("show SoundManager"));
         }
     }
 }

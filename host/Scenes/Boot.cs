@@ -29,12 +29,15 @@ namespace Host.Scenes
             Kit.Add<AchievementManager>("AchievementManager");
             Kit.Add<ModManager>("ModManager");
             Kit.Add<SoundLibrary>("SoundManager", Assets.SoundLibraryData());
-            Kit.Add<SoundManager>("SoundManager", new
+            var sound = Kit.Add<SoundManager>("SoundManager", new
             {
                 MasterVolumeAudioMixerGroup = Assets.Mixer("Master"),
                 MusicAudioMixerGroup = Assets.Mixer("Music"),
                 SFXAudioMixerGroup = Assets.Mixer("SFX"),
             });
+            // The scene's music and voice sources play through the groups the code gives the ones it makes.
+            sound.MusicSource.outputAudioMixerGroup = Assets.Mixer("Music");
+            sound.UnitVoiceSource.outputAudioMixerGroup = Assets.Mixer("SFX");
             Kit.Add<KeyBindings>("SettingsManager");
             Kit.Add<SettingsManager>("SettingsManager");
             Kit.Add<CursorManager>("CursorManager");
