@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Host.Scenes;
 using TMPro;
@@ -15,7 +16,7 @@ namespace Host
 {
     /// <summary>
     /// Plays the engine's part: the build list, the frame loop at a fixed step and the typed
-    /// commands of the start (wait, key, click, drag, type, show ...).
+    /// commands of the start (wait, key, click, drag, type, menu, show ...).
     /// </summary>
     public static class Runner
     {
@@ -76,6 +77,7 @@ namespace Host
                 case "choose": PointerInput.Choose(Find(w[1]), int.Parse(w[2])); Frames(1); break;
                 case "pick": Crosstales.FB.FileBrowser.NextPath = rest; break;
                 case "twitch": TwitchConnect.TwitchChat.Receive(w[1], rest.Substring(w[1].Length).Trim()); Frames(1); break;
+                case "menu": return Menu(w[1], rest.Substring(w[1].Length).Trim());
                 case "show": return Show(w.Length > 1 ? w[1] : null);
                 case "quit": Application.Quit(); break;
                 default: return "unknown command: " + w[0] + "\n";
@@ -163,6 +165,41 @@ namespace Host
             Frames(1);
             Input.SetMouseButton(button, false);
             Frames(1);
+        }
+
+        /// <summary>
+        /// Runs on an object what the editor's inspector runs: a component's [ContextMenu] item by
+        /// its menu name ("Get Costs"), or a public method with one number as an inspector button
+        /// passes it ("FateManagerDebug.AddPoints 25").
+        /// </summary>
+        static string Menu(string path, string item)
+        {
+            GameObject go = Find(path);
+            string[] w = item.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            float number = 0;
+            bool numbered = w.Length == 2 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+            foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>())
+            {
+                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    ParameterInfo[] p = m.GetParameters();
+                    if (numbered ? m.IsPublic && p.Length == 1 && (p[0].ParameterType == typeof(int) || p[0].ParameterType == typeof(float)) && c.GetType().Name + "." + m.Name == w[0]
+                        : p.Length == 0 && m.GetCustomAttribute<ContextMenu>()?.menuItem == item)
+                    {
+                        try
+                        {
+                            m.Invoke(c, numbered ? new[] { Convert.ChangeType(number, p[0].ParameterType) } : null);
+                        }
+                        catch (TargetInvocationException e)
+                        {
+                            EngineLoop.Report(e.InnerException);
+                        }
+                        Frames(1);
+                        return "";
+                    }
+                }
+            }
+            return "no menu item " + item + " on " + path + "\n";
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Host.Content;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens;
-using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Resources;
@@ -221,29 +220,26 @@ namespace Tests
             Assert.Contains(Field.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Swordsmen" && Vector3.Distance(f.transform.position, new Vector3(-30, 0, -4)) < 4);
 
             int fate = FateManager.instance.FatePoints;
-            UnityEngine.Object.FindObjectOfType<FateManagerDebug>().AddPoints(25);
+            Play.Run("menu Managers/Fate FateManagerDebug.AddPoints 25");
             Assert.Equal(fate + 25, FateManager.instance.FatePoints);
-            UnityEngine.Object.FindObjectOfType<D_BuildingSlot>().Build();
-            Play.Run("wait 1");
-            Building barracks = BuildingsManager.instance.CurrentBuildingsScripts.Single(b => b.ID == "SwordsmenBarracksT1");
-            var debug = barracks.GetComponent<D_Building>();
-            debug.GetCosts();
+            Play.Run("menu Slots/Barracks Build", "wait 1");
+            Assert.Single(BuildingsManager.instance.CurrentBuildingsScripts, b => b.ID == "SwordsmenBarracksT1");
+            const string Built = "menu Slots/Barracks/Placement/SwordsmenBarracksT1(Clone) ";
+            Play.Run(Built + "Get Costs");
             Assert.Contains("Wood_res_name 200", Play.Log);
-            debug.DestroyBuilding();
-            Play.Run("wait 1");
+            Play.Run(Built + "Destroy", "wait 1");
             Assert.DoesNotContain(BuildingsManager.instance.CurrentBuildingsScripts, b => b != null && b.ID == "SwordsmenBarracksT1");
 
             int soldiers = archers.LivingSoldiers;
-            archers.DebugAddUnit();
+            Play.Run("menu Enemy/Flag(Clone) Debug Add Unit");
             Assert.Equal(soldiers + 1, archers.LivingSoldiers);
-            archers.DebugRemoveUnit();
+            Play.Run("menu Enemy/Flag(Clone) Debug Remove Unit");
             Assert.Equal(soldiers, archers.LivingSoldiers);
-            Clock.Instance.PauseClock();
+            Play.Run("menu Managers/Clock Pause Clock");
             string time = Clock.Instance.GetTime();
             Play.Run("wait 3");
             Assert.Equal(time, Clock.Instance.GetTime());
-            Clock.Instance.StartClock();
-            Play.Run("wait 3");
+            Play.Run("menu Managers/Clock Start Clock", "wait 3");
             Assert.NotEqual(time, Clock.Instance.GetTime());
         }
 
