@@ -164,6 +164,8 @@ namespace Tests
             const string H = E + "Heroes/Hero1";
             Play.Run(Menu + "Button_Library", "click " + L + "Decks/Button_NewDeck");
             Assert.Equal("<sprite=3>500", Texts(H + "/unlockPanel", "unlockCostText").Single());
+            Assert.Contains("Unlock this hero for: 500<sprite=3>\n\n<color=#B33F1E>Not enough gold.", Play.Run("hover " + H, "show Canvas/InfoPanel"));
+            Assert.DoesNotContain("InfoPanel/panel\n", Play.Run("unhover " + H, "show Canvas/InfoPanel"));
             Play.Run("click " + H + "/unlockPanel/unlockButton");
             Assert.True(Triggered(H + "/animator", "NeedGold"));
             Assert.Contains(H + "/unlockPanel/unlockButton", Play.Run("show " + H));

@@ -8,6 +8,7 @@ using SoltaVex.Wikipedia;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host.Scenes
@@ -91,6 +92,12 @@ namespace Host.Scenes
                 });
                 toggle.onValueChanged.AddListener(select.Selecthero);
                 unlock.onClick.AddListener(select.UnlockHero);
+                // The tile's event trigger: pointer enter shows the hero's description, exit hides it.
+                var hover = Add<UnityEngine.EventSystems.EventTrigger>(h).triggers;
+                hover.Add(new() { eventID = EventTriggerType.PointerEnter });
+                hover.Add(new() { eventID = EventTriggerType.PointerExit });
+                hover[0].callback.AddListener(_ => select.ShowHeroDescription());
+                hover[1].callback.AddListener(_ => select.HideDescription());
                 return select;
             }).ToList();
             var dropAnywhere = Add<UI_Deck_DropPlace>(E + "/DropAnywhere", new { addAtIndex = false });
