@@ -68,8 +68,8 @@ namespace Host
                 case "key": Press(Key(w[1])); break;
                 case "hold": Input.SetKey(Key(w[1]), true); Frames(1); break;
                 case "release": Input.SetKey(Key(w[1]), false); Frames(1); break;
-                case "click": Click(w[1], w.Contains("right"), w.Length > 2 && int.TryParse(w[^1], out int n) ? n : 1); break;
-                case "clickat": ClickAt(new Vector3(Num(w[1]), 0, Num(w[2])), w.Contains("right")); break;
+                case "click": return Click(w[1], w.Contains("right"), w.Length > 2 && int.TryParse(w[^1], out int n) ? n : 1);
+                case "clickat": return ClickAt(new Vector3(Num(w[1]), 0, Num(w[2])), w.Contains("right")) ? "" : w[1] + " " + w[2] + " is not on screen\n";
                 case "drag": PointerInput.Drag(Find(w[1]), Find(w[2])); Frames(1); break;
                 case "hover": PointerInput.Enter(Find(w[1])); Frames(1); break;
                 case "unhover": PointerInput.Exit(Find(w[1])); Frames(1); break;
@@ -139,32 +139,40 @@ namespace Host
             return found.gameObject;
         }
 
-        static void Click(string path, bool right, int count)
+        static string Click(string path, bool right, int count)
         {
             GameObject go = Find(path);
             if (go.GetComponent<RectTransform>() != null)
             {
                 PointerInput.Click(go, right ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left, count);
                 Frames(1);
-                return;
+                return "";
             }
             Collider col = go.GetComponentInChildren<Collider>();
-            ClickAt(col != null ? col.bounds.center : go.transform.position, right);
+            return ClickAt(col != null ? col.bounds.center : go.transform.position, right) ? "" : path + " is not on screen\n";
         }
 
         /// <summary>
         /// Aims the mouse at a world point through the main camera and presses a button for one
-        /// frame, so the game's own raycasts run.
+        /// frame, so the game's own raycasts run; a point the camera does not show is not
+        /// clicked (false).
         /// </summary>
-        static void ClickAt(Vector3 point, bool right)
+        static bool ClickAt(Vector3 point, bool right)
         {
             int button = right ? 1 : 0;
-            Input.SetMousePosition(Camera.main.WorldToScreenPoint(point));
+            Camera cam = Camera.main;
+            Vector3 screen = cam.WorldToScreenPoint(point);
+            if (screen.z <= 0 || !cam.pixelRect.Contains(screen))
+            {
+                return false;
+            }
+            Input.SetMousePosition(screen);
             Frames(1);
             Input.SetMouseButton(button, true);
             Frames(1);
             Input.SetMouseButton(button, false);
             Frames(1);
+            return true;
         }
 
         /// <summary>

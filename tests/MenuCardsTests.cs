@@ -201,6 +201,7 @@ namespace Tests
             // 500 gold is too little now: the scroll brings no packs and nothing is bought.
             Play.Run("click " + S + "Scroll", "wait 2");
             Assert.Equal(-12, GameObject.Find(S + "Packs/PackTwo").transform.position.y, 1);
+            Assert.Equal(S + "Packs/PackTwo is not on screen\n", Play.Run("click " + S + "Packs/PackTwo", "wait 4"));
             Assert.Contains(S + "UI/Button_Back", Play.Run("show " + S + "UI"));
             Assert.Equal(500, Gold);
             Assert.Equal(1, CardsManager.instance.PackOfCardsBuyed);

@@ -112,11 +112,11 @@ namespace Host.Scenes
 
         /// <summary>
         /// CAMERA: the rig with CameraController, its child "Main Camera" tagged MainCamera
-        /// looking down at 45 degrees at open ground in front of the town.
+        /// looking down at 45 degrees at open ground in front of the town, every slot on screen.
         /// </summary>
         static void CameraRig()
         {
-            Kit.Obj("CAMERA").transform.position = new Vector3(0, 0, 10);
+            Kit.Obj("CAMERA").transform.position = new Vector3(0, 0, 6);
             GameObject camGo = Kit.Obj("CAMERA/Main Camera");
             camGo.tag = "MainCamera";
             camGo.transform.localPosition = new Vector3(0, 30, -30);

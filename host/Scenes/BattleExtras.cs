@@ -109,7 +109,7 @@ namespace Host.Scenes
             Prefabs.Part<BattleDebugSelectionManager>(Kit.Obj("DebugTroops"));
             var standard = new Material((Shader)null);
             GameObject troop = Kit.Obj("DebugTroops/Swordsmen");
-            troop.transform.position = new Vector3(-30, 0, -24);
+            troop.transform.position = new Vector3(-30, 0, 2);
             troop.AddComponent<BoxCollider>().size = new Vector3(3, 2, 3);
             troop.AddComponent<MeshRenderer>().material = standard;
             var recruit = Prefabs.Part<Recruitment>(troop, new { Unit = Assets.Units.First(u => u.ID == "Swordsmen") });

@@ -26,6 +26,9 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public float aspect => (float)Screen.width / Screen.height;
 
+        /// <summary>The part of the screen the camera draws to, in pixels (the whole screen).</summary>
+        public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
+
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
         {
@@ -84,12 +87,13 @@ namespace UnityEngine
             pressed = null;
         }
 
-        /// <summary>Each frame: OnMouseEnter/Over/Exit/Down/Drag/Up/UpAsButton to the scripts on the collider under Input.mousePosition seen through Camera.main.</summary>
+        /// <summary>Each frame: OnMouseEnter/Over/Exit/Down/Drag/Up/UpAsButton to the scripts on the collider under Input.mousePosition seen through Camera.main,
+        /// while the pointer is inside the camera's pixelRect (as Unity does).</summary>
         internal static void SendMouseEvents()
         {
             GameObject current = null;
             Camera cam = main;
-            if (cam != null)
+            if (cam != null && cam.pixelRect.Contains(Input.mousePosition))
             {
                 Ray ray = cam.ScreenPointToRay(Input.mousePosition);
                 float range = cam.farClipPlane - cam.nearClipPlane;
