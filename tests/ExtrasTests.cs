@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Host.Content;
 using SoltaVex.CardSystem;
 using SoltaVex.Citizens;
-using SoltaVex.Citizens.Buildings;
 using SoltaVex.Citizens.Managers;
 using SoltaVex.Citizens.Managers.SoundManager;
 using SoltaVex.Citizens.Resources;
@@ -208,8 +207,7 @@ namespace Tests
             Assert.Contains("unitName : \"Archers\"", panel);
             Assert.DoesNotContain("Goblin", panel);
             PointerInput.Click(UnityEngine.Object.FindObjectsOfType<Debug_SpawnerUnit>().First(u => u.GetComponentInChildren<TMPro.TMP_Text>().text == "Archers").gameObject);
-            Play.Run("choose DebugSpawner/panel/Side 2");
-            UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>().First(s => s.name == "Quantity").value = 3;
+            Play.Run("choose DebugSpawner/panel/Side 2", "type DebugSpawner/panel/Quantity 3");
             var before = Field.GetAiBattlePlayer().OwnedFlags.ToList();
             Play.Run("clickat -10 30", "wait 1");
             Flag archers = Assert.Single(Field.GetAiBattlePlayer().OwnedFlags.Except(before));
@@ -222,29 +220,26 @@ namespace Tests
             Assert.Contains(Field.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Swordsmen" && Vector3.Distance(f.transform.position, new Vector3(-30, 0, -4)) < 4);
 
             int fate = FateManager.instance.FatePoints;
-            UnityEngine.Object.FindObjectOfType<FateManagerDebug>().AddPoints(25);
+            Play.Run("menu Managers/Fate FateManagerDebug.AddPoints 25");
             Assert.Equal(fate + 25, FateManager.instance.FatePoints);
-            UnityEngine.Object.FindObjectOfType<D_BuildingSlot>().Build();
-            Play.Run("wait 1");
-            Building barracks = BuildingsManager.instance.CurrentBuildingsScripts.Single(b => b.ID == "SwordsmenBarracksT1");
-            var debug = barracks.GetComponent<D_Building>();
-            debug.GetCosts();
+            Play.Run("menu Slots/Barracks Build", "wait 1");
+            Assert.Single(BuildingsManager.instance.CurrentBuildingsScripts, b => b.ID == "SwordsmenBarracksT1");
+            const string Built = "menu Slots/Barracks/Placement/SwordsmenBarracksT1(Clone) ";
+            Play.Run(Built + "Get Costs");
             Assert.Contains("Wood_res_name 200", Play.Log);
-            debug.DestroyBuilding();
-            Play.Run("wait 1");
+            Play.Run(Built + "Destroy", "wait 1");
             Assert.DoesNotContain(BuildingsManager.instance.CurrentBuildingsScripts, b => b != null && b.ID == "SwordsmenBarracksT1");
 
             int soldiers = archers.LivingSoldiers;
-            archers.DebugAddUnit();
+            Play.Run("menu Enemy/Flag(Clone) Debug Add Unit");
             Assert.Equal(soldiers + 1, archers.LivingSoldiers);
-            archers.DebugRemoveUnit();
+            Play.Run("menu Enemy/Flag(Clone) Debug Remove Unit");
             Assert.Equal(soldiers, archers.LivingSoldiers);
-            Clock.Instance.PauseClock();
+            Play.Run("menu Managers/Clock Pause Clock");
             string time = Clock.Instance.GetTime();
             Play.Run("wait 3");
             Assert.Equal(time, Clock.Instance.GetTime());
-            Clock.Instance.StartClock();
-            Play.Run("wait 3");
+            Play.Run("menu Managers/Clock Start Clock", "wait 3");
             Assert.NotEqual(time, Clock.Instance.GetTime());
         }
 
@@ -286,12 +281,11 @@ namespace Tests
             Play.Run("hold Delete", "key PageUp", "release Delete");
             Assert.Contains(SoundManager.Instance.EffectsSources, s => s.clip == Assets.TrollFalls && s.isPlaying);
 
-            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_Settings");
-            UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>().First(s => s.name == "musicSlider").value = 0.5f;
+            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_Settings", "type HUD/Pause/panel/Settings/musicSlider 0.5");
             Assert.Equal(-6.02f, Mixer(), 2);
             Play.Run("click HUD/Pause/panel/Settings/mainPanel/Button_Close", "click HUD/Pause/panel/pausePanel/Button_Continue");
             Play.Run("hold Delete", "key PageDown", "release Delete", "wait 2");
-            Assert.Equal((Assets.VictoryTheme, 0.5f), (music.clip, music.volume));
+            Assert.Contains("MusicSource : clip=\"Music_Victory\" volume=0.5 loop=True playing=True MusicVolume=-6.02dB", Play.Run("show SoundManager"));
         }
     }
 }

@@ -164,6 +164,8 @@ namespace Tests
             const string H = E + "Heroes/Hero1";
             Play.Run(Menu + "Button_Library", "click " + L + "Decks/Button_NewDeck");
             Assert.Equal("<sprite=3>500", Texts(H + "/unlockPanel", "unlockCostText").Single());
+            Assert.Contains("Unlock this hero for: 500<sprite=3>\n\n<color=#B33F1E>Not enough gold.", Play.Run("hover " + H, "show Canvas/InfoPanel"));
+            Assert.DoesNotContain("InfoPanel/panel\n", Play.Run("unhover " + H, "show Canvas/InfoPanel"));
             Play.Run("click " + H + "/unlockPanel/unlockButton");
             Assert.True(Triggered(H + "/animator", "NeedGold"));
             Assert.Contains(H + "/unlockPanel/unlockButton", Play.Run("show " + H));
@@ -199,6 +201,7 @@ namespace Tests
             // 500 gold is too little now: the scroll brings no packs and nothing is bought.
             Play.Run("click " + S + "Scroll", "wait 2");
             Assert.Equal(-12, GameObject.Find(S + "Packs/PackTwo").transform.position.y, 1);
+            Assert.Equal(S + "Packs/PackTwo is not on screen\n", Play.Run("click " + S + "Packs/PackTwo", "wait 4"));
             Assert.Contains(S + "UI/Button_Back", Play.Run("show " + S + "UI"));
             Assert.Equal(500, Gold);
             Assert.Equal(1, CardsManager.instance.PackOfCardsBuyed);
