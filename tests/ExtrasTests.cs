@@ -281,7 +281,7 @@ namespace Tests
             Play.Run("hold Delete", "key PageUp", "release Delete");
             Assert.Contains(SoundManager.Instance.EffectsSources, s => s.clip == Assets.TrollFalls && s.isPlaying);
 
-            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_Settings", "type HUD/Pause/panel/Settings/musicSlider 0.5");
+            Play.Run("key Escape", "click HUD/Pause/panel/pausePanel/Button_Settings", "type HUD/Pause/panel/Settings/mainPanel/musicSlider 0.5");
             Assert.Equal(-6.02f, Mixer(), 2);
             Play.Run("click HUD/Pause/panel/Settings/mainPanel/Button_Close", "click HUD/Pause/panel/pausePanel/Button_Continue");
             Play.Run("hold Delete", "key PageDown", "release Delete", "wait 2");
