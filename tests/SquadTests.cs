@@ -137,9 +137,10 @@ namespace Tests
 
         /// <summary>
         /// J18: shieldbearers, archers and charging knights meet brigands beside a new arrow tower:
-        /// missiles fly, damage follows the brigands' defence against humans and the charge bonus,
-        /// the charge stuns, the shieldbearers parry every blow, the brigands die and drop gold that is
-        /// picked up, and the shieldbearers reach their second level.
+        /// every arrow of the archers' first volley flies and their missiles kill with no exception,
+        /// damage follows the brigands' defence against humans and the charge bonus, the charge
+        /// stuns, the shieldbearers parry every blow, the brigands die and drop gold that is picked
+        /// up, and the shieldbearers reach their second level.
         /// </summary>
         [Fact]
         public void SquadsFightWithMissilesATowerChargeAndParry()
@@ -150,13 +151,15 @@ namespace Tests
             Flag tower = BuildingsManager.instance.GetBuildingSlot("Tower").Building.BuildingFlag;
             Flag sh = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
             Flag br = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -22, 30);
-            int gold = Gold;
+            int gold = Gold, shot = 0, logged = Play.Log.Length;
+            ActionsManager.instance.Combat.onSubUnitDieCallback += (s, killer) => shot += killer == ar ? 1 : 0;
             bool flying = false, stunned = false, charged = false, parried = false;
             Vector3 fell = br.transform.position;
             for (int i = 0; i < 450 && br != null; i++)
             {
                 Play.Run("frames 1");
-                flying |= NewBattlefield.Instance.Missiles.Any(m => m.IsActive && m.OwnerFlag == ar);
+                // All eight arrows of the archers' first volley fly (the banner carrier shoots none).
+                flying |= ar.CurrentVolleyCount == 1 && NewBattlefield.Instance.Missiles.Count(m => m.IsActive && m.OwnerFlag == ar) == 8;
                 fell = br != null ? br.transform.position : fell;
                 stunned |= br != null && br.StatusEffects.Any(s => s.Id == "Stunned");
                 charged |= kn.StatusEffects.Any(s => s.Id == "Charge");
@@ -170,6 +173,8 @@ namespace Tests
             Assert.True(flying && charged && stunned && parried);
             Assert.Contains(hits, h => h.target == br && h.dealer == tower && h.amount == 25);
             Assert.Contains(hits, h => h.dealer == ar && h.type == "StandardPlayer");
+            Assert.True(shot > 0, "soldiers killed by the archers' missiles: " + shot);
+            Assert.DoesNotContain("Exception", Play.Log.Substring(logged));
             Assert.All(hits.Where(h => h.dealer == sh || h.dealer == ar), h => Assert.Equal(Math.Ceiling(h.dealerDamage / 2), h.amount));
             Assert.Contains(hits, h => h.dealer == kn && h.amount == Math.Ceiling(h.dealerDamage * 1.5));
             Assert.DoesNotContain(hits, h => h.target == sh);

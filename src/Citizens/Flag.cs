@@ -2368,11 +2368,6 @@ namespace SoltaVex.Citizens{
             if(AIPath){
                 AIPath.rvoSettings.locked = true;
             }
-            foreach (var item in SubUnits)
-            {
-                if(UnitStats.Missile || UnitStats.AnimationDrivenAttack)
-                    item.AttackAnim();
-            }
 
             
 
@@ -2408,6 +2403,13 @@ namespace SoltaVex.Citizens{
             }
 
             LastAttacked = enemyFlag;
+            // Started last: a soldier without an animator releases its missile at once, aimed at
+            // LastAttacked and counted in CurrentVolley.
+            foreach (var item in SubUnits)
+            {
+                if(UnitStats.Missile || UnitStats.AnimationDrivenAttack)
+                    item.AttackAnim();
+            }
         }
 
 
