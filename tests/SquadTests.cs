@@ -82,7 +82,7 @@ namespace Tests
         /// <summary>
         /// J17: a soldier click, Shift, Tab, Ctrl+1 and 1, a double click on a unit bar; moves in
         /// a single and a double line, move-and-attack, stop, return to barracks and guard stance;
-        /// the unit and mini panels show the squad's numbers.
+        /// the unit and mini panels show the squad's numbers; a refill beside a barracks.
         /// </summary>
         [Fact]
         public void SquadsAreSelectedGroupedAndOrdered()
@@ -133,6 +133,19 @@ namespace Tests
             string stance = Play.Run("show HUD/UnitPanel");
             Assert.Contains("HUD/UnitPanel/stance_Guard", stance);
             Assert.DoesNotContain("HUD/UnitPanel/stance_Attack", stance);
+
+            // Refill: the archers, a soldier short, are refused away from a barracks and refilled
+            // inside its area for an eighth of their cost (50 / 8 = 6 gold).
+            BuildingsManager.instance.GetBuildingSlot("Farm").Build(Assets.Buildings.First(x => x.ID == "SwordsmenBarracksT1"));
+            Play.Run("wait 2", At(c.SubUnits[1].transform.position));
+            c.DebugRemoveUnit();
+            ResourcesManager.instance.AddResource(Assets.Gold, 50);
+            int gold = Gold;
+            const string Refill = "click HUD/UnitPanel/recruitNewUnitButton", Count = "show HUD/UnitPanel/flagAmountText";
+            Assert.Contains("\"7/8\"", Play.Run("wait 0.5", Refill, "wait 0.5", Count));
+            Assert.Equal(gold, Gold);
+            Assert.Contains("\"8/8\"", Play.Run(At(new Vector3(8, 0, -10), "right"), "wait 9", Refill, "wait 0.5", Count));
+            Assert.Equal(gold - 6, Gold);
         }
 
         /// <summary>

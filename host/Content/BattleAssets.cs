@@ -180,13 +180,20 @@ namespace Host.Content
         }
 
         /// <summary>
-        /// A recruiting building: Recruitment of one unit at its spawn area and a queue with a
-        /// waypoint.
+        /// A recruiting building: Recruitment of one unit at its spawn area, a queue with a
+        /// waypoint and the area (a trigger reaching past the waypoint) where squads refill.
         /// </summary>
         static void Barracks(Building building, string unitId)
         {
             GameObject waypoint = Prefabs.New("Waypoint", building.transform);
             waypoint.transform.localPosition = new Vector3(0, 0, -10);
+            GameObject refill = Prefabs.New("ReplenishmentArea", building.transform);
+            refill.layer = Layers.NoClick;
+            var sphere = refill.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 12f;
+            refill.AddComponent<Rigidbody>().isKinematic = true;
+            Prefabs.Part<ReplenishmentArea>(refill, new { Building = building });
             building.RecruitmentQueue = Prefabs.Part<RecruitmentQueue>(building.gameObject, new { Waypoint = waypoint.transform });
             Prefabs.Part<Recruitment>(building.gameObject, new
             {
