@@ -82,7 +82,7 @@ namespace Tests
         /// <summary>
         /// J17: a soldier click, Shift, Tab, Ctrl+1 and 1, a double click on a unit bar; moves in
         /// a single and a double line, move-and-attack, stop, return to barracks and guard stance;
-        /// the unit and mini panels show the squad's numbers.
+        /// the unit and mini panels show the squad's numbers; a refill beside a barracks.
         /// </summary>
         [Fact]
         public void SquadsAreSelectedGroupedAndOrdered()
@@ -133,13 +133,27 @@ namespace Tests
             string stance = Play.Run("show HUD/UnitPanel");
             Assert.Contains("HUD/UnitPanel/stance_Guard", stance);
             Assert.DoesNotContain("HUD/UnitPanel/stance_Attack", stance);
+
+            // Refill: the archers, a soldier short, are refused away from a barracks and refilled
+            // inside its area for an eighth of their cost (50 / 8 = 6 gold).
+            BuildingsManager.instance.GetBuildingSlot("Farm").Build(Assets.Buildings.First(x => x.ID == "SwordsmenBarracksT1"));
+            Play.Run("wait 2", At(c.SubUnits[1].transform.position));
+            c.DebugRemoveUnit();
+            ResourcesManager.instance.AddResource(Assets.Gold, 50);
+            int gold = Gold;
+            const string Refill = "click HUD/UnitPanel/recruitNewUnitButton", Count = "show HUD/UnitPanel/flagAmountText";
+            Assert.Contains("\"7/8\"", Play.Run("wait 0.5", Refill, "wait 0.5", Count));
+            Assert.Equal(gold, Gold);
+            Assert.Contains("\"8/8\"", Play.Run(At(new Vector3(8, 0, -10), "right"), "wait 9", Refill, "wait 0.5", Count));
+            Assert.Equal(gold - 6, Gold);
         }
 
         /// <summary>
         /// J18: shieldbearers, archers and charging knights meet brigands beside a new arrow tower:
-        /// missiles fly, damage follows the brigands' defence against humans and the charge bonus,
-        /// the charge stuns, the shieldbearers parry every blow, the brigands die and drop gold that is
-        /// picked up, and the shieldbearers reach their second level.
+        /// every arrow of the archers' first volley flies and their missiles kill with no exception,
+        /// damage follows the brigands' defence against humans and the charge bonus, the charge
+        /// stuns, the shieldbearers parry every blow, the brigands die and drop gold that is picked
+        /// up, and the shieldbearers reach their second level.
         /// </summary>
         [Fact]
         public void SquadsFightWithMissilesATowerChargeAndParry()
@@ -150,13 +164,15 @@ namespace Tests
             Flag tower = BuildingsManager.instance.GetBuildingSlot("Tower").Building.BuildingFlag;
             Flag sh = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
             Flag br = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -22, 30);
-            int gold = Gold;
+            int gold = Gold, shot = 0, logged = Play.Log.Length;
+            ActionsManager.instance.Combat.onSubUnitDieCallback += (s, killer) => shot += killer == ar ? 1 : 0;
             bool flying = false, stunned = false, charged = false, parried = false;
             Vector3 fell = br.transform.position;
             for (int i = 0; i < 450 && br != null; i++)
             {
                 Play.Run("frames 1");
-                flying |= NewBattlefield.Instance.Missiles.Any(m => m.IsActive && m.OwnerFlag == ar);
+                // All eight arrows of the archers' first volley fly (the banner carrier shoots none).
+                flying |= ar.CurrentVolleyCount == 1 && NewBattlefield.Instance.Missiles.Count(m => m.IsActive && m.OwnerFlag == ar) == 8;
                 fell = br != null ? br.transform.position : fell;
                 stunned |= br != null && br.StatusEffects.Any(s => s.Id == "Stunned");
                 charged |= kn.StatusEffects.Any(s => s.Id == "Charge");
@@ -170,6 +186,8 @@ namespace Tests
             Assert.True(flying && charged && stunned && parried);
             Assert.Contains(hits, h => h.target == br && h.dealer == tower && h.amount == 25);
             Assert.Contains(hits, h => h.dealer == ar && h.type == "StandardPlayer");
+            Assert.True(shot > 0, "soldiers killed by the archers' missiles: " + shot);
+            Assert.DoesNotContain("Exception", Play.Log.Substring(logged));
             Assert.All(hits.Where(h => h.dealer == sh || h.dealer == ar), h => Assert.Equal(Math.Ceiling(h.dealerDamage / 2), h.amount));
             Assert.Contains(hits, h => h.dealer == kn && h.amount == Math.Ceiling(h.dealerDamage * 1.5));
             Assert.DoesNotContain(hits, h => h.target == sh);
