@@ -141,7 +141,7 @@ namespace Tests
             c.DebugRemoveUnit();
             ResourcesManager.instance.AddResource(Assets.Gold, 50);
             int gold = Gold;
-            const string Refill = "click HUD/UnitPanel/recruitNewUnitButton", Count = "show HUD/UnitPanel/flagAmountText";
+            const string Refill = "click HUD/UnitPanel/panel/recruitNewUnitButton", Count = "show HUD/UnitPanel/flagAmountText";
             Assert.Contains("\"7/8\"", Play.Run("wait 0.5", Refill, "wait 0.5", Count));
             Assert.Equal(gold, Gold);
             Assert.Contains("\"8/8\"", Play.Run(At(new Vector3(8, 0, -10), "right"), "wait 9", Refill, "wait 0.5", Count));
