@@ -22,7 +22,7 @@ namespace Tests
     /// </summary>
     public class BattleFlowTests
     {
-        const string Skill = "HUD/GlobalSkills/Skill1/panel/", Fate = "HUD/FateDraw/", Pause = "HUD/Pause/panel/", Over = "HUD/GameOver/";
+        const string Skill = "HUD/GlobalSkills/Skill1/panel/", Fate = "HUD/FateDraw/", Pause = "HUD/Pause/panel/", Over = "HUD/GameOver/panel/";
 
         /// <summary>
         /// Runs frames until the condition holds; loading screens wait in real time.
@@ -136,7 +136,7 @@ namespace Tests
             Assert.Contains("A mighty foe approaches!", log);
             Assert.True(targeted);
             Assert.DoesNotContain(NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags, f => f.UnitStats.ID == "Unit_Townhall");
-            Assert.Equal("Defeat", Text("HUD/Victory/victoryText"));
+            Assert.Equal("Defeat", Text("HUD/Victory/panel/victoryText"));
         }
 
         /// <summary>
@@ -251,8 +251,8 @@ namespace Tests
             Until(() => Clock.Instance != clock && Shown("HUD/Timer"));
             Assert.True(Clock.Instance.TotalSeconds < 3);
             Play.Run("key Escape", "click " + Pause + "pausePanel/Button_GiveUp", "wait 3");
-            Assert.Equal("Defeat", Text("HUD/Victory/victoryText"));
-            Assert.True(Shown(Over + "panel"));
+            Assert.Equal("Defeat", Text("HUD/Victory/panel/victoryText"));
+            Assert.True(Shown(Over.TrimEnd('/')));
         }
 
         /// <summary>
@@ -274,14 +274,14 @@ namespace Tests
             int gold = ResourcesManager.instance.GetGoldAmount();
             Cheat("PageUp");
             Play.Run("wait 2");
-            Assert.Equal("Victory", Text("HUD/Victory/victoryText"));
+            Assert.Equal("Victory", Text("HUD/Victory/panel/victoryText"));
             Play.Run("wait 3");
             Assert.Equal(new[] { "Green Valley", "Victory", "Galahad", "300", "-105", "195" },
                 new[] { "txt_MapName", "txt_Defeat", "txt_HeroName", "txt_GoldTimeSurvived", "txt_GoldSpent", "txt_GoldTotal" }.Select(t => Text(Over + t)));
             Assert.Equal(gold + 300, ResourcesManager.instance.GetGoldAmount());
             Assert.True(SteamStatsAndAchievements.IsAchievementUnlocked("Valley_Redeemer_I_name"));
 
-            Play.Run("click " + Over + "panel/Button_MainMenu");
+            Play.Run("click " + Over + "Button_MainMenu");
             Until(() => Shown("Canvas/MainMenu"));
             string save = File.ReadAllText(Path.Combine(data, "Saves_Main.json"));
             Assert.Matches("\"Gold\": " + (gold + 300) + ",", save);

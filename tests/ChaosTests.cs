@@ -120,14 +120,14 @@ namespace Tests
         public void TutorialSetsItsDeckTalksAndSendsItsRaidsAsScripted()
         {
             Play.Start();
-            Until(() => Play.Run("show").Contains("Dialog/text_Name_Left : \"Galahad\""), "frames 5", 200);
+            Until(() => Play.Run("show").Contains("Dialog/panel/text_Name_Left : \"Galahad\""), "frames 5", 200);
             Assert.Equal("Tank_Hero", CardsManager.instance.ActiveDeck.Hero.ID);
             Assert.Equal(new[] { "LumberjackT1_card", "StonecutterT1_card" }, CardsManager.instance.ActiveDeck.Cards.Select(c => c.ID));
-            string typed = Regex.Match(Play.Run("show Dialog/text_Dialog"), "\"(.*)\"").Groups[1].Value;
+            string typed = Regex.Match(Play.Run("show Dialog/panel/text_Dialog"), "\"(.*)\"").Groups[1].Value;
             Assert.StartsWith(typed, "So this is the town we must hold.");
             Assert.NotEqual("So this is the town we must hold.", typed);
             Assert.Equal("Speakers\nSpeakers/Camera\nSpeakers/Tank_Hero\n", Play.Run("show Speakers"));
-            Assert.Contains("Captain", Play.Run("key Space", "wait 0.3", "show Dialog/text_Name_Left"));
+            Assert.Contains("Captain", Play.Run("key Space", "wait 0.3", "show Dialog/panel/text_Name_Left"));
             Assert.Equal("Speakers\nSpeakers/Camera\nSpeakers/Swordsmen\n", Play.Run("show Speakers"));
             var tutorial = UnityEngine.Object.FindObjectOfType<TutorialScript>();
             BattlePlayer ai = NewBattlefield.Instance.GetAiBattlePlayer();

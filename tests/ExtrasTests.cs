@@ -77,9 +77,9 @@ namespace Tests
             Assert.False(GameStateManager.Instance.Paused);
 
             string info = Play.Run("hover HUD/Helper/Button_Help", "show HUD/InfoBox");
-            Assert.Contains("HUD/InfoBox/title : \"Help\"", info);
-            Assert.Contains("HUD/InfoBox/desc : \"Tips for the battle.\"", info);
-            Assert.Contains("HUD/InfoBox/shortcut : \"[F1]\"", info);
+            Assert.Contains("HUD/InfoBox/panel/title : \"Help\"", info);
+            Assert.Contains("HUD/InfoBox/panel/desc : \"Tips for the battle.\"", info);
+            Assert.Contains("HUD/InfoBox/panel/shortcut : \"[F1]\"", info);
 
             Play.Run("wait 3");
             FateManager.instance.AddFatePoints(100);

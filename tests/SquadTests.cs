@@ -92,14 +92,14 @@ namespace Tests
             Play.Run("wait 2", At(a.SubUnits[1].transform.position));
             Assert.Equal(new[] { a }, Selected(player));
             string panels = Play.Run("show HUD/UnitPanel", "show HUD/MiniUnitPanel");
-            Assert.Contains("HUD/UnitPanel/unitName : \"Swordsmen\"", panels);
-            Assert.Contains("HUD/UnitPanel/flagAmountText : \"8/8\"", panels);
-            Assert.Contains("HUD/UnitPanel/statText_Hp : \"480/480\"", panels);
-            Assert.Contains("HUD/MiniUnitPanel/statText_Attack : \"80\"", panels);
+            Assert.Contains("HUD/UnitPanel/panel/unitName : \"Swordsmen\"", panels);
+            Assert.Contains("HUD/UnitPanel/panel/flagAmountText : \"8/8\"", panels);
+            Assert.Contains("HUD/UnitPanel/panel/statText_Hp : \"480/480\"", panels);
+            Assert.Contains("HUD/MiniUnitPanel/panel/statText_Attack : \"80\"", panels);
 
             Play.Run("hold LeftShift", At(c.transform.position), "release LeftShift", "key Tab");
             Assert.Equal(new[] { a, c }, Selected(player));
-            Assert.Contains("\"Archers\"", Play.Run("show HUD/UnitPanel/unitName"));
+            Assert.Contains("\"Archers\"", Play.Run("show HUD/UnitPanel/panel/unitName"));
             Play.Run("hold LeftControl", "key Alpha1", "release LeftControl", At(new Vector3(-21, 0, 2)));
             Assert.Empty(Selected(player));
             Play.Run("key Alpha1");
@@ -131,8 +131,8 @@ namespace Tests
             Assert.Equal(GameObject.Find("Player/SpawnArea").transform.position, b.Target);
             Assert.True(b.GuardMode);
             string stance = Play.Run("show HUD/UnitPanel");
-            Assert.Contains("HUD/UnitPanel/stance_Guard", stance);
-            Assert.DoesNotContain("HUD/UnitPanel/stance_Attack", stance);
+            Assert.Contains("HUD/UnitPanel/panel/stance_Guard", stance);
+            Assert.DoesNotContain("HUD/UnitPanel/panel/stance_Attack", stance);
 
             // Refill: the archers, a soldier short, are refused away from a barracks and refilled
             // inside its area for an eighth of their cost (50 / 8 = 6 gold).
@@ -141,7 +141,7 @@ namespace Tests
             c.DebugRemoveUnit();
             ResourcesManager.instance.AddResource(Assets.Gold, 50);
             int gold = Gold;
-            const string Refill = "click HUD/UnitPanel/panel/recruitNewUnitButton", Count = "show HUD/UnitPanel/flagAmountText";
+            const string Refill = "click HUD/UnitPanel/panel/recruitNewUnitButton", Count = "show HUD/UnitPanel/panel/flagAmountText";
             Assert.Contains("\"7/8\"", Play.Run("wait 0.5", Refill, "wait 0.5", Count));
             Assert.Equal(gold, Gold);
             Assert.Contains("\"8/8\"", Play.Run(At(new Vector3(8, 0, -10), "right"), "wait 9", Refill, "wait 0.5", Count));

@@ -14,7 +14,7 @@ namespace Tests
             string tutorial = Play.Run("wait 6", "show");
             Assert.Contains("Tutorial/Gates", tutorial);
             Assert.Contains("HUD/Pause", tutorial);
-            Assert.Contains("Dialog/text_Name_Left : \"Galahad\"", Play.Run("wait 4", "show Dialog"));
+            Assert.Contains("Dialog/panel/text_Name_Left : \"Galahad\"", Play.Run("wait 4", "show Dialog"));
             Play.Run("wait 30", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu", "wait 3");
             string menu = Play.Run("show Canvas");
             Assert.Contains("Canvas/MainMenu/goldText : \"0\"", menu);

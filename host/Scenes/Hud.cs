@@ -35,7 +35,7 @@ namespace Host.Scenes
             Kit.Add<InputManager>("InputManager");
             Kit.Add<RaycastManager>("RaycastManager");
             Add<GameLog>("GameLog");
-            Hide(Add<DialogManager>("Dialog"), "panel");
+            Hide(Add<DialogManager>("Dialog", null, "panel"), "panel");
             ActionCanvas();
             Ui("HUD").AddComponent<Canvas>();
             Units();
@@ -51,7 +51,7 @@ namespace Host.Scenes
                 bordersSprites = Three(),
             });
             Add<UI_FloatingBarsManager>("HUD/FloatingBars", new { floatingBarPrefab = Prefabs.FloatingBar });
-            Hide(Add<UI_ActionInfoBox>("HUD/InfoBox"), "panel");
+            Hide(Add<UI_ActionInfoBox>("HUD/InfoBox", null, "panel"), "panel");
             Cards();
             Pause();
             // After the pause menu: its Escape closes an open helper first (Start order = key order).
@@ -79,10 +79,10 @@ namespace Host.Scenes
             return go;
         }
 
-        static T Add<T>(string path, object values = null) where T : Component
+        static T Add<T>(string path, object values = null, string inside = null) where T : Component
         {
             Ui(path);
-            return Kit.Add<T>(path, values);
+            return Kit.Add<T>(path, values, inside);
         }
 
         static Button Button(string path, UnityAction action)
@@ -121,7 +121,7 @@ namespace Host.Scenes
                 string path = "ActionCanvas/panel/Action" + i;
                 buttons.Add(Add<UI_ActionButton>(path, new { obj = Ui(path) }));
             }
-            Hide(Add<UI_ActionCanvas>("ActionCanvas", new { canvas, ui_ActionButtons = buttons, indexForBigBG = 4, bg_scale = new Vector3(1.5f, 1, 1) }), "panel");
+            Hide(Add<UI_ActionCanvas>("ActionCanvas", new { canvas, ui_ActionButtons = buttons, indexForBigBG = 4, bg_scale = new Vector3(1.5f, 1, 1) }, "panel"), "panel");
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Host.Scenes
         /// </summary>
         static void Units()
         {
-            Hide(Add<UI_MiniUnitPanel>("HUD/MiniUnitPanel"), "panel");
+            Hide(Add<UI_MiniUnitPanel>("HUD/MiniUnitPanel", null, "panel"), "panel");
             var skills = new List<UI_SkillButton>();
             for (int i = 1; i <= 4; i++)
             {
@@ -147,12 +147,7 @@ namespace Host.Scenes
                 Button(p + "/button", skill.UseAbility);
                 skills.Add(skill);
             }
-            var unitPanel = Add<UI_UnitPanel>("HUD/UnitPanel", new
-            {
-                skillButtons = skills,
-                skillsPanel = Ui("HUD/UnitPanel/panel/skillsPanel"),
-                recruitNewUnitButton = Add<Button>("HUD/UnitPanel/panel/recruitNewUnitButton"),
-            });
+            var unitPanel = Add<UI_UnitPanel>("HUD/UnitPanel", new { skillButtons = skills }, "panel");
             Button("HUD/UnitPanel/panel/recruitNewUnitButton", unitPanel.Button_RecruitNewUnit);
             Button("HUD/UnitPanel/panel/Button_UnitStop", unitPanel.Button_UnitStop);
             Button("HUD/UnitPanel/panel/Button_MoveAndAttack", unitPanel.Button_MoveAndAttack);
@@ -164,7 +159,7 @@ namespace Host.Scenes
             for (int i = 0; i < 12; i++)
             {
                 string path = "HUD/SelectedUnits/Unit" + i;
-                selected.Add(Hide(Add<UI_SelectedUnitPrefab>(path), "panel"));
+                selected.Add(Hide(Add<UI_SelectedUnitPrefab>(path, null, "panel"), "panel"));
             }
             var panel = Add<UI_SelectedUnitsPanel>("HUD/SelectedUnits", new { prefabs = selected });
             foreach (UI_SelectedUnitPrefab prefab in selected)
@@ -183,7 +178,7 @@ namespace Host.Scenes
             }
             Hide(formation, "formationsPanel", "backButton");
 
-            Hide(Add<UI_HeroPanel>("HUD/Hero"), "panel");
+            Hide(Add<UI_HeroPanel>("HUD/Hero", null, "panel"), "panel");
         }
 
         /// <summary>
@@ -330,10 +325,10 @@ namespace Host.Scenes
         static void Endings()
         {
             var pause = Kit.Obj("HUD/Pause").GetComponent<UI_PausePanel>();
-            var gameOver = Hide(Add<UI_GameOverPanel>("HUD/GameOver"), "panel");
+            var gameOver = Hide(Add<UI_GameOverPanel>("HUD/GameOver", null, "panel"), "panel");
             Button("HUD/GameOver/panel/Button_MainMenu", pause.Button_MainMenu);
             Button("HUD/GameOver/panel/Button_Restart", pause.Button_Restart);
-            Hide(Add<UI_VictoryPanel>("HUD/Victory", new { gameOverPanel = gameOver }), "panel");
+            Hide(Add<UI_VictoryPanel>("HUD/Victory", new { gameOverPanel = gameOver }, "panel"), "panel");
             var welcome = Add<UI_WelcomePanel>("HUD/Welcome", new
             {
                 text_title = Add<TextMeshProUGUI>("HUD/Welcome/panel/text_title"),

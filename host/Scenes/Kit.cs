@@ -71,12 +71,13 @@ namespace Host.Scenes
 
         /// <summary>
         /// Adds a component on the object at a path, filled with the serializer's defaults and
-        /// the given field values (an anonymous object: field name = value).
+        /// the given field values (an anonymous object: field name = value). Views made for it go
+        /// inside the child named by `inside` (the panel its code shows and hides) when given.
         /// </summary>
-        public static T Add<T>(string path, object values = null) where T : Component
+        public static T Add<T>(string path, object values = null, string inside = null) where T : Component
         {
             GameObject go = Obj(path);
-            return Fill(go.GetComponent<T>() ?? go.AddComponent<T>(), values);
+            return Fill(go.GetComponent<T>() ?? go.AddComponent<T>(), values, inside);
         }
 
         /// <summary>
@@ -148,9 +149,9 @@ namespace Host.Scenes
         /// <summary>
         /// The serializer's defaults, then the given values. Lists, arrays and [Serializable]
         /// classes are never null; a null field of an engine or UI type gets a child view named
-        /// after the field.
+        /// after the field (inside the child named `inside`, when given).
         /// </summary>
-        public static T Fill<T>(T target, object values = null)
+        public static T Fill<T>(T target, object values = null, string inside = null)
         {
             Set(target, values);
             for (Type t = target.GetType(); t != null && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
@@ -161,7 +162,7 @@ namespace Host.Scenes
                     {
                         continue;
                     }
-                    object made = Default(f.FieldType, target as Component, f.Name);
+                    object made = Default(f.FieldType, target as Component, f.Name, inside);
                     if (made != null)
                     {
                         f.SetValue(target, made);
@@ -184,7 +185,7 @@ namespace Host.Scenes
         /// </summary>
         static readonly Type[] Wired = { typeof(Collider), typeof(Camera), typeof(Rigidbody) };
 
-        static object Default(Type type, Component owner, string name)
+        static object Default(Type type, Component owner, string name, string inside)
         {
             if (type == typeof(string))
             {
@@ -208,7 +209,7 @@ namespace Host.Scenes
             }
             if (owner != null && type == typeof(GameObject))
             {
-                return Child(owner, name);
+                return Child(owner, name, inside);
             }
             if (owner != null && typeof(Component).IsAssignableFrom(type) && type.Assembly == typeof(GameObject).Assembly)
             {
@@ -217,7 +218,7 @@ namespace Host.Scenes
                 {
                     return null;
                 }
-                GameObject child = Child(owner, name);
+                GameObject child = Child(owner, name, inside);
                 if (make == typeof(Transform))
                 {
                     return child.transform;
@@ -231,15 +232,16 @@ namespace Host.Scenes
             return null;
         }
 
-        static GameObject Child(Component owner, string name)
+        static GameObject Child(Component owner, string name, string inside = null)
         {
-            Transform existing = owner.transform.Find(name);
+            Transform parent = inside != null && name != inside ? Child(owner, inside).transform : owner.transform;
+            Transform existing = parent.Find(name);
             if (existing != null)
             {
                 return existing.gameObject;
             }
             var go = new GameObject(name);
-            go.transform.SetParent(owner.transform, false);
+            go.transform.SetParent(parent, false);
             if (owner.GetComponent<RectTransform>() != null)
             {
                 go.AddComponent<RectTransform>();
