@@ -126,7 +126,8 @@ namespace Tests
         {
             string data = ToMenu();
             int de = LocalizationManager.instance.Localizations.FindIndex(l => l.name == "Lang_DE");
-            Play.Run(Buttons + "Button_Settings", "choose " + M + "languagesDropdown " + de);
+            // The settings file is written half a second after a change.
+            Play.Run(Buttons + "Button_Settings", "choose " + M + "languagesDropdown " + de, "wait 1");
             string shown = Play.Run("show " + M.TrimEnd('/'));
             Assert.Contains("Title : \"Einstellungen\"", shown);
             Assert.Contains("qualityDropdown/Label : \"Hoch\"", shown);

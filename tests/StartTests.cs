@@ -1,17 +1,20 @@
+using System.IO;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// J1: a first start goes to the tutorial map with its HUD; the pause menu leads to the menu.
+    /// J1: a first start goes to the tutorial map with its HUD and writes the chosen language to
+    /// the settings file; the pause menu leads to the menu.
     /// </summary>
     public class StartTests
     {
         [Fact]
         public void FirstStartPlaysTheTutorialAndThePauseMenuLeadsToTheMainMenu()
         {
-            Play.Start();
+            string data = Play.Start();
             string tutorial = Play.Run("wait 6", "show");
+            Assert.Contains("GameLanguage=Lang_EN", File.ReadAllText(Path.Combine(data, "Settings.ini")));
             Assert.Contains("Tutorial/Gates", tutorial);
             Assert.Contains("HUD/Pause", tutorial);
             Assert.Contains("Dialog/text_Name_Left : \"Galahad\"", Play.Run("wait 4", "show Dialog"));

@@ -24,7 +24,6 @@ namespace Host.Scenes
             Kit.Add<PointsManager>("PointsManager");
             Kit.Add<SaveGameManager>("SaveGameManager");
             Kit.Add<SaveCopy>("SaveGameManager");
-            Kit.Add<LocalizationManager>("LocalizationManager");
             Kit.Add<ImageLibrary>("ImageLibrary");
             Kit.Add<AchievementManager>("AchievementManager");
             Kit.Add<ModManager>("ModManager");
@@ -37,6 +36,8 @@ namespace Host.Scenes
             });
             Kit.Add<KeyBindings>("SettingsManager");
             Kit.Add<SettingsManager>("SettingsManager");
+            // After the settings, so the language chosen at the first start reaches Settings.ini.
+            Kit.Add<LocalizationManager>("LocalizationManager");
             Kit.Add<CursorManager>("CursorManager");
             Kit.Add<VisualEffectsManager>("VisualEffectsManager", new { Lib = Assets.EffectsLibrary });
             Kit.Add<DataManager>("DataManager", new { DamageTypes = Assets.DamageTypes });
