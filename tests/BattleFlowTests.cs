@@ -63,14 +63,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Map1 with the settings' cheats on (Delete held with End: resources, Home: fate points,
-        /// PageUp: every enemy dies).
+        /// Map1 (and a mode slot) with the settings' cheats on (Delete held with End: resources,
+        /// Home: fate points, PageUp: every enemy dies).
         /// </summary>
-        static string CheatMap()
+        static string CheatMap(int mode = -1)
         {
             string data = Directory.CreateTempSubdirectory("citizens").FullName;
             File.WriteAllText(Path.Combine(data, "Settings.ini"), "[MISC]\nCheats=True\n");
-            return ToMap(data);
+            return ToMap(data, mode);
         }
 
         static void Cheat(string key) => Play.Run("hold Delete", "key " + key, "release Delete");
@@ -141,14 +141,21 @@ namespace Tests
 
         /// <summary>
         /// J21: the endless mode slot: two base waves, then one more each minute; each endless wave uses
-        /// the mode's boost cards and the battle never ends in victory.
+        /// the mode's boost cards and the battle never ends in victory. A fate draw with no deck cards
+        /// left offers the endless cards, and the one picked applies.
         /// </summary>
         [Fact]
         public void EndlessModeAddsAWaveEachMinuteThatBoostsTheEnemies()
         {
-            ToMap(null, 1);
+            CheatMap(1);
             Assert.Equal(Assets.EndlessMode, NightmareModeManager.instance.Mode);
             Assert.Equal(2, EnemyWaveManager.Instance.Waves.Count);
+            CardsManager.instance.ActiveDeck.Cards = new List<Card>();
+            int active = CardsManager.instance.GetActiveCards.Count;
+            Cheat("Home");
+            Play.Run("click " + Fate + "fateButton", "wait 3", "click " + Fate + "panel/Card0", "wait 3");
+            Assert.Equal(active + 1, CardsManager.instance.GetActiveCards.Count);
+            Assert.Contains(CardsManager.instance.GetActiveCards.Last().ID, new[] { "GoldChest_card", "Supplies_card", "ExtraFlag_card", "HumanDamage_card", "WoodBoost_card" });
             Play.Run("wait 185");
             Assert.Equal(5, EnemyWaveManager.Instance.Waves.Count);
             Assert.True(EnemyWaveManager.Instance.Waves[2].Finished);

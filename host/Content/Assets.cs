@@ -122,7 +122,8 @@ namespace Host.Content
         static partial void MakeMods();
 
         /// <summary>
-        /// CardsManager's inspector data: tiers (Bronze, Silver, Gold), heroes and the basic deck.
+        /// CardsManager's inspector data: tiers (Bronze, Silver, Gold), heroes, the basic deck and
+        /// the cards an endless battle's fate draws add (each up to its number of copies).
         /// </summary>
         public static object CardsManagerData()
         {
@@ -148,6 +149,8 @@ namespace Host.Content
                 BasicDeck = basic,
                 ActiveDeck = new Deck { Name = "" },
                 Decks = new List<Deck> { basic },
+                EndlessModeCards = new[] { ("GoldChest_card", 10), ("Supplies_card", 10), ("ExtraFlag_card", 3), ("HumanDamage_card", 3), ("WoodBoost_card", 3) }
+                    .Select(c => new EndlessModeCard { Card = Cards.First(x => x.ID == c.Item1), MaxAmount = c.Item2 }).ToList(),
             };
         }
     }
