@@ -151,9 +151,11 @@ namespace Tests
             Play.Run("click HUD/Welcome/panel/Button_Close", "wait 1");
             Assert.Equal((1200, 900), (Amount(Assets.Wood), Amount(Assets.Stone)));
 
-            // Build on empty slots: a tower, an archery range and a gate; the town hall's market
-            // trade and add-on.
-            Play.Run("click Slots/Barracks", "click " + Act + "5", "click Slots/FarmTwo", "click " + Act + "4", "click Slots/TowerTwo", "click " + Act + "7", "wait 1.5");
+            // Build on empty slots (a build action tells what it builds): a tower, an archery range
+            // and a gate; the town hall's market trade and add-on.
+            string info = Play.Run("click Slots/Barracks", "hover " + Act + "5", "show HUD/InfoBox", "unhover " + Act + "5");
+            Assert.Contains("Shoots arrows at enemies in reach; archers can man it.", info);
+            Play.Run("click " + Act + "5", "click Slots/FarmTwo", "click " + Act + "4", "click Slots/TowerTwo", "click " + Act + "7", "wait 1.5");
             Play.Run("click " + Hall, "click " + Act + "6", "click " + Act + "5");
             Assert.Equal((550, 500, 50), (Amount(Assets.Wood), Amount(Assets.Stone), Amount(Assets.Gold)));
             Assert.Contains("Gold_res_name/text : \"50\"", Play.Run("show HUD/Resources"));
@@ -171,7 +173,7 @@ namespace Tests
             Play.Run("click " + Act + "4");
             Assert.Null(archers.Garrison);
             Assert.Equal(0, Amount(Assets.Gold));
-            string info = Play.Run("click " + Range, "wait 0.5", "hover " + Act + "3", "show HUD/InfoBox", "unhover " + Act + "3");
+            info = Play.Run("click " + Range, "wait 0.5", "hover " + Act + "3", "show HUD/InfoBox", "unhover " + Act + "3");
             Assert.Contains("Not enough resources", info);
             Play.Run("click " + Act + "3");
             Assert.Empty(Built("FarmTwo").RecruitmentQueue.Recruitments);

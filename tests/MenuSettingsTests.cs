@@ -134,6 +134,8 @@ namespace Tests
 
             ToMenu(data);
             Assert.Contains("Button_Settings/Label : \"Einstellungen\"", Play.Run("show Canvas/MainMenu"));
+            Assert.Contains("title : \"Holzfäller\"", Play.Run(Buttons + "Button_Library", "show Canvas/Library/panel/Cards", "click Canvas/Library/panel/Button_Back"));
+            Assert.DoesNotContain("Translation not found", Play.Log);
             Assert.Contains("languagesDropdown : choice=" + de, Play.Run(Buttons + "Button_Settings", "show " + M.TrimEnd('/')));
         }
     }
