@@ -127,7 +127,8 @@ namespace Tests
             Assert.NotNull(GameObject.Find(Hall));
             Assert.Equal(new[] { "LumberjackT1_card", "StonecutterT1_card", "SwordsmenBarracksT1_card", "WoodBoost_card" }, CardsManager.instance.GetActiveCards.Select(c => c.ID));
             Assert.Contains("LumberjackT1_0", BuildingsManager.instance.AvailableBuildings);
-            Assert.Equal("Tank_Hero", UnitsManager.instance.HeroFlag.UnitStats.ID);
+            Assert.Equal(("Tank_Hero", 4000f), (UnitsManager.instance.HeroFlag.UnitStats.ID, UnitsManager.instance.HeroFlag.Health));
+            Assert.DoesNotContain("badly hurt", Play.Run("show GameLog"));
 
             // A restart resets the spent wood and keeps the gold; the welcome panel stays closed.
             Play.Run("click HUD/Welcome/panel/Button_Close", "wait 1", "click Slots/Wood", "click " + Act + "0", "wait 1");

@@ -24,7 +24,10 @@ namespace Host.Content
         {
             var human = new[] { "KWord_Human" };
             var green = new[] { "KWord_GreenSkin" };
-            Unit("Tank_Hero", UnitFormationName.Hero, 10, 400, 30, 2, 20, new { IsHero = true, KeyWords = human.ToList() });
+            // A hero is one soldier with all of its health and damage (the hero panel reads the
+            // health off the first soldier spawned) and the reach of a ten-soldier squad (its agent
+            // radius, with which it reaches a building's walls from the building's flag).
+            Unit("Tank_Hero", UnitFormationName.Hero, 1, 4000, 300, 2, 20, new { IsHero = true, KeyWords = human.ToList() }).PathfindingSettings.Radius = 12;
             Unit("Swordsmen", UnitFormationName.HumanDefault, 8, 60, 10, 2, 16, new { KeyWords = human.ToList(), Costs = Cost(Gold, 40), RecruitmentTime = 5f });
             Unit("Archers", UnitFormationName.HumanDefault, 8, 40, 8, 16, 22, new { KeyWords = human.ToList(), Costs = Cost(Gold, 50), RecruitmentTime = 5f, CombatType = CombatType.Missile, Missile = Prefabs.Arrow });
             Unit("Goblin_Scout_enemy", UnitFormationName.OrcDefault, 10, 30, 6, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 2, MinSquadSize = 4, MaxSquadSize = 8 });

@@ -31,7 +31,7 @@ namespace Host.Content
         {
             UnitObject U(string id) => Units.First(u => u.ID == id);
             Card C(string id) => Cards.First(c => c.ID == id);
-            Unit("Mage_Hero", UnitFormationName.Hero, 10, 300, 25, 2, 12, new { IsHero = true, unlockCost = 500, LoreDescription = "lore_Mage_Hero", KeyWords = new List<string> { "KWord_Human" } });
+            Unit("Mage_Hero", UnitFormationName.Hero, 1, 3000, 250, 2, 12, new { IsHero = true, unlockCost = 500, LoreDescription = "lore_Mage_Hero", KeyWords = new List<string> { "KWord_Human" } }).PathfindingSettings.Radius = 12;
             MakeCard<Card_HeroAbility>("TankCharge_card", Card.CardType.HERO, new { HeroID = "Tank_Hero", Units = new List<UnitObject> { U("Tank_Hero") }, IsPasive = true, BoostType = Card.BoostTypes.HP, MultiplierBoost = 0.25f }, Card.CardTier.Silver);
             var obtainable = new List<Card>
             {
