@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Host.Content;
 using SoltaVex.CardSystem;
@@ -20,7 +19,7 @@ namespace Tests
     /// </summary>
     public class BattleBuildTests
     {
-        const string Menu = "click Canvas/MainMenu/mainMenuButtons/", M = "Canvas/MissionSelection/panel/", L = "Canvas/Library/panel/";
+        const string Menu = "click Canvas/MainMenu/mainMenuButtons/", M = "Canvas/MissionSelection/panel/";
         const string Pause = "click HUD/Pause/panel/pausePanel/", Act = "ActionCanvas/panel/Action", Hall = "Slots/Townhall/Placement/Townhall(Clone)";
 
         /// <summary>
@@ -58,19 +57,6 @@ namespace Tests
             Play.Run("click " + M + "Button_Start");
             Until(() => GameObject.Find("HUD/Welcome") != null);
             Play.Run("wait 1");
-        }
-
-        /// <summary>
-        /// A new deck in the card library with the given cards in its starting hand.
-        /// </summary>
-        static void NewDeck(params string[] titles)
-        {
-            Play.Run(Menu + "Button_Library", "click " + L + "Decks/Button_NewDeck");
-            foreach (string title in titles)
-            {
-                Play.Run("click " + L + "Cards/" + Regex.Match(Play.Run("show " + L + "Cards"), "Cards/(Card_\\d+)/title : \"" + title + "\"").Groups[1].Value);
-            }
-            Play.Run("click " + L + "DeckEdit/Button_Back", "click " + L + "Button_Back");
         }
 
         static int Amount(Resource resource) => ResourcesManager.instance.GetPlayerResourceAmount(resource);
@@ -147,7 +133,7 @@ namespace Tests
         public void BuildingsAreBuiltUpgradedRepairedAndDemolishedAndTheirActionsRun()
         {
             ToMenu();
-            NewDeck("Lumberjack", "Warehouse", "Arrow Tower", "Archery Range", "Gate", "Supply Wagon");
+            Play.NewDeck("Lumberjack", "Warehouse", "Arrow Tower", "Archery Range", "Gate", "Supply Wagon");
             ToBattle("click " + M + "Decks/MissionDeck(Clone)[1]");
             Play.Run("click HUD/Welcome/panel/Button_Close", "wait 1");
             Assert.Equal((1200, 900), (Amount(Assets.Wood), Amount(Assets.Stone)));

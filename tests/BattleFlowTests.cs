@@ -262,8 +262,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// J24: two rerolls and a victory; the banner, the statistics (gold spent adds up), the gold for
-        /// the minutes kept in the save, the map completed (Map2 opens) and its achievement.
+        /// J24: two rerolls and a victory; the banner, the statistics (gold spent and loot add up), the
+        /// gold for the minutes kept in the save, the map completed (Map2 opens) and its achievement.
         /// </summary>
         [Fact]
         public void VictoryShowsTheStatisticsAndKeepsTheGoldAndTheMapProgress()
@@ -276,20 +276,22 @@ namespace Tests
             Assert.Equal(-105, StatsManager.instance.GetStat("GoldSpent"));
 
             Play.Run("wait " + (181 - Clock.Instance.TotalSeconds));
-            int gold = ResourcesManager.instance.GetGoldAmount();
+            // The brigands of the second wave leave gold where they fall (loot, also counted below).
+            int gold = ResourcesManager.instance.GetGoldAmount() - (int)StatsManager.instance.GetStat("LootGold");
             Cheat("PageUp");
             Play.Run("wait 2");
             Assert.Equal("Victory", Text("HUD/Victory/victoryText"));
             Play.Run("wait 3");
-            Assert.Equal(new[] { "Green Valley", "Victory", "Galahad", "300", "-105", "195" },
+            int loot = int.Parse(Text(Over + "txt_GoldLoot"));
+            Assert.Equal(new[] { "Green Valley", "Victory", "Galahad", "300", "-105", (195 + loot).ToString() },
                 new[] { "txt_MapName", "txt_Defeat", "txt_HeroName", "txt_GoldTimeSurvived", "txt_GoldSpent", "txt_GoldTotal" }.Select(t => Text(Over + t)));
-            Assert.Equal(gold + 300, ResourcesManager.instance.GetGoldAmount());
+            Assert.Equal(gold + 300 + loot, ResourcesManager.instance.GetGoldAmount());
             Assert.True(SteamStatsAndAchievements.IsAchievementUnlocked("Valley_Redeemer_I_name"));
 
             Play.Run("click " + Over + "panel/Button_MainMenu");
             Until(() => Shown("Canvas/MainMenu"));
             string save = File.ReadAllText(Path.Combine(data, "Saves_Main.json"));
-            Assert.Matches("\"Gold\": " + (gold + 300) + ",", save);
+            Assert.Matches("\"Gold\": " + (gold + 300 + loot) + ",", save);
             Assert.Matches("\"MapID\": \"map_name_1\",\\s*\"Completed\": true", save);
             Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play");
             Assert.Equal("button", Button("Canvas/MissionSelection/panel/MapList/Map2").Split('\n')[0]);

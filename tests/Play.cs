@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Host;
 using Xunit;
 
@@ -81,5 +82,20 @@ namespace Tests
         }
 
         public static string Log => log.ToString();
+
+        /// <summary>
+        /// From the main menu, a new deck in the card library with the given cards in its starting
+        /// hand.
+        /// </summary>
+        public static void NewDeck(params string[] titles)
+        {
+            const string L = "Canvas/Library/panel/";
+            Run("click Canvas/MainMenu/mainMenuButtons/Button_Library", "click " + L + "Decks/Button_NewDeck");
+            foreach (string title in titles)
+            {
+                Run("click " + L + "Cards/" + Regex.Match(Run("show " + L + "Cards"), "Cards/(Card_\\d+)/title : \"" + title + "\"").Groups[1].Value);
+            }
+            Run("click " + L + "DeckEdit/Button_Back", "click " + L + "Button_Back");
+        }
     }
 }

@@ -23,16 +23,23 @@ namespace Tests
         readonly List<(Flag target, Flag dealer, float amount, string type, float dealerDamage)> hits = new();
 
         /// <summary>
-        /// The tutorial's pause menu to the main menu, mission selection with Map1, the welcome
-        /// panel closed; random numbers seeded; every hit recorded.
+        /// The tutorial's pause menu to the main menu (with a promo code's gold and a new deck of the
+        /// given starting cards, if any), mission selection with Map1, the welcome panel closed;
+        /// random numbers seeded; every hit recorded.
         /// </summary>
-        BattlePlayer ToMap()
+        BattlePlayer ToMap(params string[] deck)
         {
             Play.Start();
             Play.Run("wait 6", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu");
             Until(() => GameObject.Find("Canvas/MainMenu") != null);
             const string M = "click Canvas/MissionSelection/panel/";
-            Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play", M + "MapList/Map1", M + "Button_Start");
+            Play.Run("wait 1");
+            if (deck.Length > 0)
+            {
+                Play.Run("type Canvas/PromoCodes/inputField WELCOME1000", "click Canvas/PromoCodes/Button_Confirm");
+                Play.NewDeck(deck);
+            }
+            Play.Run("click Canvas/MainMenu/mainMenuButtons/Button_Play", M + "MapList/Map1", deck.Length > 0 ? M + "Decks/MissionDeck(Clone)[1]" : "", M + "Button_Start");
             Until(() => GameObject.Find("HUD/Welcome/panel") != null);
             Play.Run("wait 1", "click HUD/Welcome/panel/Button_Close");
             UnityEngine.Random.InitState(7);
@@ -136,19 +143,23 @@ namespace Tests
         }
 
         /// <summary>
-        /// J18: shieldbearers, archers and charging knights meet brigands beside a new arrow tower:
-        /// missiles fly, damage follows the brigands' defence against humans and the charge bonus,
-        /// the charge stuns, the shieldbearers parry every blow, the brigands die and drop gold that is
-        /// picked up, and the shieldbearers reach their second level.
+        /// J18: shieldbearers, archers and charging knights (recruited at their hall, whose card a deck
+        /// takes) meet brigands beside a new arrow tower: missiles fly, damage follows the brigands'
+        /// defence against humans and the charge bonus, the charge stuns, the shieldbearers parry every
+        /// blow and strike back, the brigands die and drop gold that is picked up, and the
+        /// shieldbearers reach their second level.
         /// </summary>
         [Fact]
         public void SquadsFightWithMissilesATowerChargeAndParry()
         {
-            BattlePlayer player = ToMap();
+            BattlePlayer player = ToMap("Knight Hall");
+            Play.Run("click Slots/Barracks", "click ActionCanvas/panel/Action0", "wait 1.5", "click Slots/Barracks/Placement/KnightsBarracksT1(Clone)",
+                "clickat -22 -4 right", "click ActionCanvas/panel/Action3", "wait 10");
+            Flag kn = player.OwnedFlags.Single(f => f.Id == "Knights");
             BuildingsManager.instance.GetBuildingSlot("Tower").Build(Assets.Buildings.First(x => x.ID == "ArrowTowerT1"));
             Play.Run("wait 2");
             Flag tower = BuildingsManager.instance.GetBuildingSlot("Tower").Building.BuildingFlag;
-            Flag sh = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12), kn = Spawn(player, "Knights", -22, -4);
+            Flag sh = Spawn(player, "Shieldbearers", -22, 16), ar = Spawn(player, "Archers", -30, 12);
             Flag br = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -22, 30);
             int gold = Gold;
             bool flying = false, stunned = false, charged = false, parried = false;
@@ -170,7 +181,9 @@ namespace Tests
             Assert.True(flying && charged && stunned && parried);
             Assert.Contains(hits, h => h.target == br && h.dealer == tower && h.amount == 25);
             Assert.Contains(hits, h => h.dealer == ar && h.type == "StandardPlayer");
-            Assert.All(hits.Where(h => h.dealer == sh || h.dealer == ar), h => Assert.Equal(Math.Ceiling(h.dealerDamage / 2), h.amount));
+            // The shieldbearers' counter-attacks (30) lose half as well.
+            Assert.All(hits.Where(h => (h.dealer == sh || h.dealer == ar) && ReferenceEquals(h.target, br)), h => Assert.Contains(h.amount, new[] { Math.Ceiling(h.dealerDamage / 2), 15 }));
+            Assert.Contains(hits, h => h.dealer == sh && h.amount == 15);
             Assert.Contains(hits, h => h.dealer == kn && h.amount == Math.Ceiling(h.dealerDamage * 1.5));
             Assert.DoesNotContain(hits, h => h.target == sh);
             Assert.Equal(gold + 40, Gold);

@@ -72,7 +72,7 @@ namespace Host.Content
                 GoldBag = Prefabs.GoldBag,
                 SubunitUpgrade = Prefabs.Blank("SubunitUpgrade"),
                 Range2D = Prefabs.Range2D,
-                ChargePrefab = Prefabs.DamageNumber,
+                ChargePrefab = Prefabs.CallOut,
             });
             Units = new List<UnitObject>();
             Buildings = new List<Building>();

@@ -35,7 +35,7 @@ namespace Host.Content
             Unit("Goblin_Warrior_enemy", UnitFormationName.OrcDefault, 8, 45, 9, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });
             Unit("Orc_Warrior_enemy", UnitFormationName.OrcDefault, 6, 90, 14, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 6, MinSquadSize = 2, MaxSquadSize = 4 });
             Unit("Rock_Troll_enemy", UnitFormationName.OrcDefault, 3, 9000, 60, 3, 12, new { KeyWords = new List<string> { "KWord_Large" }, PointsPerUnit = 40, MinSquadSize = 1, MaxSquadSize = 2 });
-            Unit("Barb_Spearman_enemy", UnitFormationName.HumanDefault, 8, 50, 9, 3, 12, new { KeyWords = new List<string> { "KWord_Barbarian" }, PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });
+            Unit("Barb_Spearman_enemy", UnitFormationName.HumanDefault, 8, 50, 9, 3, 12, new { KeyWords = new List<string> { "KWord_Barbarian", "KWord_Brace" }, PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });
             UnitObject U(string id) => Units.First(u => u.ID == id);
             Waves = new List<EnemyWave>
             {
@@ -203,7 +203,7 @@ namespace Host.Content
         {
             foreach (string id in new[] { "LumberjackT1", "StonecutterT1", "FarmT1", "SwordsmenBarracksT1", "ArcheryRangeT1", "ArrowTowerT1", "WarehouseT1" })
             {
-                MakeCard<Card_Building>(id + "_card", Card.CardType.BUILDINGS, new { BuildingID = id, BuildingLevel = 0 });
+                BuildingCard(id);
             }
             UnitObject U(string id) => Units.First(u => u.ID == id);
             MakeCard<Card_UnitBoost>("SwordsmenHp_card", Card.CardType.PASSIVES, new { BoostType = Card.BoostTypes.HP, MultiplierBoost = 0.2f, Units = new List<UnitObject> { U("Swordsmen") } });
@@ -217,6 +217,11 @@ namespace Host.Content
                 Weather("weather_name_clear"),
                 Weather("weather_name_thunderStorm"),
             };
+        }
+
+        static Card BuildingCard(string id)
+        {
+            return MakeCard<Card_Building>(id + "_card", Card.CardType.BUILDINGS, new { BuildingID = id, BuildingLevel = 0 });
         }
 
         static T MakeCard<T>(string id, Card.CardType type, object values, Card.CardTier tier = Card.CardTier.Bronze) where T : Card

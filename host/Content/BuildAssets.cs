@@ -44,39 +44,45 @@ namespace Host.Content
         {
             Building B(string id) => Buildings.First(b => b.ID == id);
             Building gate = Building("GateT1", 10000, Cost(Wood, 100, Stone, 100), 0);
-            MakeCard<Card_Building>("GateT1_card", Card.CardType.BUILDINGS, new { BuildingID = "GateT1", BuildingLevel = 0 });
+            BuildingCard("GateT1");
             MakeCard<Card_Instant>("Supplies_card", Card.CardType.INSTANT, new { AddResources = true, Resources = Cost(Wood, 800, Stone, 600) });
             Units.First(u => u.ID == "Archers").CanGarrison = true;
             SecondLevel(B("LumberjackT1"), Cost(Wood, 100, Stone, 100), 8, 40);
-            foreach (Building b in Buildings)
-            {
-                var heal = Prefabs.Part<BuildingHeal>(b.gameObject, new { _building = b });
-                Action(b, "Repair", 1, true, heal, "GetCost", (heal, "StartHeal")).ClickConditions.Add(Condition(heal, "CanHeal"));
-                if (b.ID == "Townhall")
-                {
-                    continue;
-                }
-                if (b.Levels.Count > 1)
-                {
-                    Action(b, "Upgrade", 0, true, b, "GetCosts", (b, "Upgrade")).ShowConditions.Add(Condition(b, "HasExactLevel", 0));
-                }
-                Action(b, "Destroy", 2, true, null, null, (b, "GetResourcesAfterDestroy"), (b, "DestroyBuilding"));
-                Recruitment recruitment = b.GetComponent<Recruitment>();
-                if (recruitment != null)
-                {
-                    ClickActions recruit = Action(b, "Recruit", 3, false, recruitment.Unit, "GetCosts");
-                    recruit.Name = recruitment.Unit.Name;
-                    recruit.Event.AddPersistentListener(recruitment, "Recruit", recruit);
-                    recruit.RightClickEvent.AddPersistentListener(recruitment, "CancelRecruit", recruit);
-                    recruit.ClickConditions.Add(Condition(recruitment.Unit, "HasCapacity"));
-                }
-            }
+            Buildings.ForEach(BuildingActions);
             var barrier = Prefabs.New("Barrier", gate.transform);
             var logic = Prefabs.Part<GateLogic>(gate.gameObject, new { Barrier = barrier });
             Action(gate, "OpenGate", 3, false, null, null, (logic, "OpenGate")).ShowConditions.Add(Condition(logic, "CurrentState", false));
             Action(gate, "CloseGate", 3, false, null, null, (logic, "CloseGate")).ShowConditions.Add(Condition(logic, "CurrentState", true));
             Garrison(B("ArrowTowerT1"));
             TownhallActions(B("Townhall"));
+        }
+
+        /// <summary>
+        /// A building's actions: repair; but for the Townhall also upgrade (with a second level),
+        /// destroy and recruiting (at a barracks).
+        /// </summary>
+        static void BuildingActions(Building b)
+        {
+            var heal = Prefabs.Part<BuildingHeal>(b.gameObject, new { _building = b });
+            Action(b, "Repair", 1, true, heal, "GetCost", (heal, "StartHeal")).ClickConditions.Add(Condition(heal, "CanHeal"));
+            if (b.ID == "Townhall")
+            {
+                return;
+            }
+            if (b.Levels.Count > 1)
+            {
+                Action(b, "Upgrade", 0, true, b, "GetCosts", (b, "Upgrade")).ShowConditions.Add(Condition(b, "HasExactLevel", 0));
+            }
+            Action(b, "Destroy", 2, true, null, null, (b, "GetResourcesAfterDestroy"), (b, "DestroyBuilding"));
+            Recruitment recruitment = b.GetComponent<Recruitment>();
+            if (recruitment != null)
+            {
+                ClickActions recruit = Action(b, "Recruit", 3, false, recruitment.Unit, "GetCosts");
+                recruit.Name = recruitment.Unit.Name;
+                recruit.Event.AddPersistentListener(recruitment, "Recruit", recruit);
+                recruit.RightClickEvent.AddPersistentListener(recruitment, "CancelRecruit", recruit);
+                recruit.ClickConditions.Add(Condition(recruitment.Unit, "HasCapacity"));
+            }
         }
 
         /// <summary>

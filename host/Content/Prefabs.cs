@@ -13,7 +13,7 @@ namespace Host.Content
     {
         static Transform holder;
         public static GameObject FlagAudio, GoldBag, Range2D;
-        public static DamageNumber DamageNumber;
+        public static DamageNumber DamageNumber, CallOut;
 
         public static void Make()
         {
@@ -31,6 +31,9 @@ namespace Host.Content
             Range2D = Blank("Range2D");
             New("Sprite", Range2D.transform).AddComponent<SpriteRenderer>();
             DamageNumber = Blank("DamageNumber").AddComponent<DamageNumber>();
+            // A floating word over a squad ("Charge!", "Brace!").
+            CallOut = Blank("CallOut").AddComponent<DamageNumber>();
+            New("Text", CallOut.transform).AddComponent<TMPro.TextMeshProUGUI>();
             MakeBattle();
         }
 

@@ -13,14 +13,17 @@ namespace Host.Content
 {
     /// <summary>
     /// Squad content: the hero's abilities (one per kind of target, a lifesteal; a ticking one that a
-    /// hero card can add, as the hero has room for one more skill), a
-    /// parrying shieldbearers with a second level, charging knights, brigands that drop loot, soldiers
-    /// without an animator for missile units, the arrow tower's weapon and the cast objects of the
-    /// fire rain and lightning global skills.
+    /// hero card can add, as the hero has room for one more skill), shieldbearers that parry and
+    /// strike back, with a second level, and charging knights, each recruited at its own barracks;
+    /// brigands that drop loot and come with Map1's second wave, soldiers without an animator for
+    /// missile units, the arrow tower's weapon and the cast objects of the fire rain and lightning
+    /// global skills.
     /// </summary>
     public static partial class Assets
     {
         public static List<ScriptableAbility> Abilities;
+        public static Building KnightHall, Guardhouse;
+        static readonly string[] TroopSlots = { "Barracks", "Tower", "TowerTwo" };
 
         static void MakeSquads()
         {
@@ -57,15 +60,21 @@ namespace Host.Content
                 Type = AbilityType.Passive, CastOnAdd = true,
                 StatusDatas = { new StatusData { AffectCaster = true, Status = "Parry", Values = { 101 }, IsPermanent = true } },
             });
+            // Half of the melee blows taken are answered with 30 damage.
+            var counter = Ability("Passive_CounterAttack", false, new AbilityProperties
+            {
+                Type = AbilityType.Passive, CastOnAdd = true,
+                StatusDatas = { new StatusData { AffectCaster = true, Status = "CounterAttack", Values = { 30, 50 }, IsPermanent = true } },
+            });
             U("Tank_Hero").Levels[0].Abilities.AddRange(new[] { summon, heal, bash, lifesteal });
 
             GameObject bare = BareSoldier();
             U("Archers").SubUnitPrefab = bare;
             U("Goblin_Archer_enemy").SubUnitPrefab = bare;
-            var shields = Unit("Shieldbearers", UnitFormationName.HumanDefault, 8, 60, 10, 2, 16, new { KeyWords = new List<string> { "KWord_Human" } });
-            shields.Levels[0].Abilities.Add(parry);
-            shields.Levels.Add(Kit.Fill(new UnitLevel { UnitName = "unit_Shieldbearers", RequiredExp = 5, Health = 70, Damage = 12, MovementSpeed = 4, AttackRange = 2, AggroRange = 16, AttackCooldown = 1.5f, Abilities = { parry } }));
-            var knights = Unit("Knights", UnitFormationName.HumanDefault, 6, 80, 12, 2, 30, new { KeyWords = new List<string> { "KWord_Human", "KWord_Charge" } });
+            var shields = Unit("Shieldbearers", UnitFormationName.HumanDefault, 8, 60, 10, 2, 16, new { KeyWords = new List<string> { "KWord_Human" }, Costs = Cost(Gold, 50), RecruitmentTime = 5f });
+            shields.Levels[0].Abilities.AddRange(new[] { parry, counter });
+            shields.Levels.Add(Kit.Fill(new UnitLevel { UnitName = "unit_Shieldbearers", RequiredExp = 5, Health = 70, Damage = 12, MovementSpeed = 4, AttackRange = 2, AggroRange = 16, AttackCooldown = 1.5f, Abilities = { parry, counter } }));
+            var knights = Unit("Knights", UnitFormationName.HumanDefault, 6, 80, 12, 2, 30, new { KeyWords = new List<string> { "KWord_Human", "KWord_Charge" }, Costs = Cost(Gold, 60), RecruitmentTime = 5f });
             knights.SubUnitPrefab = bare;
             Kit.Set(knights.Levels[0], new { ChargeDistance = 25f, ChargeSpeedBonus = 50f, MovementSpeed = 6f });
             GameObject loot = Prefabs.Blank("Loot");
@@ -76,12 +85,17 @@ namespace Host.Content
             {
                 KeyWords = new List<string> { "KWord_Small" },
                 PointsPerUnit = 5,
+                MinSquadSize = 4,
+                MaxSquadSize = 8,
                 PickupItemVisual = loot,
                 PossibleRewards = new List<CaravanReward> { new CaravanReward { Probability = 1, Reward = Cost(Gold, 40) } },
             });
             brigand.SubUnitPrefab = bare;
             brigand.Levels[0].DefenceModifiers.AddRange(new[] { new DamageOutputModifier { Keyword = "KWord_Human", Percentage = 50 }, new DamageOutputModifier { Keyword = "Fire", Percentage = 50 } });
-            Abilities = new List<ScriptableAbility> { summon, heal, bash, warCry, lifesteal, parry };
+            Abilities = new List<ScriptableAbility> { summon, heal, bash, warCry, lifesteal, parry, counter };
+            Waves[1].Definitions.Add(new EnemyWave.Definition { Enemy = brigand });
+            KnightHall = Hall("KnightsBarracksT1", "Knights");
+            Guardhouse = Hall("ShieldbearersBarracksT1", "Shieldbearers");
 
             Building tower = Buildings.First(b => b.ID == "ArrowTowerT1");
             GameObject top = Prefabs.New("Weapon", tower.transform);
@@ -92,6 +106,30 @@ namespace Host.Content
                 MinimumDistance = 0f, MaximumDistance = 25f, AttackClosest = true, AttackRandom = false,
             }));
             CastObjects();
+        }
+
+        /// <summary>
+        /// A barracks of one squad unit with its actions, and its card, which a new profile owns.
+        /// </summary>
+        static Building Hall(string id, string unit)
+        {
+            Building hall = Building(id, 6000, Cost(Wood, 200, Stone, 100), 2);
+            Barracks(hall, unit);
+            BuildingActions(hall);
+            OwnedCards.Add(BuildingCard(id));
+            return hall;
+        }
+
+        /// <summary>
+        /// The buildings a slot offers, one for each of the action canvas's eight buttons: the
+        /// barracks and tower slots offer the knight hall and the guardhouse on the buttons where the
+        /// others offer the lumberjack and the stonecutter.
+        /// </summary>
+        public static IEnumerable<Building> SlotBuildings(string slot)
+        {
+            bool troops = TroopSlots.Contains(slot);
+            return Buildings.Where(b => b.ID != "Townhall" && b != KnightHall && b != Guardhouse)
+                .Select(b => !troops ? b : b.ID == "LumberjackT1" ? KnightHall : b.ID == "StonecutterT1" ? Guardhouse : b);
         }
 
         /// <summary>

@@ -206,13 +206,13 @@ namespace Host.Scenes
         }
 
         /// <summary>
-        /// One build action per building (not the Townhall), shown while its building card is
-        /// active, with the building's costs.
+        /// One build action per building the slot offers, shown while its building card is active,
+        /// with the building's costs.
         /// </summary>
         static void BuildActions(BuildingSlot slot)
         {
             int index = 0;
-            foreach (Building building in Assets.Buildings.Where(b => b.ID != "Townhall"))
+            foreach (Building building in Assets.SlotBuildings(slot.name))
             {
                 string path = "Slots/" + slot.name + "/Build_" + building.ID;
                 var action = Add<ClickActions>(path, new
