@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Host.Content;
 using SoltaVex.CardSystem;
@@ -20,7 +19,7 @@ namespace Tests
     /// </summary>
     public class BattleBuildTests
     {
-        const string Menu = "click Canvas/MainMenu/mainMenuButtons/", M = "Canvas/MissionSelection/panel/", L = "Canvas/Library/panel/";
+        const string Menu = "click Canvas/MainMenu/mainMenuButtons/", M = "Canvas/MissionSelection/panel/";
         const string Pause = "click HUD/Pause/panel/pausePanel/", Act = "ActionCanvas/panel/Action", Hall = "Slots/Townhall/Placement/Townhall(Clone)";
 
         /// <summary>
@@ -58,19 +57,6 @@ namespace Tests
             Play.Run("click " + M + "Button_Start");
             Until(() => GameObject.Find("HUD/Welcome") != null);
             Play.Run("wait 1");
-        }
-
-        /// <summary>
-        /// A new deck in the card library with the given cards in its starting hand.
-        /// </summary>
-        static void NewDeck(params string[] titles)
-        {
-            Play.Run(Menu + "Button_Library", "click " + L + "Decks/Button_NewDeck");
-            foreach (string title in titles)
-            {
-                Play.Run("click " + L + "Cards/" + Regex.Match(Play.Run("show " + L + "Cards"), "Cards/(Card_\\d+)/title : \"" + title + "\"").Groups[1].Value);
-            }
-            Play.Run("click " + L + "DeckEdit/Button_Back", "click " + L + "Button_Back");
         }
 
         static int Amount(Resource resource) => ResourcesManager.instance.GetPlayerResourceAmount(resource);
@@ -127,7 +113,8 @@ namespace Tests
             Assert.NotNull(GameObject.Find(Hall));
             Assert.Equal(new[] { "LumberjackT1_card", "StonecutterT1_card", "SwordsmenBarracksT1_card", "WoodBoost_card" }, CardsManager.instance.GetActiveCards.Select(c => c.ID));
             Assert.Contains("LumberjackT1_0", BuildingsManager.instance.AvailableBuildings);
-            Assert.Equal("Tank_Hero", UnitsManager.instance.HeroFlag.UnitStats.ID);
+            Assert.Equal(("Tank_Hero", 4000f), (UnitsManager.instance.HeroFlag.UnitStats.ID, UnitsManager.instance.HeroFlag.Health));
+            Assert.DoesNotContain("badly hurt", Play.Run("show GameLog"));
 
             // A restart resets the spent wood and keeps the gold; the welcome panel stays closed.
             Play.Run("click HUD/Welcome/panel/Button_Close", "wait 1", "click Slots/Wood", "click " + Act + "0", "wait 1");
@@ -146,14 +133,16 @@ namespace Tests
         public void BuildingsAreBuiltUpgradedRepairedAndDemolishedAndTheirActionsRun()
         {
             ToMenu();
-            NewDeck("Lumberjack", "Warehouse", "Arrow Tower", "Archery Range", "Gate", "Supply Wagon");
+            Play.NewDeck("Lumberjack", "Warehouse", "Arrow Tower", "Archery Range", "Gate", "Supply Wagon");
             ToBattle("click " + M + "Decks/MissionDeck(Clone)[1]");
             Play.Run("click HUD/Welcome/panel/Button_Close", "wait 1");
             Assert.Equal((1200, 900), (Amount(Assets.Wood), Amount(Assets.Stone)));
 
-            // Build on empty slots: a tower, an archery range and a gate; the town hall's market
-            // trade and add-on.
-            Play.Run("click Slots/Barracks", "click " + Act + "5", "click Slots/FarmTwo", "click " + Act + "4", "click Slots/TowerTwo", "click " + Act + "7", "wait 1.5");
+            // Build on empty slots (a build action tells what it builds): a tower, an archery range
+            // and a gate; the town hall's market trade and add-on.
+            string info = Play.Run("click Slots/Barracks", "hover " + Act + "5", "show HUD/InfoBox", "unhover " + Act + "5");
+            Assert.Contains("Shoots arrows at enemies in reach; archers can man it.", info);
+            Play.Run("click " + Act + "5", "click Slots/FarmTwo", "click " + Act + "4", "click Slots/TowerTwo", "click " + Act + "7", "wait 1.5");
             Play.Run("click " + Hall, "click " + Act + "6", "click " + Act + "5");
             Assert.Equal((550, 500, 50), (Amount(Assets.Wood), Amount(Assets.Stone), Amount(Assets.Gold)));
             Assert.Contains("Gold_res_name/text : \"50\"", Play.Run("show HUD/Resources"));
@@ -171,7 +160,7 @@ namespace Tests
             Play.Run("click " + Act + "4");
             Assert.Null(archers.Garrison);
             Assert.Equal(0, Amount(Assets.Gold));
-            string info = Play.Run("click " + Range, "wait 0.5", "hover " + Act + "3", "show HUD/InfoBox", "unhover " + Act + "3");
+            info = Play.Run("click " + Range, "wait 0.5", "hover " + Act + "3", "show HUD/InfoBox", "unhover " + Act + "3");
             Assert.Contains("Not enough resources", info);
             Play.Run("click " + Act + "3");
             Assert.Empty(Built("FarmTwo").RecruitmentQueue.Recruitments);

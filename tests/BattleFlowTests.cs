@@ -63,14 +63,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// Map1 with the settings' cheats on (Delete held with End: resources, Home: fate points,
-        /// PageUp: every enemy dies).
+        /// Map1 (and a mode slot) with the settings' cheats on (Delete held with End: resources,
+        /// Home: fate points, PageUp: every enemy dies).
         /// </summary>
-        static string CheatMap()
+        static string CheatMap(int mode = -1)
         {
             string data = Directory.CreateTempSubdirectory("citizens").FullName;
             File.WriteAllText(Path.Combine(data, "Settings.ini"), "[MISC]\nCheats=True\n");
-            return ToMap(data);
+            return ToMap(data, mode);
         }
 
         static void Cheat(string key) => Play.Run("hold Delete", "key " + key, "release Delete");
@@ -141,14 +141,21 @@ namespace Tests
 
         /// <summary>
         /// J21: the endless mode slot: two base waves, then one more each minute; each endless wave uses
-        /// the mode's boost cards and the battle never ends in victory.
+        /// the mode's boost cards and the battle never ends in victory. A fate draw with no deck cards
+        /// left offers the endless cards, and the one picked applies.
         /// </summary>
         [Fact]
         public void EndlessModeAddsAWaveEachMinuteThatBoostsTheEnemies()
         {
-            ToMap(null, 1);
+            CheatMap(1);
             Assert.Equal(Assets.EndlessMode, NightmareModeManager.instance.Mode);
             Assert.Equal(2, EnemyWaveManager.Instance.Waves.Count);
+            CardsManager.instance.ActiveDeck.Cards = new List<Card>();
+            int active = CardsManager.instance.GetActiveCards.Count;
+            Cheat("Home");
+            Play.Run("click " + Fate + "fateButton", "wait 3", "click " + Fate + "panel/Card0", "wait 3");
+            Assert.Equal(active + 1, CardsManager.instance.GetActiveCards.Count);
+            Assert.Contains(CardsManager.instance.GetActiveCards.Last().ID, new[] { "GoldChest_card", "Supplies_card", "ExtraFlag_card", "HumanDamage_card", "WoodBoost_card" });
             Play.Run("wait 185");
             Assert.Equal(5, EnemyWaveManager.Instance.Waves.Count);
             Assert.True(EnemyWaveManager.Instance.Waves[2].Finished);
@@ -256,8 +263,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// J24: two rerolls and a victory; the banner, the statistics (gold spent adds up), the gold for
-        /// the minutes kept in the save, the map completed (Map2 opens) and its achievement.
+        /// J24: two rerolls and a victory; the banner, the statistics (gold spent and loot add up), the
+        /// gold for the minutes kept in the save, the map completed (Map2 opens) and its achievement.
         /// </summary>
         [Fact]
         public void VictoryShowsTheStatisticsAndKeepsTheGoldAndTheMapProgress()
@@ -271,20 +278,22 @@ namespace Tests
             Assert.Equal(-105, StatsManager.instance.GetStat("GoldSpent"));
 
             Play.Run("wait " + (181 - Clock.Instance.TotalSeconds));
-            int gold = ResourcesManager.instance.GetGoldAmount();
+            // The brigands of the second wave leave gold where they fall (loot, also counted below).
+            int gold = ResourcesManager.instance.GetGoldAmount() - (int)StatsManager.instance.GetStat("LootGold");
             Cheat("PageUp");
             Play.Run("wait 2");
             Assert.Equal("Victory", Text("HUD/Victory/panel/victoryText"));
             Play.Run("wait 3");
-            Assert.Equal(new[] { "Green Valley", "Victory", "Galahad", "300", "-105", "195" },
+            int loot = int.Parse(Text(Over + "txt_GoldLoot"));
+            Assert.Equal(new[] { "Green Valley", "Victory", "Galahad", "300", "-105", (195 + loot).ToString() },
                 new[] { "txt_MapName", "txt_Defeat", "txt_HeroName", "txt_GoldTimeSurvived", "txt_GoldSpent", "txt_GoldTotal" }.Select(t => Text(Over + t)));
-            Assert.Equal(gold + 300, ResourcesManager.instance.GetGoldAmount());
+            Assert.Equal(gold + 300 + loot, ResourcesManager.instance.GetGoldAmount());
             Assert.True(SteamStatsAndAchievements.IsAchievementUnlocked("Valley_Redeemer_I_name"));
 
             Play.Run("click " + Over + "Button_MainMenu");
             Until(() => Shown("Canvas/MainMenu"));
             string save = File.ReadAllText(Path.Combine(data, "Saves_Main.json"));
-            Assert.Matches("\"Gold\": " + (gold + 300) + ",", save);
+            Assert.Matches("\"Gold\": " + (gold + 300 + loot) + ",", save);
             Assert.Matches("\"MapID\": \"map_name_1\",\\s*\"Completed\": true", save);
             Play.Run("wait 1", "click Canvas/MainMenu/mainMenuButtons/Button_Play");
             Assert.Equal("button", Button("Canvas/MissionSelection/panel/MapList/Map2").Split('\n')[0]);

@@ -120,13 +120,16 @@ namespace Tests
         {
             string data = ToMenu();
             int de = LocalizationManager.instance.Localizations.FindIndex(l => l.name == "Lang_DE");
-            Play.Run(Buttons + "Button_Settings", "choose " + M + "languagesDropdown " + de);
+            // The settings file is written half a second after a change.
+            Play.Run(Buttons + "Button_Settings", "choose " + M + "languagesDropdown " + de, "wait 1");
             string shown = Play.Run("show " + M.TrimEnd('/'));
             Assert.Contains("Title : \"Einstellungen\"", shown);
             Assert.Contains("qualityDropdown/Label : \"Hoch\"", shown);
 
             ToMenu(data);
             Assert.Contains("Button_Settings/Label : \"Einstellungen\"", Play.Run("show Canvas/MainMenu"));
+            Assert.Contains("title : \"Holzfäller\"", Play.Run(Buttons + "Button_Library", "show Canvas/Library/panel/Cards", "click Canvas/Library/panel/Button_Back"));
+            Assert.DoesNotContain("Translation not found", Play.Log);
             Assert.Contains("languagesDropdown : choice=" + de, Play.Run(Buttons + "Button_Settings", "show " + M.TrimEnd('/')));
         }
     }

@@ -24,7 +24,10 @@ namespace Host.Content
         {
             var human = new[] { "KWord_Human" };
             var green = new[] { "KWord_GreenSkin" };
-            Unit("Tank_Hero", UnitFormationName.Hero, 10, 400, 30, 2, 20, new { IsHero = true, KeyWords = human.ToList() });
+            // A hero is one soldier with all of its health and damage (the hero panel reads the
+            // health off the first soldier spawned) and the reach of a ten-soldier squad (its agent
+            // radius, with which it reaches a building's walls from the building's flag).
+            Unit("Tank_Hero", UnitFormationName.Hero, 1, 4000, 300, 2, 20, new { IsHero = true, KeyWords = human.ToList() }).PathfindingSettings.Radius = 12;
             Unit("Swordsmen", UnitFormationName.HumanDefault, 8, 60, 10, 2, 16, new { KeyWords = human.ToList(), Costs = Cost(Gold, 40), RecruitmentTime = 5f });
             Unit("Archers", UnitFormationName.HumanDefault, 8, 40, 8, 16, 22, new { KeyWords = human.ToList(), Costs = Cost(Gold, 50), RecruitmentTime = 5f, CombatType = CombatType.Missile, Missile = Prefabs.Arrow });
             Unit("Goblin_Scout_enemy", UnitFormationName.OrcDefault, 10, 30, 6, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 2, MinSquadSize = 4, MaxSquadSize = 8 });
@@ -32,7 +35,7 @@ namespace Host.Content
             Unit("Goblin_Warrior_enemy", UnitFormationName.OrcDefault, 8, 45, 9, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });
             Unit("Orc_Warrior_enemy", UnitFormationName.OrcDefault, 6, 90, 14, 2, 12, new { KeyWords = green.ToList(), PointsPerUnit = 6, MinSquadSize = 2, MaxSquadSize = 4 });
             Unit("Rock_Troll_enemy", UnitFormationName.OrcDefault, 3, 9000, 60, 3, 12, new { KeyWords = new List<string> { "KWord_Large" }, PointsPerUnit = 40, MinSquadSize = 1, MaxSquadSize = 2 });
-            Unit("Barb_Spearman_enemy", UnitFormationName.HumanDefault, 8, 50, 9, 3, 12, new { KeyWords = new List<string> { "KWord_Barbarian" }, PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });
+            Unit("Barb_Spearman_enemy", UnitFormationName.HumanDefault, 8, 50, 9, 3, 12, new { KeyWords = new List<string> { "KWord_Barbarian", "KWord_Brace" }, PointsPerUnit = 4, MinSquadSize = 3, MaxSquadSize = 6 });
             UnitObject U(string id) => Units.First(u => u.ID == id);
             Waves = new List<EnemyWave>
             {
@@ -207,7 +210,7 @@ namespace Host.Content
         {
             foreach (string id in new[] { "LumberjackT1", "StonecutterT1", "FarmT1", "SwordsmenBarracksT1", "ArcheryRangeT1", "ArrowTowerT1", "WarehouseT1" })
             {
-                MakeCard<Card_Building>(id + "_card", Card.CardType.BUILDINGS, new { BuildingID = id, BuildingLevel = 0 });
+                BuildingCard(id);
             }
             UnitObject U(string id) => Units.First(u => u.ID == id);
             MakeCard<Card_UnitBoost>("SwordsmenHp_card", Card.CardType.PASSIVES, new { BoostType = Card.BoostTypes.HP, MultiplierBoost = 0.2f, Units = new List<UnitObject> { U("Swordsmen") } });
@@ -221,6 +224,11 @@ namespace Host.Content
                 Weather("weather_name_clear"),
                 Weather("weather_name_thunderStorm"),
             };
+        }
+
+        static Card BuildingCard(string id)
+        {
+            return MakeCard<Card_Building>(id + "_card", Card.CardType.BUILDINGS, new { BuildingID = id, BuildingLevel = 0 });
         }
 
         static T MakeCard<T>(string id, Card.CardType type, object values, Card.CardTier tier = Card.CardTier.Bronze) where T : Card
