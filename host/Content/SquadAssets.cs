@@ -60,11 +60,11 @@ namespace Host.Content
                 Type = AbilityType.Passive, CastOnAdd = true,
                 StatusDatas = { new StatusData { AffectCaster = true, Status = "Parry", Values = { 101 }, IsPermanent = true } },
             });
-            // Half of the melee blows taken are answered with 30 damage.
+            // The melee blows taken are answered with 30 damage.
             var counter = Ability("Passive_CounterAttack", false, new AbilityProperties
             {
                 Type = AbilityType.Passive, CastOnAdd = true,
-                StatusDatas = { new StatusData { AffectCaster = true, Status = "CounterAttack", Values = { 30, 50 }, IsPermanent = true } },
+                StatusDatas = { new StatusData { AffectCaster = true, Status = "CounterAttack", Values = { 30, 100 }, IsPermanent = true } },
             });
             U("Tank_Hero").Levels[0].Abilities.AddRange(new[] { summon, heal, bash, lifesteal });
 
