@@ -165,10 +165,11 @@ namespace Tests
             var levels = (System.Collections.Generic.List<int>)typeof(FateManager).GetField("fateLevels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fate);
             int Earned() => fate.FatePoints + levels.Take(fate.currentLevel).Sum();
             int before = Earned();
+            var raiders = ai.OwnedFlags.ToList();
             Play.Run("click HUD/Hero", "wait 0.5", "click MapScript/TowerSlot/Placement/BarbArrowTowerT1 right");
             Until(() => ai.OwnedFlags.All(f => f.Id != "Unit_BarbArrowTowerT1"), "wait 1", 60);
             Play.Run("wait 2");
-            Assert.Equal(5, ai.OwnedFlags.Count(f => f.Id == "Barb_Spearman_enemy" && Vector3.Distance(f.transform.position, new Vector3(30, 0, 25)) < 15));
+            Assert.Equal(5, ai.OwnedFlags.Count(f => f.Id == "Barb_Spearman_enemy" && !raiders.Contains(f) && Vector3.Distance(f.transform.position, new Vector3(30, 0, 25)) < 15));
             Assert.InRange(Earned() - before, 200, 260);
 
             ToMission("Map8");
