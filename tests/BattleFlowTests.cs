@@ -118,6 +118,7 @@ namespace Tests
         public void WavesSpawnEachMinuteWithTheBossLastUntilTheTownhallFalls()
         {
             ToMap();
+            Flag hero = UnitsManager.instance.HeroFlag;
             var spawns = GameObject.Find("Enemy/SpawnArea").transform.Cast<Transform>().Select(t => t.position).ToList();
             var seen = new Dictionary<Flag, (int minute, Vector3 at)>();
             string log = "";
@@ -126,6 +127,11 @@ namespace Tests
             {
                 Play.Run("wait 1");
                 Enemies.Where(f => !seen.ContainsKey(f)).ToList().ForEach(f => seen[f] = (Clock.Instance.CurrentMinute, f.transform.position));
+                // The hero alone can hold the waves off: it falls once the boss is on the field.
+                if (hero != null && seen.Keys.Any(f => f.UnitStats.ID == "Rock_Troll_enemy"))
+                {
+                    hero.Die();
+                }
                 targeted |= Enemies.Any(f => f.ObjectTarget != null && (f.ObjectTarget.GetComponentInParent<Flag>()?.OwnerPlayer.OwnerCivilisation.IsPlayer == true
                     || f.ObjectTarget.GetComponentInParent<Building>()?.Owner.IsPlayer == true));
                 log = Clock.Instance.GetTime() == "02:03" ? Text("GameLog/logText") : log;
