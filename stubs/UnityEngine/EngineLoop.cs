@@ -24,7 +24,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> Invokes = new List<PendingInvoke>();
         private static readonly List<(Object obj, float due)> Destroys = new List<(Object, float)>();
-        private static readonly LoopContext Context = new LoopContext();
+        private static LoopContext Context = new LoopContext();
 
         /// <summary>Raised each frame after LateUpdate and coroutines.</summary>
         public static event Action AfterLateUpdate;
@@ -315,7 +315,9 @@ namespace UnityEngine
             Invokes.Clear();
             Destroys.Clear();
             ScriptableObject.Made.Clear();
-            Context.Clear();
+            // A new context, so the old world's pending awaits end in the old one and never run here.
+            Context = new LoopContext();
+            Install();
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
@@ -352,15 +354,6 @@ namespace UnityEngine
             public override void Send(SendOrPostCallback d, object state) => d(state);
 
             public override SynchronizationContext CreateCopy() => this;
-
-            internal void Clear()
-            {
-                lock (gate)
-                {
-                    queue.Clear();
-                    Running = 0;
-                }
-            }
 
             internal void Drain()
             {
