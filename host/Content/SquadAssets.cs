@@ -22,7 +22,7 @@ namespace Host.Content
     public static partial class Assets
     {
         public static List<ScriptableAbility> Abilities;
-        public static Building KnightHall, Guardhouse;
+        static Building KnightHall, Guardhouse;
         static readonly string[] TroopSlots = { "Barracks", "Tower", "TowerTwo" };
 
         static void MakeSquads()
