@@ -14,6 +14,8 @@ namespace SoltaVex.CardSystem
         [Space(10)]public string BuildingID;
         public int BuildingLevel;
 
+        [System.NonSerialized] private bool addedBuilding;
+
         public override void OnCardUse(int valueMultipllier = 1)
         {
             // The base call ignores valueMultipllier and always uses the default.
@@ -29,10 +31,12 @@ namespace SoltaVex.CardSystem
             // the card add nothing.
             if (BuildingsManager.instance.AvailableBuildings.Contains(BuildingID + "_" + BuildingLevel))
             {
+                addedBuilding = false;
                 return;
             }
 
             BuildingsManager.instance.AvailableBuildings.Add(BuildingID + "_" + BuildingLevel);
+            addedBuilding = true;
             // The list is kept sorted after every addition.
             BuildingsManager.instance.AvailableBuildings.Sort();
         }
@@ -46,11 +50,12 @@ namespace SoltaVex.CardSystem
                 return;
             }
 
-            if (!BuildingsManager.instance.AvailableBuildings.Contains(BuildingID + "_" + BuildingLevel))
+            if (!addedBuilding || !BuildingsManager.instance.AvailableBuildings.Contains(BuildingID + "_" + BuildingLevel))
             {
                 return;
             }
 
+            addedBuilding = false;
             BuildingsManager.instance.AvailableBuildings.Remove(BuildingID + "_" + BuildingLevel);
         }
 
