@@ -15,6 +15,7 @@ namespace SoltaVex.CardSystem
         public float MultiplierBoost;
         public List<UnitObject> Units = new List<UnitObject>();
         public List<string> Keywords = new List<string>();
+        private int appliedValueMultiplier = 1;
 
         /// <summary>
         /// Boosts apply to listed units and to units matched by keyword, scaled by the multiplier
@@ -23,6 +24,7 @@ namespace SoltaVex.CardSystem
         public override void OnCardUse(int valueMultipllier = 1)
         {
             base.OnCardUse();
+            appliedValueMultiplier = valueMultipllier;
 
             foreach (UnitObject unit in Units)
             {
@@ -40,13 +42,12 @@ namespace SoltaVex.CardSystem
             base.OnCardExpired();
             foreach (UnitObject unit in Units)
             {
-                // Expiry removes the unscaled value, so a use with valueMultipllier above 1 is not
-                // fully undone.
-                UnBoostUnit(unit, BoostType, MultiplierBoost);
+                // Expiry removes the value scaled by the multiplier used when the card was applied.
+                UnBoostUnit(unit, BoostType, MultiplierBoost * appliedValueMultiplier);
             }
             foreach (string keyword in Keywords)
             {
-                UnBoostUnit(keyword, BoostType, MultiplierBoost);
+                UnBoostUnit(keyword, BoostType, MultiplierBoost * appliedValueMultiplier);
             }
             RefreshAllFlagsValues();
         }
