@@ -800,9 +800,17 @@ namespace SoltaVex.CardSystem
                     {
                         AddCardsToDrawList(drawResult, cards_normal);
                     }
-                    else // 50% to draw endless card
+                    else if (cards_endless.Count > 0) // 50% to draw endless card
                     {
                         AddCardsToDrawList(drawResult, cards_endless);
+                    }
+                    else if (cards_normal.Count > 0)
+                    {
+                        AddCardsToDrawList(drawResult, cards_normal);
+                    }
+                    else
+                    {
+                        break;
                     }
                 }
             }
