@@ -108,12 +108,11 @@ namespace SoltaVex.CardSystem
             return newDeck;
         }
         /// <summary>
-        /// Pads the list up to 5 entries; a list longer than 5 never reaches 5 here and the loop
-        /// does not end.
+        /// Pads the list up to 5 entries; a list longer than 5 is left as it is.
         /// </summary>
         public void SetUpGlobalSkills()
         {
-            while(GlobalSkills.Count != 5)
+            while(GlobalSkills.Count < 5)
             {
                 GlobalSkills.Add(null);
             }
