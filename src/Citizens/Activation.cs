@@ -92,8 +92,7 @@ namespace SoltaVex.Citizens
         }
 
         /// <summary>
-        /// Re-checks every entry, not only the used card, and only activates, even for deactivation
-        /// entries.
+        /// Re-checks every entry, not only the used card; deactivation entries are deactivated.
         /// </summary>
         void CheckCardUseActivation(CardSystem.Card card)
         {
@@ -101,7 +100,14 @@ namespace SoltaVex.Citizens
             {
                 if (type.OnCardDraw && CardSystem.CardsManager.instance.HasActiveCard(type.Card))
                 {
-                    type.Activate();
+                    if (type.DeactivationType)
+                    {
+                        type.DeActivate();
+                    }
+                    else
+                    {
+                        type.Activate();
+                    }
                 }
             }
         }
