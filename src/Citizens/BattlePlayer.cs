@@ -522,13 +522,14 @@ namespace SoltaVex.Citizens
 				 
 					if (flag != null && flag.OwnerPlayer.OwnerCivilisation.IsAi && flag.IsAlive)
 					{
+						var moveAndAttack = MoveAndAttack;
 						foreach (var flagSelect in ActiveFlags)
 						{
 							flagSelect.Value.Stop();
 							flagSelect.Value.SetRangeStoppingDistance();
 							flagSelect.Value.CustomAttackTarget = flag;
 							flagSelect.Value.CurrentOrder = "AttackEnemy";
-							if (MoveAndAttack)
+							if (moveAndAttack)
 							{
 								flagSelect.Value.CurrentOrder = "MoveAndAttack";
 								flagSelect.Value.SavedTarget = flag.transform.position;
