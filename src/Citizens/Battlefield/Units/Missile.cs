@@ -136,8 +136,7 @@ namespace SoltaVex.Citizens.Battlefield.Units {
             {
                 // Without reach mode, losing the target cancels the missile with no damage.
                 if (!ReachTargetPositionOnTargetDeath) {
-                    IsActive = false;
-                    _factory.ReturnObject(gameObject);
+                    Reset();
                     return;
                 }
             }
