@@ -80,7 +80,7 @@ namespace SoltaVex.Citizens.Battlefield.Units
             {
                 // Missile units with no release point configured fire from the soldier's own
                 // transform, so AnimEventMissileRelease always has a position to read.
-                if (MissileReleasePosition == null && _subUnit.ParentFlag.UnitStats.Missile != null)
+                if (MissileReleasePosition == null && _subUnit != null && _subUnit.ParentFlag.UnitStats.Missile != null)
                 {
                     MissileReleasePosition = transform;
                 }
