@@ -74,6 +74,7 @@ namespace SoltaVex.Citizens
 
             if (Conditionals.Count > 0)
             {
+                DisableConditionals();
                 // Needs one condition with no NearBuilding, else FirstOrDefault gives null and
                 // reading Mesh throws.
                 Conditionals.FirstOrDefault( n => n.NearBuilding == null).Mesh.SetActive(true);
