@@ -234,6 +234,7 @@ namespace SoltaVex.Citizens.Buildings
         void CheckDeadFlag(Flag flag, Flag killer)
         {
             if (flag != BuildingFlag) return;
+            if (SetToDestroy) return;
             DestroyBuilding();
         }
 
