@@ -94,11 +94,13 @@ namespace SoltaVex.Citizens
             GameObject level = bundle.LoadAsset<GameObject>("Hierarchy");
             Debug.Log("Attempting to find 'Hierarchy' GameObject");
 
-            this.Hierarchy = Instantiate(level);
+            this.Hierarchy = level != null ? Instantiate(level) : null;
 
             if (this.Hierarchy == null)
             {
                 Debug.Log("ERROR No hierarchy object found.");
+                bundle.Unload(false);
+                return;
             }
 
             this.Hierarchy.transform.position = new Vector3(0, 0, 0);
@@ -183,6 +185,12 @@ namespace SoltaVex.Citizens
                 }
             }
 
+            if (this.WorldDefinitions == null)
+            {
+                Debug.Log("ERROR 'World.json' file not found in " + mapFolder.FullName);
+                return;
+            }
+
             List<Transform> transforms = Hierarchy.GetComponentsInChildren<Transform>().ToList();
 
             List<Location> localLocations = new List<Location>();
@@ -190,6 +198,11 @@ namespace SoltaVex.Citizens
             foreach (ILocation definitionsLocation in this.WorldDefinitions.ILocations)
             {
                 Transform transform = transforms.FirstOrDefault(n => n.name == definitionsLocation.Name);
+                if (transform == null)
+                {
+                    Debug.Log($"ERROR Location object '{definitionsLocation.Name}' not found!");
+                    continue;
+                }
                 var location = transform.gameObject.AddComponent<Location>();
                 location.Id = definitionsLocation.Id;
                 location.CustomName = definitionsLocation.Name;
