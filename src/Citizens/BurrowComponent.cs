@@ -14,6 +14,7 @@ namespace SoltaVex.Citizens
         public bool UnderGround;
         public GameObject UndergroundParticle;
         public bool BurrowedOnce;
+        private int surfaceLayer;
 
         void Start()
         {
@@ -75,6 +76,7 @@ namespace SoltaVex.Citizens
             if (Physics.Raycast(Parent.CachedTransform.position + new Vector3(0, 2f, 0), Parent.CachedTransform.TransformDirection(Vector3.down), out hit, Mathf.Infinity, layerMask))
             {
                 Parent.AIPath.pathfindingSettings.graphMask.value = GraphMask.FromGraphName("Burrow Graph");
+                if (!UnderGround) surfaceLayer = Parent.gameObject.layer;
                 Parent.gameObject.layer = 16;
 
                 Parent.AIPath.rvoSettings.layer = RVOLayer.Layer17;
@@ -97,7 +99,7 @@ namespace SoltaVex.Citizens
                 // on the ground.
                 Parent.AIPath.pathfindingSettings.graphMask.value = GraphMask.FromGraphName("Main Ground");
                 LeanTween.move(Parent.gameObject, hit.point + new Vector3(0, 2f, 0), .3f);
-                Parent.gameObject.layer = 16;
+                Parent.gameObject.layer = surfaceLayer;
 
                 Parent.AIPath.rvoSettings.layer = RVOLayer.Layer4;
                 Parent.AIPath.rvoSettings.collidesWith = RVOLayer.Layer4;
