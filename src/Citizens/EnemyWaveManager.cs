@@ -139,15 +139,15 @@ namespace SoltaVex.Citizens
 
         /// <summary>
         /// Spreads a wave's flags over one minute. Integer division: 12 flags give 60 / 12 = 5
-        /// seconds apart, 80 flags give 0 and are raised to 1. A wave with no flags divides by
-        /// zero.
+        /// seconds apart, 80 flags give 0 and are raised to 1. A wave with no flags only takes up
+        /// its minute.
         /// </summary>
         private void SetWaveTimes(WaveHolder wave)
         {
             var allFlags = wave.FlagsToSpawn.SelectMany(n => n.Flags).ToList();
             allFlags.Shuffle();
 
-            float seconds = 60 / allFlags.Count;
+            float seconds = allFlags.Count > 0 ? 60 / allFlags.Count : 60;
             if (seconds < 1)
             {
                 seconds = 1;
@@ -361,10 +361,11 @@ namespace SoltaVex.Citizens
             int PointsLeft = holder.Wave.Points;
 
             int safeCounter = 0;
-            // safeCounter only rises when a definition is at its maximum flags, so it ends the
-            // loop when every definition is capped and no points can be spent.
+            // safeCounter rises when a definition is at its maximum flags or a round spends no
+            // points, so it ends the loop when no points can be spent.
             while (PointsLeft > 0 && safeCounter < 1000)
             {
+                int pointsAtRoundStart = PointsLeft;
                 foreach (var d in holder.Wave.Definitions)
                 {
                     var E = d.Enemy;
@@ -466,6 +467,10 @@ namespace SoltaVex.Citizens
                             holder.FlagsToSpawn.Add(nf);
                         }
                     }
+                }
+                if (PointsLeft == pointsAtRoundStart)
+                {
+                    safeCounter += 1;
                 }
             }
         }
