@@ -69,8 +69,9 @@ namespace SoltaVex.Citizens
                 Physics.IgnoreCollision(GetComponent<Collider>(), collision.collider, true);
                 return;
             }
-            else if (alreadyHit && KillProjectileOnHit)
+            else if (KillProjectileOnHit)
             {
+                alreadyHit = true;
                 LeanTween.cancel(gameObject);
                 // Cancels the long shrink and replaces it with a half-second one before
                 // destruction.
