@@ -73,7 +73,7 @@ namespace SoltaVex.Citizens
         private void PickUpAfterEnd()
         {
             var flag = NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags.FirstOrDefault();
-            if (flag != null)
+            if (flag != null && !Taken)
             {
                 PickUp(flag);
             }
