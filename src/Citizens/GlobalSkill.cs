@@ -108,16 +108,16 @@ namespace SoltaVex.Citizens
         {
             get
             {
-                // Reads the same index as the current-level properties (level - 1), so at level 2
-                // this returns Levels[1], the same entry Description uses.
+                // Reads the index after the current-level properties (level), so at level 2
+                // this returns Levels[2], the entry after the one Description uses.
                 int level = GlobalSkillsManager.instance.GetGlobalSkillLevel(Name);
 
-                if (level < 1 || level > Levels.Count)
+                if (level < 0 || level >= Levels.Count)
                 {
                     return string.Empty;
                 }
 
-                return Levels[level - 1].Description;
+                return Levels[level].Description;
             }
         }
 
@@ -127,12 +127,12 @@ namespace SoltaVex.Citizens
             {
                 int level = GlobalSkillsManager.instance.GetGlobalSkillLevel(Name);
 
-                if (level < 1 || level > Levels.Count)
+                if (level < 0 || level >= Levels.Count)
                 {
                     return null;
                 }
 
-                return Levels[level - 1].Icon;
+                return Levels[level].Icon;
             }
         }
 
@@ -142,12 +142,12 @@ namespace SoltaVex.Citizens
             {
                 int level = GlobalSkillsManager.instance.GetGlobalSkillLevel(Name);
 
-                if (level < 1 || level > Levels.Count)
+                if (level < 0 || level >= Levels.Count)
                 {
                     return 0;
                 }
 
-                return Levels[level - 1].Cooldown;
+                return Levels[level].Cooldown;
             }
         }
 
