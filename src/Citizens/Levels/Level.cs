@@ -121,7 +121,7 @@ namespace SoltaVex.Citizens.Levels
     {
         public bool Override;
         public Vector3 LightRotation;
-        public Color Color = new Color(255, 244, 214);
+        public Color Color = new Color32(255, 244, 214, 255);
     }
 
     [Serializable]
