@@ -115,6 +115,12 @@ namespace SoltaVex.Citizens
 
         private void SplashScreenAnimation()
         {
+            if (LastMap == null)
+            {
+                image_Char.gameObject.SetActive(false);
+                return;
+            }
+
             image1.sprite = LastMap.LoadingScreen_BG;
 
             LoadingScreen_AnimatedImage tempChar = LastMap.LoadingScreen_Char;
