@@ -248,9 +248,10 @@ namespace SoltaVex.Citizens.LocalizationSystem
         {
             foreach (Localization localization in Localizations)
             {
-                // Entries whose systemLanguage is still Afrikaans take it from their file's
-                // "systemLanguage" key. That key must exist, or the dictionary lookup throws.
-                if (localization.systemLanguage == SystemLanguage.Afrikaans)
+                // Entries whose systemLanguage is still Afrikaans and whose file was loaded take it
+                // from their file's "systemLanguage" key. That key must exist, or the dictionary
+                // lookup throws.
+                if (localization.systemLanguage == SystemLanguage.Afrikaans && _languages.ContainsKey(localization.LanguageName))
                 {
                     localization.ParseSystemLanguage(_languages[localization.LanguageName]["systemLanguage"]);
                 }
