@@ -129,6 +129,7 @@ namespace SoltaVex.Citizens.Managers
                 float _timeBetweenChars = audioLength == -1f ? timeBtwChars : audioLength / dialog.DialogText.Length;
                 Speakers.instance.ActiveSpeaker(dialog.NpcId, _timeBetweenChars * dialog.DialogText.Length);
 
+                skipDialog = false;
                 bool skipped = false;
                 foreach (char letter in dialog.DialogText)
                 {
