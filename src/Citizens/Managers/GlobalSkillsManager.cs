@@ -86,7 +86,7 @@ namespace SoltaVex.Citizens.Managers
             RaycastManager.Instance.State = RaycastManager.States.Normal;
 
             int level = 0;
-            if (currentSkill.OnClickGameObject)
+            if (currentSkill.OnCastGameObject)
             {
 
                 CastBehaviour CB = Instantiate(currentSkill.OnCastGameObject, position, Quaternion.identity).GetComponent<CastBehaviour>();
