@@ -146,8 +146,9 @@ namespace SoltaVex.Citizens
             float radius = Parent.BaseStats.AttackRange;
             Vector3 position = Parent.transform.position;
 
-            // Rebuilt from scratch each tick, so every flag found counts as new and HitCharge runs
-            // again for it.
+            // Rebuilt from scratch each tick; flags already in range last tick do not trigger
+            // HitCharge again.
+            var previousInRange = new List<Flag>(Parent.UnitsInMeleeRange);
             Parent.UnitsInMeleeRange.Clear();
 
             // Calculate the radius of the calling flag's sub-units
@@ -200,7 +201,8 @@ namespace SoltaVex.Citizens
                                         if (!Parent.UnitsInMeleeRange.Contains(flag))
                                         {
                                             Parent.UnitsInMeleeRange.Add(flag);
-                                            HitCharge(flag);
+                                            if (!previousInRange.Contains(flag))
+                                                HitCharge(flag);
                                         }
                                     }
                                 }
@@ -229,7 +231,8 @@ namespace SoltaVex.Citizens
                                         if (!Parent.UnitsInMeleeRange.Contains(flag))
                                         {
                                             Parent.UnitsInMeleeRange.Add(flag);
-                                            HitCharge(flag);
+                                            if (!previousInRange.Contains(flag))
+                                                HitCharge(flag);
                                         }
                                     }
                                 }
