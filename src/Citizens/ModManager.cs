@@ -341,10 +341,20 @@ namespace SoltaVex.Citizens
             foreach (FileInfo file in images.GetFiles().ToList())
             {
                 // Contains rather than EndsWith, so any name with ".json" in it is parsed.
-                // Malformed JSON throws and stops the remaining files.
+                // Malformed JSON is logged and skipped, and the remaining files still load.
                 if (file.Name.Contains(".json"))
                 {
-                    ModUnitObjectInfo newInfo = JsonUtility.FromJson<ModUnitObjectInfo>(File.ReadAllText(file.FullName));
+                    ModUnitObjectInfo newInfo = null;
+
+                    try
+                    {
+                        newInfo = JsonUtility.FromJson<ModUnitObjectInfo>(File.ReadAllText(file.FullName));
+                    }
+                    catch (Exception err)
+                    {
+                        Debug.Log($"{file.FullName}: {err.Message}");
+                        continue;
+                    }
 
                     if (newInfo != null)
                         modUnitObjectInfos.Add(newInfo);
