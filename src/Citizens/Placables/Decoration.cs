@@ -67,6 +67,7 @@ namespace SoltaVex.Citizens.Placables {
                         continue;
                     }
 
+                    if (PotentialDecorations[i] == null) continue;
                     PotentialDecorations[i].SetActive(false);
                 }
             }
