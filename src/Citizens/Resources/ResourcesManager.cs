@@ -110,6 +110,10 @@ namespace SoltaVex.Citizens.Resources {
             var resourceData = GameResource.FirstOrDefault(n => n.Name == resource);
             if (resourceData != null) {
                 PlayerResource playerResource = GetPlayerResource(resourceData);
+                if (playerResource == null) {
+                    playerResource = new PlayerResource(resourceData, amount);
+                    PlayerResources.Add(playerResource);
+                }
                 playerResource.Amount = amount;
                 ActionsManager.instance.Resources.CallResourceChange(playerResource, amount);
             }
@@ -151,7 +155,8 @@ namespace SoltaVex.Citizens.Resources {
             else {
                 // A resource the player does not hold yet gets its entry with the raw amount,
                 // without modifiers or cap.
-                PlayerResources.Add(new PlayerResource(resource, amount));
+                playerResource = new PlayerResource(resource, amount);
+                PlayerResources.Add(playerResource);
             }
 
             ActionsManager.instance.Resources.CallResourceChange(playerResource, amount);
