@@ -41,7 +41,7 @@ namespace SoltaVex.Citizens
 				foreach (Building building in BuildingsManager.instance.CurrentBuildingsScripts)
 				{
 					//Skip buildings that are walled in
-					if (building.BuildingSlot != null && building.BuildingSlot.Unreachable)
+					if (building == null || (building.BuildingSlot != null && building.BuildingSlot.Unreachable))
 					{
 						continue;
 					}
