@@ -238,12 +238,13 @@ namespace SoltaVex.Citizens
         }
         
         /// <summary>
-        /// The loop only takes the first element, and an empty sphere means no cast.
+        /// The loop only takes the first live element, and a sphere with none means no cast.
         /// </summary>
         private void CastOnAnyFlag(Vector3 pos)
         {
             foreach (var flag in MovingSphere.FlagsInRange)
             {
+                if (flag == null) { continue; }
                 _currentFlag.StartAbility(_currentAbility, pos, flag, true);
                 return;
             }
