@@ -105,6 +105,8 @@ namespace SoltaVex.Citizens.UI
                 }
             }
 
+            while (UI_CardLibraryPanel.instance.selectedDeck.GlobalSkills.Count <= index)
+                UI_CardLibraryPanel.instance.selectedDeck.GlobalSkills.Add(string.Empty);
             UI_CardLibraryPanel.instance.selectedDeck.GlobalSkills[index] = DraggedSpell.Name;
             UI_SpellBookPanel.instance.SetUpAllSkills();
             // Clearing this lets OnEndDrag on the source slot know that the drop was handled.
