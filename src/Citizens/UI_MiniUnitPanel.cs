@@ -69,6 +69,13 @@ namespace SoltaVex.Citizens
                 return;
             }
 
+            if (building != null)
+            {
+                building.BuildingFlag.HideRangeInfo();
+            }
+            building = null;
+            CancelInvoke(nameof(RefreshValues_Building));
+
             this.flag = flag;
             panel.SetActive(true);
             unitStatsPanel.SetActive(true);
@@ -159,6 +166,13 @@ namespace SoltaVex.Citizens
                 //uz zobrazujeme
                 return;
             }
+
+            if (this.building != null)
+            {
+                this.building.BuildingFlag.HideRangeInfo();
+            }
+            flag = null;
+            CancelInvoke(nameof(RefreshValues_Unit));
 
             this.building = building;
             panel.SetActive(true);
