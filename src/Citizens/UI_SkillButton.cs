@@ -168,6 +168,10 @@ namespace SoltaVex.Citizens
             if (keyCode != shortcut)
                 return;
 
+            // Ignored while shortcuts are blocked, like the other battle shortcuts.
+            if (GameStateManager.Instance.BlockShortcuts)
+                return;
+
             // With a primary modifier bound, the skill key fires only while that modifier is held
             // down.
             if (primaryShortcut != KeyCode.None)
