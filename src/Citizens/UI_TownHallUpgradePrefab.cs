@@ -40,6 +40,13 @@ namespace SoltaVex.Citizens
             upgradeButton.interactable = upgrade.CanUpgrade() && upgrade.MeetsRequirements();
             icon.sprite = upgrade.Icon;
 
+            // Cleared here and shown again below only while the upgrade is unlocked.
+            unlockedFrame.SetActive(false);
+            foreach (var item in activeLinesAfterUnlock)
+            {
+                item.SetActive(false);
+            }
+
             // Unmet prerequisites win over every other state and leave the node greyed out.
             if (!upgrade.MeetsRequirements())
             {
