@@ -172,10 +172,12 @@ namespace SoltaVex.Citizens
                 // experience and 300 required the bar fills to 0.5; a zero RequiredExp would
                 // divide by zero.
                 ExpSlider.fillAmount = _flag.Experience / _flag.UnitStats.Levels[_flag.CurrentLevel + 1].RequiredExp;
+                unitXpText.text = _flag.Experience.ToString() + "/" + _flag.UnitStats.Levels[_flag.CurrentLevel + 1].RequiredExp.ToString();
             }
             else
             {
                 ExpSlider.fillAmount = 1.0f;
+                unitXpText.text = "";
             }
 
             // set panel stuff
@@ -498,11 +500,11 @@ namespace SoltaVex.Citizens
 
             for (int i = 0; i < flag.UnitStats.Upgrades.Count; i++)
             {
-                // Upgrades beyond the available slots are skipped, and this return also skips
-                // evolutionsPanel.SetActive, leaving it in its previous state.
+                // Upgrades beyond the available slots are skipped, and the panel is still
+                // shown for the filled slots.
                 if (evolutions.Count <= i)
                 {
-                    return;
+                    break;
                 }
 
                 // Each slot gets a copy from UnitsManager of the unit's Original, which is then
