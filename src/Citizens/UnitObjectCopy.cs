@@ -182,8 +182,14 @@ namespace SoltaVex.Citizens
 			SubUnitsPrefabs = new List<GameObject>();
 			foreach (var subUnitsPrefab in parent.SubUnitPrefabs)
 			{
-				// A prefab id with no match gives null here, and reading its Prefab then throws.
+				// A prefab id with no match gives null here and is skipped.
 				var result = ModManager.instance.ModUnitPrefabs.FirstOrDefault(n => n.Id == subUnitsPrefab);
+				if (result == null)
+				{
+					Debug.LogError("No mod unit prefab found with id " + subUnitsPrefab + " for " + parent.ID);
+					continue;
+				}
+
 				SubUnitsPrefabs.Add(result.Prefab);
 			}
 
