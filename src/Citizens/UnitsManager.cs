@@ -127,9 +127,11 @@ public class UnitsManager : MonoBehaviour
         var equipments = UnitEquipments.Where(equipment => equipment.ApplicableUnits.Contains(_unit));
         foreach (var equipment in equipments)
         {
-            // Adds the equipment once for each active required card, so two active cards list it
-            // twice, and equipment with no required cards is never listed.
-            list.AddRange(equipment.RequiredCards.Where(card => CardsManager.instance.HasActiveCard(card)).Select(card => equipment));
+            // Adds the equipment once when it has no required cards or any required card is active.
+            if (equipment.RequiredCards.Count == 0 || equipment.RequiredCards.Any(card => CardsManager.instance.HasActiveCard(card)))
+            {
+                list.Add(equipment);
+            }
         }
 
         return list;
