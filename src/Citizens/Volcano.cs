@@ -36,9 +36,10 @@ namespace SoltaVex.Citizens
         [ContextMenu("Spawn")]
         public async void SpawnProjectile()
         {
-            // The bound is drawn again each pass and the int Range excludes the maximum, so the
-            // count varies and never reaches MaximumProjectiles.
-            for (int i = 0; i < UnityEngine.Random.Range(MinimumProjectiles, MaximumProjectiles); i++)
+            // The count is drawn once per eruption; the int Range excludes its upper bound, so one
+            // is added to include MaximumProjectiles.
+            int projectileCount = UnityEngine.Random.Range(MinimumProjectiles, MaximumProjectiles + 1);
+            for (int i = 0; i < projectileCount; i++)
             {
                 var instance = Instantiate(Projectile, SpawnPlace.transform.position, Quaternion.identity);
 
