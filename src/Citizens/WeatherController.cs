@@ -130,12 +130,16 @@ namespace SoltaVex.Citizens
         }
         
         /// <summary>
-        /// The string overload always expires the old cards. A duration of -1 picks a random one
-        /// from the profile.
+        /// The string overload always expires the old cards, unless no profile has the id, in which
+        /// case nothing changes. A duration of -1 picks a random one from the profile.
         /// </summary>
         public void SetWeather(string profile, int duration = -1)
         {
             var gameProfile = GetProfile(profile);
+            if (gameProfile == null)
+            {
+                return;
+            }
 
             SetWeather(gameProfile, true, duration);
         }
