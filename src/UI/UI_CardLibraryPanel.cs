@@ -547,6 +547,10 @@ namespace SoltaVex.UI
 
                 selectedDeck.Cards.Remove(draggedCard);
             }
+            else if (selectedDeck.StartingCards.Contains(draggedCard))
+            {
+                selectedDeck.StartingCards[selectedDeck.StartingCards.IndexOf(draggedCard)] = null;
+            }
 
             if (index >= 0)
             {
@@ -611,7 +615,7 @@ namespace SoltaVex.UI
 
             if (selectedDeck.Cards.Contains(draggedCard))
             {
-                if (selectedDeck.StartingCards[index] != null)
+                if (index < selectedDeck.StartingCards.Count && selectedDeck.StartingCards[index] != null)
                 {
                     int cardIndex = selectedDeck.Cards.IndexOf(draggedCard);
 
@@ -627,7 +631,7 @@ namespace SoltaVex.UI
             {
                 int startIndex = selectedDeck.StartingCards.IndexOf(draggedCard);
 
-                if (selectedDeck.StartingCards[index] != null)
+                if (index < selectedDeck.StartingCards.Count && selectedDeck.StartingCards[index] != null)
                 {
                     DeckEdit_StartingSlots[startIndex].dontDestroy = true;
                     selectedDeck.StartingCards[startIndex] = selectedDeck.StartingCards[index];
