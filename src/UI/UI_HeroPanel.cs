@@ -65,6 +65,9 @@ namespace SoltaVex.UI
             ActionsManager.instance.Units.OnFlagInitialisedCallback -= Sethero;
 
             ActionsManager.instance.Combat.OnFlagDieCallback -= HeroDie;
+
+            ActionsManager.instance.Combat.onUnitTakeDamageCallback -= RefreshHeroHP;
+            ActionsManager.instance.Units.OnFlagAddHpCallback -= RefreshHeroHP;
         }
 
 
