@@ -228,8 +228,14 @@ namespace SoltaVex.UI
             }
 
             // With several units in the group, the camera jumps to one of them picked at random.
-            int randomIndex = UnityEngine.Random.Range(0, unitGroup[index].Count);
-            CameraController.instance.Goto(unitGroup[index][randomIndex].CachedTransform.position);
+            List<Flag> liveFlags = unitGroup[index].Where(f => f != null).ToList();
+            if (liveFlags.Count == 0)
+            {
+                return;
+            }
+
+            int randomIndex = UnityEngine.Random.Range(0, liveFlags.Count);
+            CameraController.instance.Goto(liveFlags[randomIndex].CachedTransform.position);
         }
 
         private void SetKeyCodes(string fieldName)
