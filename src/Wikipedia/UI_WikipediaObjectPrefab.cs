@@ -52,7 +52,7 @@ namespace SoltaVex.Wikipedia
             string _text = title.text;
             foreach (string numbers in _numbers)
             {
-                _text = _text.Replace(numbers, "");
+                if (_text.EndsWith(numbers, System.StringComparison.Ordinal)) { _text = _text.Substring(0, _text.Length - numbers.Length); }
             }
             title.text = _text;
         }
