@@ -195,6 +195,9 @@ namespace SoltaVex.Citizens.UI
             if (keyCode != shortcut)
                 return;
 
+            if (GameStateManager.Instance.BlockShortcuts)
+                return;
+
             // When a modifier key is set, it must be held for the shortcut to trigger the skill.
             if (primaryShortcut != KeyCode.None)
                 if (!Input.GetKey(primaryShortcut))
