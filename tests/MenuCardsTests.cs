@@ -80,6 +80,21 @@ namespace Tests
             Assert.Equal(new[] { "Thick Shields" }, Texts(L + "Cards", "title"));
             Play.Run("type " + L + "Filters/Search", "click " + L + "Decks/Button_NewDeck", "type " + E + "deckTitle Knights");
 
+            // In the new deck, a deck card dragged onto a starting slot moves there, and back
+            // onto the deck list (whose drop place shows while a card is dragged).
+            GameObject deckList = GameObject.Find(E + "DeckCards").transform.parent.Find("DropAnywhere").gameObject;
+            PointerInput.Drag(GameObject.Find(Card("Thick Shields")), deckList);
+            PointerInput.Drag(Child(E + "DeckCards", 1), GameObject.Find(E + "Starting/Slot2"));
+            Play.Run("frames 1");
+            Assert.Equal("Thick Shields", Texts(E + "Starting", "cardName")[2]);
+            Assert.Empty(Texts(E + "DeckCards", "cardName"));
+            PointerInput.Drag(GameObject.Find(E + "Starting/Slot2"), deckList);
+            Play.Run("frames 1");
+            Assert.Equal(new[] { "Thick Shields" }, Texts(E + "DeckCards", "cardName"));
+            Assert.DoesNotContain("Thick Shields", Texts(E + "Starting", "cardName"));
+            PointerInput.Click(Child(E + "DeckCards", 1));
+            Play.Run("frames 1");
+
             // Clicks fill the six starting slots, then the deck; a drag onto a drop place inserts.
             foreach (string title in new[] { "Lumberjack", "Stonecutter", "Farm", "Barracks", "Archery Range", "Arrow Tower", "Warehouse" })
             {

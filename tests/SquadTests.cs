@@ -153,6 +153,13 @@ namespace Tests
             Assert.Equal(gold, Gold);
             Assert.Contains("\"8/8\"", Play.Run(At(new Vector3(8, 0, -10), "right"), "wait 9", Refill, "wait 0.5", Count));
             Assert.Equal(gold - 6, Gold);
+
+            // Move-and-attack onto an enemy squad is the order of every selected squad.
+            Flag foe = Spawn(NewBattlefield.Instance.GetAiBattlePlayer(), "Brigand_enemy", -20, 14);
+            ClickBar(a);
+            ClickBar(a);
+            Play.Run("wait 1", "click HUD/UnitPanel/panel/Button_MoveAndAttack", At(foe.SubUnits[1].transform.position, "right"));
+            Assert.Equal(new[] { "MoveAndAttack", "MoveAndAttack" }, new[] { a.CurrentOrder, b.CurrentOrder });
         }
 
         /// <summary>

@@ -18,8 +18,10 @@ namespace Tests
             Assert.Contains("Tutorial/Gates", tutorial);
             Assert.Contains("HUD/Pause", tutorial);
             Assert.Contains("Dialog/panel/text_Name_Left : \"Galahad\"", Play.Run("wait 4", "show Dialog"));
+            int logged = Play.Log.Length;
             Play.Run("wait 30", "key Escape", "click HUD/Pause/panel/pausePanel/Button_MainMenu", "wait 3");
             string menu = Play.Run("show Canvas");
+            Assert.DoesNotContain("Exception", Play.Log.Substring(logged));
             Assert.Contains("Canvas/MainMenu/goldText : \"0\"", menu);
             Assert.Contains("Canvas/MainMenu/gameVersion : \"Ver 1.0\"", menu);
             Assert.Contains("Canvas/Profiles/currentProfile : \"Profile: Main\"", menu);
