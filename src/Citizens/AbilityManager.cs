@@ -67,11 +67,11 @@ namespace SoltaVex.Citizens
 
         public List<string> GetAbilityDescription(ScriptableAbility ability)
         {
-            AbilityBase ability1 = GetAbility(ability);
+            AbilityBase gameAbility = GetAbility(ability);
 
             // Only UniversalAbility has a description; any other type, or no match, gives an empty
             // list.
-            if (ability1 != null && ability1 is UniversalAbility ab)
+            if (gameAbility != null && gameAbility is UniversalAbility ab)
             {
                 return ab.GetAbilityDescription();
             }

@@ -33,7 +33,7 @@ public class AddUnitMod : ChaosEvent
 	public override void Execute(ChaosOption option)
 	{
 		BattlePlayer battlePlayer = null;
-		List<Flag> list = new List<Flag>();
+		List<Flag> existingFlags = new List<Flag>();
 		if (ForPlayer)
 		{
 			battlePlayer = NewBattlefield.Instance.GetPlayerBattlePlayer();
@@ -58,23 +58,23 @@ public class AddUnitMod : ChaosEvent
 			ActionsManager.instance.Game.CallOnPlayerModifiedAdded(unitAbilityModifier, battlePlayer);
 			// Added to the spawn template so that units created later also get the modifier.
 			battlePlayer.AbilityModifiersOnNewFlags.Add(unitAbilityModifier);
-			list.AddRange(battlePlayer.OwnedFlags.ToList().Where((Flag n) => n.OwnerBuilding == null)
+			existingFlags.AddRange(battlePlayer.OwnedFlags.ToList().Where((Flag n) => n.OwnerBuilding == null)
 				.ToList());
 		}
 		{
 			// Units that already exist each get their own copy, which has no icon, name or
 			// description; only the template modifier announced to the UI has those.
-			foreach (Flag item in list)
+			foreach (Flag item in existingFlags)
 			{
-				UnitAbilityModifier unitAbilityModifier2 = new UnitAbilityModifier();
-				unitAbilityModifier2.Id = ModId;
-				unitAbilityModifier2.IsPermanent = Permanent;
-				unitAbilityModifier2.Duration = Duration;
-				unitAbilityModifier2.ModType = ModType;
-				unitAbilityModifier2.Percentage = Percentage;
-				unitAbilityModifier2.AppliesToUnitWithKeyword = AppliesToUnitsWithKeyword;
-				unitAbilityModifier2.DamageDealerKeyword = DamageDealerKeyword;
-				item.AddMod(unitAbilityModifier2);
+				UnitAbilityModifier flagModifier = new UnitAbilityModifier();
+				flagModifier.Id = ModId;
+				flagModifier.IsPermanent = Permanent;
+				flagModifier.Duration = Duration;
+				flagModifier.ModType = ModType;
+				flagModifier.Percentage = Percentage;
+				flagModifier.AppliesToUnitWithKeyword = AppliesToUnitsWithKeyword;
+				flagModifier.DamageDealerKeyword = DamageDealerKeyword;
+				item.AddMod(flagModifier);
 			}
 			return;
 		}

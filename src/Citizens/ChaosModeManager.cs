@@ -33,23 +33,23 @@ public class ChaosModeManager : MonoBehaviour
 	/// </summary>
 	public int FindWinningVote()
 	{
-		int[] array = new int[TwitchRollNum];
+		int[] voteCounts = new int[TwitchRollNum];
 		foreach (Vote vote in Votes)
 		{
 			// Votes outside 0..TwitchRollNum-1 are skipped rather than letting them run past the
 			// end of the array.
 			if (vote.VoteCast >= 0 && vote.VoteCast <= TwitchRollNum - 1)
 			{
-				array[vote.VoteCast]++;
+				voteCounts[vote.VoteCast]++;
 			}
 		}
-		int num = 0;
+		int highestCount = 0;
 		int result = 0;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < voteCounts.Length; i++)
 		{
-			if (array[i] > num)
+			if (voteCounts[i] > highestCount)
 			{
-				num = array[i];
+				highestCount = voteCounts[i];
 				result = i;
 			}
 		}
@@ -113,17 +113,17 @@ public class ChaosModeManager : MonoBehaviour
 		Clock.Instance.ResetGameSpeed();
 		// This is a copy, so drawn options can be removed to keep the vote choices distinct;
 		// ChaosOptions needs at least TwitchRollNum entries.
-		List<ChaosOption> list = new List<ChaosOption>(ChaosOptions);
+		List<ChaosOption> options = new List<ChaosOption>(ChaosOptions);
 		if ((bool)TwitchOAuth.Instance && TwitchOAuth.Instance.isIdentified)
 		{
-			List<ChaosOption> list2 = new List<ChaosOption>();
+			List<ChaosOption> drawnOptions = new List<ChaosOption>();
 			for (int i = 0; i < TwitchRollNum; i++)
 			{
-				ChaosOption randomElement = list.GetRandomElement<ChaosOption>();
-				list2.Add(randomElement);
-				list.Remove(randomElement);
+				ChaosOption drawnOption = options.GetRandomElement<ChaosOption>();
+				drawnOptions.Add(drawnOption);
+				options.Remove(drawnOption);
 			}
-			ActionsManager.instance.Cards.CallOnChaosCardDrop(list2);
+			ActionsManager.instance.Cards.CallOnChaosCardDrop(drawnOptions);
 			VoteEnabled = true;
 			VoteTime = StartVoteTime;
 			InvokeRepeating("VoteCountdown", 1f, 1f);
@@ -134,8 +134,8 @@ public class ChaosModeManager : MonoBehaviour
 		}
 		else
 		{
-			ChaosOption randomElement2 = list.GetRandomElement<ChaosOption>();
-			ActionsManager.instance.Cards.CallOnChaosCardDrop(new List<ChaosOption> { randomElement2 });
+			ChaosOption drawnOption = options.GetRandomElement<ChaosOption>();
+			ActionsManager.instance.Cards.CallOnChaosCardDrop(new List<ChaosOption> { drawnOption });
 		}
 	}
 
@@ -156,7 +156,7 @@ public class ChaosModeManager : MonoBehaviour
 		}
 	}
 
-	public void ReceiveVoteMessage(int userId, string userMessage, object noIdeaWhatThisIs)
+	public void ReceiveVoteMessage(int userId, string userMessage, object commandArgs)
 	{
 		if (!VoteEnabled)
 		{
@@ -194,13 +194,13 @@ public class ChaosModeManager : MonoBehaviour
 		ActionsManager.instance.Cards.CallOnChaosVoteUserVoted(userId, result);
 	}
 
-	public void ReceiveJoinBattleMessage(int userId, string userMessage, object noIdeaWhatThisIs)
+	public void ReceiveJoinBattleMessage(int userId, string userMessage, object commandArgs)
 	{
 		if (NewBattlefield.Instance == null)
 		{
 			return;
 		}
-		TwitchLib.Client.Events.OnChatCommandReceivedArgs oChatCommandReceivedArgs = noIdeaWhatThisIs as TwitchLib.Client.Events.OnChatCommandReceivedArgs;
+		TwitchLib.Client.Events.OnChatCommandReceivedArgs chatCommandArgs = commandArgs as TwitchLib.Client.Events.OnChatCommandReceivedArgs;
 		// Each viewer may name only one unit per battle.
 		if (NewBattlefield.Instance.NamedFlags.Any((Flag n) => n.TwitchId == userId))
 		{
@@ -219,24 +219,24 @@ public class ChaosModeManager : MonoBehaviour
 		{
 			return;
 		}
-		List<Flag> list = battlePlayer.OwnedFlags.ToList();
-		list.RemoveAll((Flag n) => n.UnitStats.IsBuilding || n.UnitStats.IsCaravan);
-		if (list.Count == 0)
+		List<Flag> flags = battlePlayer.OwnedFlags.ToList();
+		flags.RemoveAll((Flag n) => n.UnitStats.IsBuilding || n.UnitStats.IsCaravan);
+		if (flags.Count == 0)
 		{
 			// When the side has no units it can use, the viewer is queued with that side, to be
 			// placed once units exist.
 			NewBattlefield.Instance.WaitingTwitchViewers.Add(new AwaitingTwitchUser
 			{
-				Username = oChatCommandReceivedArgs.Command.ChatMessage.Username,
+				Username = chatCommandArgs.Command.ChatMessage.Username,
 				Id = userId,
 				Player = battlePlayer
 			});
 			return;
 		}
-		Flag randomElement = list.Where((Flag n) => n.TwitchUsername == "" && !n.UnitStats.IsBuilding).ToList().GetRandomElement();
-		if (randomElement != null)
+		Flag randomFlag = flags.Where((Flag n) => n.TwitchUsername == "" && !n.UnitStats.IsBuilding).ToList().GetRandomElement();
+		if (randomFlag != null)
 		{
-			randomElement.GiveName(oChatCommandReceivedArgs.Command.ChatMessage.Username, userId);
+			randomFlag.GiveName(chatCommandArgs.Command.ChatMessage.Username, userId);
 		}
 	}
 

@@ -22,11 +22,11 @@ public class DestroyBuilding : ChaosEvent
 		// and the counts.
 		if (AllYourBaseAreBelongToUs)
 		{
-			List<Flag> list = (from n in NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags.ToList()
+			List<Flag> ownedBuildings = (from n in NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags.ToList()
 				where n.OwnerBuilding != null
 				select n).ToList();
 			{
-				foreach (Flag item in list)
+				foreach (Flag item in ownedBuildings)
 				{
 					if (!(item.OwnerBuilding.ID == "Townhall"))
 					{
@@ -36,35 +36,35 @@ public class DestroyBuilding : ChaosEvent
 				return;
 			}
 		}
-		int num = 1;
+		int buildingsToDestroy = 1;
 		// When both bounds are 1 it skips the random roll; otherwise the count is inclusive
 		// between Min and Max.
 		if (MinBuildings != 1 || MaxBuildings != 1)
 		{
-			num = UnityEngine.Random.Range(MinBuildings, MaxBuildings + 1);
+			buildingsToDestroy = UnityEngine.Random.Range(MinBuildings, MaxBuildings + 1);
 		}
 		List<Flag> buildings = (from n in NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags.ToList()
 			where n.OwnerBuilding != null
 			select n).ToList();
-		for (int num2 = 0; num2 < num; num2++)
+		for (int i = 0; i < buildingsToDestroy; i++)
 		{
 			buildings.Shuffle();
-			Flag obj = null;
-			foreach (Flag item2 in buildings)
+			Flag destroyedFlag = null;
+			foreach (Flag flag in buildings)
 			{
-				if (BuildingId.Contains(item2.OwnerBuilding.ID))
+				if (BuildingId.Contains(flag.OwnerBuilding.ID))
 				{
-					obj = item2;
-					item2.Die(null, false);
+					destroyedFlag = flag;
+					flag.Die(null, false);
 					break;
 				}
 			}
 			// When no matching building remains, it stops early instead of looping on.
-			if (!(obj != null))
+			if (!(destroyedFlag != null))
 			{
 				break;
 			}
-			buildings.Remove(obj);
+			buildings.Remove(destroyedFlag);
 		}
 	}
 }
