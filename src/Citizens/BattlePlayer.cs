@@ -484,14 +484,14 @@ namespace SoltaVex.Citizens
 				var building = hit.collider.GetComponent<Building>();
 				if (building != null && building.Garrisonables.Count > 0)
 				{
-					var founded = false;
+					var foundFreeGarrison = false;
 					// Each free, enabled slot gets the first flag that can garrison, is not
 					// already inside a garrison, and is not already heading to one. The order
 					// string marks flags that were sent earlier in this loop.
 					foreach (var garris in building.Garrisonables.Where(n => n.isActiveAndEnabled && n.Occupier == null))
 					{
 						RemoveFlagsFromGarrison();
-						founded = true;
+						foundFreeGarrison = true;
 						var sendFlag = ActiveFlags.FirstOrDefault(n =>
 							n.Value.Garrison == null && n.Value.UnitStats.CanGarrison &&
 							n.Value.CurrentOrder != "GoToGarrison");
@@ -499,7 +499,7 @@ namespace SoltaVex.Citizens
 							ActionsManager.instance.Units.CallGarrisonableClicked(garris, sendFlag.Value);
 					}
 
-					if (founded)
+					if (foundFreeGarrison)
 						return;
 				}
 
@@ -513,12 +513,12 @@ namespace SoltaVex.Citizens
 				{
 					if (coll == null)
 						continue;
-					var t = coll.GetComponent<SubUnit>();
+					var subUnit = coll.GetComponent<SubUnit>();
 					var flag = coll.GetComponent<Flag>();
 					// A hit on a sub-unit collider is resolved to its parent flag. Dead sub-units
 					// are skipped.
-					if (t != null && !t.Dead && flag == null)
-						flag = t.ParentFlag;
+					if (subUnit != null && !subUnit.Dead && flag == null)
+						flag = subUnit.ParentFlag;
 				 
 					if (flag != null && flag.OwnerPlayer.OwnerCivilisation.IsAi && flag.IsAlive)
 					{
@@ -613,10 +613,10 @@ namespace SoltaVex.Citizens
 					CursorManager.instance.SetNormalCursor();
 				if (ActiveFlags.Count > 0)
 					SoundManager.Instance.RandomSoundEffect(SoundLibrary.Instance.UnitMoveSounds);
-				var voiceFlag2 = ActiveFlags.FirstOrDefault(n =>
+				var moveVoiceFlag = ActiveFlags.FirstOrDefault(n =>
 					n.Value != null && n.Value.UnitStats.Original.UnitVoiceMove.Count > 0);
-				if (voiceFlag2.Value != null)
-					SoundManager.Instance.PlayVoiceLine(voiceFlag2.Value.UnitStats.Original.UnitVoiceMove.GetRandomElement(),
+				if (moveVoiceFlag.Value != null)
+					SoundManager.Instance.PlayVoiceLine(moveVoiceFlag.Value.UnitStats.Original.UnitVoiceMove.GetRandomElement(),
 						false);
 			}
 		}
@@ -658,24 +658,24 @@ namespace SoltaVex.Citizens
 			return GetFlagAmount(unit) < unit.maxFlagAmount;
 		}
 
-		public void addSelected(Flag go)
+		public void addSelected(Flag flag)
 		{
 			// Buildings, caravans and pets can never be selected.
-			if (go.UnitStats.Original is BuildingObject || go.UnitStats.IsCaravan || go.UnitStats.IsPet)
+			if (flag.UnitStats.Original is BuildingObject || flag.UnitStats.IsCaravan || flag.UnitStats.IsPet)
 			{
 				return;
 			}
 
 			// Keys start as instance IDs but are renumbered 0..n-1 by deselect. Because of that,
 			// the ContainsKey check only finds a duplicate until the first deselect.
-			int id = go.GetInstanceID();
+			int id = flag.GetInstanceID();
 			if (!ActiveFlags.ContainsKey(id))
 			{
-				go.IsSelected = true;
-				ActiveFlags.Add(id, go);
-				go.gameObject.AddComponent<SelectedFlag>();
-				SelectActiveFlag(go);
-				go.ShowRangeInfo();
+				flag.IsSelected = true;
+				ActiveFlags.Add(id, flag);
+				flag.gameObject.AddComponent<SelectedFlag>();
+				SelectActiveFlag(flag);
+				flag.ShowRangeInfo();
 			}
 		}
 
