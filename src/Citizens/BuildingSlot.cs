@@ -154,8 +154,8 @@ namespace SoltaVex.Citizens
 
 
             GameObject chosenEffect = VisualEffectsManager.Instance.Lib.BuildEffect;
-            var n = Instantiate(chosenEffect, _placementPoint.transform, true);
-            n.transform.localPosition = new Vector3(0, 0, 0);
+            var effect = Instantiate(chosenEffect, _placementPoint.transform, true);
+            effect.transform.localPosition = new Vector3(0, 0, 0);
         }
         
         public void DisableVisual()

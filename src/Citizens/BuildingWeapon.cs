@@ -67,9 +67,9 @@ namespace SoltaVex.Citizens
         /// Stores the time left until the next shot on pause and re-adds it on resume, so a 3 s
         /// cooldown with 1.2 s left still has 1.2 s left after any pause length.
         /// </summary>
-        private void Pause(bool b)
+        private void Pause(bool paused)
         {
-            if (b)
+            if (paused)
             {
                 _pausedNextFireTime = nextFireTime - Time.time;
             }

@@ -24,17 +24,17 @@ namespace SoltaVex.Citizens
 
         private void CheckPos()
         {
-            Vector2 currentFlag = new Vector2(Parent.CachedTransform.position.x, Parent.CachedTransform.position.z);
-            Vector2 targetFlag = new Vector2(Parent.Target.x, Parent.Target.z);
+            Vector2 currentPosition = new Vector2(Parent.CachedTransform.position.x, Parent.CachedTransform.position.z);
+            Vector2 targetPosition = new Vector2(Parent.Target.x, Parent.Target.z);
             // An object target overrides the fixed Target point, so a moving target is followed.
             if(Parent.ObjectTarget != null)
             {
-                targetFlag.x = Parent.ObjectTarget.transform.position.x;
-                targetFlag.y = Parent.ObjectTarget.transform.position.z;
+                targetPosition.x = Parent.ObjectTarget.transform.position.x;
+                targetPosition.y = Parent.ObjectTarget.transform.position.z;
             }
             // Distance is measured on the XZ plane only, so height differences never trigger
             // burrowing.
-            float distance = Vector2.Distance(targetFlag, currentFlag);
+            float distance = Vector2.Distance(targetPosition, currentPosition);
             if (UnderGround)
             {
                 int layerMask = 1 << 8;

@@ -19,12 +19,12 @@ namespace SoltaVex.Citizens
                 foreach(ResourceAmount res in caravan.Reward)
                 {
                     // With no handler the multiplier is 1.
-                    double m = 1;
+                    double multiplier = 1;
                     if (CaravanHandler.Instance != null)
                     {
-                        m = CaravanHandler.Instance.CaravanMultiplier;
+                        multiplier = CaravanHandler.Instance.CaravanMultiplier;
                     }
-                    int amount = Convert.ToInt32(res.Amount * m);
+                    int amount = Convert.ToInt32(res.Amount * multiplier);
                     // Writes the scaled value back onto the caravan's own reward, so the logged
                     // and broadcast reward is the scaled one. Convert rounds half to even.
                     res.Amount = amount;

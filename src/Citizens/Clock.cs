@@ -162,9 +162,9 @@ namespace SoltaVex.Citizens
             SetGameSpeed();
         }
 
-        private void OnSoftPaused(bool _value)
+        private void OnSoftPaused(bool paused)
         {
-            if (_value)
+            if (paused)
             {
                 // Saves the current speed index before the pause sets it to 0.
                 gameSpeedBeforePause = GameSpeedIndex;

@@ -33,11 +33,11 @@ namespace SoltaVex.Citizens
             }
         }
         
-        public void OnToggleValueChanged(bool _bool)
+        public void OnToggleValueChanged(bool isOn)
         {
             // Toggle groups also raise the event when a toggle turns off; only the newly selected
             // one reports to the manager.
-            if(!_bool)
+            if(!isOn)
             {
                 return;
             }

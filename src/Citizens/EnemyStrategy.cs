@@ -136,17 +136,17 @@ namespace SoltaVex.Citizens
             var currentLocation = order.Flag.CurrentLocation;
             if (currentLocation != null && currentLocation.Id == "NoMansLand")
             {
-                var targetFlag = AnyBuildingSlotActive(currentLocation);
+                var anySlotActive = AnyBuildingSlotActive(currentLocation);
                 
                 // An empty list, or one holding only nulls, counts as every slot being active and
                 // sends the flag to the city.
                 if (currentLocation.BuildingsOfInterest.Count == 0 || currentLocation.BuildingsOfInterest.All(n => n == null))
                 {
-                    targetFlag = true;
+                    anySlotActive = true;
                 }
                 
                 
-                if (!targetFlag)
+                if (!anySlotActive)
                 {
                     List<Building> buildingsOfInterest = currentLocation.BuildingsOfInterest.Where(n => n != null && n.Active == false).Select(n => n.Building).ToList();
                     

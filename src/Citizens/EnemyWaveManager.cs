@@ -111,10 +111,10 @@ namespace SoltaVex.Citizens
             if (IsEndless)
             {
                 Waves.Clear();
-                foreach (var u in BaseEndlessWaves)
+                foreach (var choice in BaseEndlessWaves)
                 {
-                    var r = u.Holders.GetRandomElement();
-                    Waves.Add(r);
+                    var holder = choice.Holders.GetRandomElement();
+                    Waves.Add(holder);
                 }
             }
         }
@@ -216,13 +216,13 @@ namespace SoltaVex.Citizens
         {
             if (IsEndless && currentsecond == 59)
             {
-                var r = EndlessWaves.GetRandomElement();
+                var template = EndlessWaves.GetRandomElement();
                 // A new holder is made each time so flags and Finished state are not shared with
                 // the template in EndlessWaves.
-                var navw = new WaveHolder();
-                navw.Wave = r.Wave;
-                navw.IsEndless = true;
-                Waves.Add(navw);
+                var newWave = new WaveHolder();
+                newWave.Wave = template.Wave;
+                newWave.IsEndless = true;
+                Waves.Add(newWave);
 
                 CalculateWave(Waves.Last());
                 LastWave = Waves.Last();
@@ -368,12 +368,12 @@ namespace SoltaVex.Citizens
                 int pointsAtRoundStart = PointsLeft;
                 foreach (var d in holder.Wave.Definitions)
                 {
-                    var E = d.Enemy;
-                    var existingHolder = holder.FlagsToSpawn.FirstOrDefault(n => n.Unit == E);
+                    var unit = d.Enemy;
+                    var existingHolder = holder.FlagsToSpawn.FirstOrDefault(n => n.Unit == unit);
 
                     for (int i = 0; i < d.MinNumberOfFlags; i++)
                     {
-                        var currentFlags = holder.FlagsToSpawn.SelectMany(n => n.Flags.Where(f => f.Unit == E)).Count();
+                        var currentFlags = holder.FlagsToSpawn.SelectMany(n => n.Flags.Where(f => f.Unit == unit)).Count();
 
                         if (d.OverrideFlagNumbers && d.MinNumberOfFlags > 0 && currentFlags < d.MinNumberOfFlags)
                         {
@@ -386,10 +386,10 @@ namespace SoltaVex.Citizens
                             }
                             else
                             {
-                                squadSize = UnityEngine.Random.Range(E.MinSquadSize, E.MaxSquadSize + 1);
+                                squadSize = UnityEngine.Random.Range(unit.MinSquadSize, unit.MaxSquadSize + 1);
                             }
                             
-                            PointsLeft -= E.PointsPerUnit * squadSize;
+                            PointsLeft -= unit.PointsPerUnit * squadSize;
 
                             if (existingHolder != null)
                             {
@@ -397,9 +397,9 @@ namespace SoltaVex.Citizens
                             }
                             else
                             {
-                                var nf = new FlagHolder()
+                                var newHolder = new FlagHolder()
                                 {
-                                    Unit = E,
+                                    Unit = unit,
                                     Flags = new List<ProtoFlag>()
                                     {
                                         new ProtoFlag()
@@ -409,20 +409,20 @@ namespace SoltaVex.Citizens
                                         }
                                     }
                                 };
-                                holder.FlagsToSpawn.Add(nf);
+                                holder.FlagsToSpawn.Add(newHolder);
                             }
                         }
                     }
                 }
                 foreach (var d in holder.Wave.Definitions)
                 {
-                    var E = d.Enemy;
+                    var unit = d.Enemy;
 
                     var chance = UnityEngine.Random.value;
                     if (chance <= 0.6 && PointsLeft >= 0)
                     {
-                        var existingHolder = holder.FlagsToSpawn.FirstOrDefault(n => n.Unit == E);
-                        var currentFlags = holder.FlagsToSpawn.SelectMany(n => n.Flags.Where(f => f.Unit == E)).Count();
+                        var existingHolder = holder.FlagsToSpawn.FirstOrDefault(n => n.Unit == unit);
+                        var currentFlags = holder.FlagsToSpawn.SelectMany(n => n.Flags.Where(f => f.Unit == unit)).Count();
 
                         if (d.OverrideFlagNumbers && currentFlags >= d.MaxNumberOfFlags)
                         {
@@ -438,10 +438,10 @@ namespace SoltaVex.Citizens
                         }
                         else
                         {
-                            squadSize = UnityEngine.Random.Range(E.MinSquadSize, E.MaxSquadSize + 1);
+                            squadSize = UnityEngine.Random.Range(unit.MinSquadSize, unit.MaxSquadSize + 1);
                         }
                         
-                        PointsLeft -= E.PointsPerUnit * squadSize;
+                        PointsLeft -= unit.PointsPerUnit * squadSize;
 
                         if (existingHolder != null)
                         {
@@ -452,9 +452,9 @@ namespace SoltaVex.Citizens
                         }
                         else
                         {
-                            var nf = new FlagHolder()
+                            var newHolder = new FlagHolder()
                             {
-                                Unit = E,
+                                Unit = unit,
                                 Flags = new List<ProtoFlag>()
                                 {
                                     new ProtoFlag()
@@ -464,7 +464,7 @@ namespace SoltaVex.Citizens
                                     }
                                 }
                             };
-                            holder.FlagsToSpawn.Add(nf);
+                            holder.FlagsToSpawn.Add(newHolder);
                         }
                     }
                 }
