@@ -52,14 +52,13 @@ namespace SoltaVex.Citizens
 
         public void Cast(Flag caster, Vector3 position, Flag target, AbilityBase abilityBase)
         {
-            var cas = caster;
             var alliedUnits = new List<Flag>();
             var affected = 0;
 
             // The caster qualifies at TimeSinceAttacked >= the threshold. Friends and enemies need
             // strictly more, so at an exactly equal value only the caster is healed.
-            if (_affectCaster && cas.TimeSinceAttacked >= _minimumTimeSinceLastAttack)
-                Heal(cas, ref affected, abilityBase);
+            if (_affectCaster && caster.TimeSinceAttacked >= _minimumTimeSinceLastAttack)
+                Heal(caster, ref affected, abilityBase);
 
             if (_affectFriends)
             {
@@ -67,9 +66,9 @@ namespace SoltaVex.Citizens
                 {
                     // The caster is skipped here so it is never healed twice, and buildings are
                     // skipped as well.
-                    if (unit == cas || unit.UnitStats.IsBuilding || unit.TimeSinceAttacked <= _minimumTimeSinceLastAttack) continue;
+                    if (unit == caster || unit.UnitStats.IsBuilding || unit.TimeSinceAttacked <= _minimumTimeSinceLastAttack) continue;
 
-                    if (Vector3.Distance(unit.CachedTransform.position, cas.CachedTransform.position) <= _range)
+                    if (Vector3.Distance(unit.CachedTransform.position, caster.CachedTransform.position) <= _range)
                     {
                         Heal(unit, ref affected, abilityBase);
                     }
@@ -87,7 +86,7 @@ namespace SoltaVex.Citizens
                     if (unit.TimeSinceAttacked <= _minimumTimeSinceLastAttack)
                         continue;
 
-                    if (Vector3.Distance(unit.CachedTransform.position, cas.CachedTransform.position) <= _range)
+                    if (Vector3.Distance(unit.CachedTransform.position, caster.CachedTransform.position) <= _range)
                     {
                         Heal(unit, ref affected, abilityBase);
                     }

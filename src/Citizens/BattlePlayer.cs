@@ -718,10 +718,9 @@ namespace SoltaVex.Citizens
 			// its selection sound and UI.
 			if (ActiveFlags.Count > 0 & next == true)
 			{
-				KeyValuePair<int, Flag> nextFlag = ActiveFlags.FirstOrDefault();
-				Flag sFlag = nextFlag.Value;
-				deselect(sFlag);
-				addSelected(sFlag);
+				Flag nextFlag = ActiveFlags.FirstOrDefault().Value;
+				deselect(nextFlag);
+				addSelected(nextFlag);
 			}
 
 			if (ActiveFlags.Count == 0)

@@ -36,8 +36,7 @@ namespace SoltaVex.Citizens
             if (_building.BuildingFlag.TimeSinceAttacked < 5)
                 return new UiCondition { Result = false, Message = "ConditionEnemiesNearby" };
 
-            var check = _building.BuildingFlag.Health < _building.BuildingFlag.AllMaxHealth;
-            return new UiCondition { Result = check, Message = "" };
+            return new UiCondition { Result = _building.BuildingFlag.Health < _building.BuildingFlag.AllMaxHealth, Message = "" };
         }
 
         public void StartHeal()

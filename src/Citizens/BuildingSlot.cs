@@ -126,8 +126,7 @@ namespace SoltaVex.Citizens
         /// </summary>
         public void Build(Building building)
         {
-            bool player = Owner.IsPlayer;
-            Build(building, player);
+            Build(building, Owner.IsPlayer);
         }
 
         /// <summary>

@@ -24,10 +24,9 @@ namespace SoltaVex.Citizens
                     {
                         multiplier = CaravanHandler.Instance.CaravanMultiplier;
                     }
-                    int amount = Convert.ToInt32(res.Amount * multiplier);
                     // Writes the scaled value back onto the caravan's own reward, so the logged
                     // and broadcast reward is the scaled one. Convert rounds half to even.
-                    res.Amount = amount;
+                    res.Amount = Convert.ToInt32(res.Amount * multiplier);
 
                     ResourcesManager.instance.AddResource(res.Resource, res.Amount);
                     // The sound plays once for each reward entry.

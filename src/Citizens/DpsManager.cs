@@ -41,8 +41,7 @@ namespace SoltaVex.Citizens
                 }
             }
 
-            DpsManager.DpsInstance instance = new DpsInstance(owner, ability, caster);
-            DpsInstances.Add(instance);
+            DpsInstances.Add(new DpsInstance(owner, ability, caster));
         }
 
         

@@ -162,8 +162,7 @@ namespace SoltaVex.Citizens
             {
                 elapsedTime += Time.deltaTime;
                 
-                float batchOpacity = Mathf.Lerp(originalFactor, endFactor, elapsedTime / 3f);
-                Projector.fadeFactor = batchOpacity;
+                Projector.fadeFactor = Mathf.Lerp(originalFactor, endFactor, elapsedTime / 3f);
 
                 yield return null;
             }
