@@ -114,7 +114,7 @@ public class ChaosModeManager : MonoBehaviour
 		// This is a copy, so drawn options can be removed to keep the vote choices distinct;
 		// ChaosOptions needs at least TwitchRollNum entries.
 		List<ChaosOption> options = new List<ChaosOption>(ChaosOptions);
-		if ((bool)TwitchOAuth.Instance && TwitchOAuth.Instance.isIdentified)
+		if (TwitchOAuth.Instance && TwitchOAuth.Instance.isIdentified)
 		{
 			List<ChaosOption> drawnOptions = new List<ChaosOption>();
 			for (int i = 0; i < TwitchRollNum; i++)

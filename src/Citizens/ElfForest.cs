@@ -59,7 +59,7 @@ namespace SoltaVex.Citizens
                     // The tree starts 10 units underground and eases up to the surface over 1.5–2
                     // s.
                     tree.transform.position = hit.point + new Vector3(0, -10f, 0);
-                    LeanTween.moveY(tree, (float)hit.point.y, UnityEngine.Random.Range(1.5f, 2f)).setEaseOutBack();
+                    LeanTween.moveY(tree, hit.point.y, UnityEngine.Random.Range(1.5f, 2f)).setEaseOutBack();
                 }
             }
             
