@@ -368,11 +368,11 @@ namespace SoltaVex.Citizens{
                     return null;
                 }
 
-                var auxFlag = ObjectTarget.GetComponent<Flag>();
-                if (auxFlag)
+                var targetFlag = ObjectTarget.GetComponent<Flag>();
+                if (targetFlag)
                 {
-                    if(IsEnemy(auxFlag)){
-                        return auxFlag;
+                    if(IsEnemy(targetFlag)){
+                        return targetFlag;
                     }
                 }
 
@@ -1305,9 +1305,9 @@ namespace SoltaVex.Citizens{
             // Player squads walk to a random point within 3 units of where they spawn.
             if(owner.OwnerCivilisation.IsPlayer && !UnitStats.IsCaravan){
 
-                var xP = CachedTransform.position.x + UnityEngine.Random.Range(-3,3);
-                var ZP = CachedTransform.position.z + UnityEngine.Random.Range(-3,3);
-                Target = new Vector3(xP, 0, ZP);
+                var randomX = CachedTransform.position.x + UnityEngine.Random.Range(-3,3);
+                var randomZ = CachedTransform.position.z + UnityEngine.Random.Range(-3,3);
+                Target = new Vector3(randomX, 0, randomZ);
             }
 
             if(GameStateManager.Instance.Paused){
@@ -1517,8 +1517,8 @@ namespace SoltaVex.Citizens{
 
             // Rotation is worked out in a job and applied in LateUpdate after Complete; the
             // one-element result array lives for the flag's whole life and is freed in OnDestroy.
-            FlagRotateJob FirstRotateJob = new FlagRotateJob(rotateTowards, CachedTransform.position, CachedTransform.forward, UnityEngine.Time.deltaTime, _rotationResult);
-            _rotateJob = FirstRotateJob.Schedule();
+            FlagRotateJob rotateJob = new FlagRotateJob(rotateTowards, CachedTransform.position, CachedTransform.forward, UnityEngine.Time.deltaTime, _rotationResult);
+            _rotateJob = rotateJob.Schedule();
             _jobScheduled = true;
         }
 
@@ -2380,12 +2380,12 @@ namespace SoltaVex.Citizens{
             else{
                 if(UnitStats.Missile == null){
                    
-                    var standardPlayer = DataManager.Instance.GetDamageType("StandardPlayer");
+                    var damageType = DataManager.Instance.GetDamageType("StandardPlayer");
                     if(OwnerPlayer.OwnerCivilisation.IsAi){
-                        standardPlayer = DataManager.Instance.GetDamageType("StandardEnemy");
+                        damageType = DataManager.Instance.GetDamageType("StandardEnemy");
                     }
                 
-                    enemyFlag.TakeDamage(TotalUnitDamage, this, standardPlayer);
+                    enemyFlag.TakeDamage(TotalUnitDamage, this, damageType);
                 }
                 else{
                     // Missile units start a volley here; damage comes from the missiles, not from
@@ -2640,12 +2640,12 @@ namespace SoltaVex.Citizens{
 
             if(dealer != null && dealer.UnitStats.Original.CombatType == CombatType.Melee)
             {
-                var hasCounter = StatusEffects.FirstOrDefault(n => n.Id == "CounterAttack");
-                if(hasCounter != null)
+                var counterAttack = StatusEffects.FirstOrDefault(n => n.Id == "CounterAttack");
+                if(counterAttack != null)
                 {
                     // Values[1] is the counter chance in percent and Values[0] is the damage sent
                     // back. Random.Range(0, 101) gives 0 to 100, so 100 always counters.
-                    if(UnityEngine.Random.Range(0, 101) < hasCounter.Values[1])
+                    if(UnityEngine.Random.Range(0, 101) < counterAttack.Values[1])
                     {
                         DamageType type; 
                         if(OwnerPlayer.OwnerCivilisation.IsAi){
@@ -2654,7 +2654,7 @@ namespace SoltaVex.Citizens{
                         else{
                             type = DataManager.Instance.GetDamageType("StandardPlayer");
                         }
-                        dealer.TakeDamage(hasCounter.Values[0], this, type);
+                        dealer.TakeDamage(counterAttack.Values[0], this, type);
                     }
                 }
             }
