@@ -18,7 +18,7 @@ namespace SoltaVex.Citizens
 
         private BattlePlayer Player => NewBattlefield.Instance.GetPlayerBattlePlayer();
 
-        private void Db(string id)
+        private void LogAiFlagCount(string id)
         {
             Debug.Log(GetNumOfFlags(id, Ai));
         }
