@@ -20,34 +20,34 @@ public class KillUnit : ChaosEvent
 	/// </summary>
 	public override void Execute(ChaosOption option)
 	{
-		int num = 1;
+		int killCount = 1;
 		if (MinUnits != 1 || MaxUnits != 1)
 		{
-			num = UnityEngine.Random.Range(MinUnits, MaxUnits + 1);
+			killCount = UnityEngine.Random.Range(MinUnits, MaxUnits + 1);
 		}
 		List<Flag> units = (from n in NewBattlefield.Instance.GetPlayerBattlePlayer().OwnedFlags.ToList()
 			where n.OwnerBuilding == null
 			select n).ToList();
-		for (int num2 = 0; num2 < num; num2++)
+		for (int i = 0; i < killCount; i++)
 		{
 			units.Shuffle();
-			Flag obj = null;
+			Flag killed = null;
 			foreach (Flag item in units)
 			{
 				if (UnitId.Contains(item.UnitStats.ID))
 				{
-					obj = item;
+					killed = item;
 					// The damage is total max health plus 10000, so the hit kills the unit even
 					// with some reduction.
 					item.TakeDamage(item.AllMaxHealth + 10000f, null, DataManager.Instance.GetDamageType("StandardEnemy"));
 					break;
 				}
 			}
-			if (!(obj != null))
+			if (!(killed != null))
 			{
 				break;
 			}
-			units.Remove(obj);
+			units.Remove(killed);
 		}
 	}
 }

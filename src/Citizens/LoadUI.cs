@@ -9,9 +9,9 @@ namespace SoltaVex.Citizens
         {
             // Only loads the UI scene if it is not open yet; the loading screen may already have
             // added it, and this avoids a second copy.
-            Scene uI_SCENE = SceneManager.GetSceneByName("UI SCENE");
+            Scene uiScene = SceneManager.GetSceneByName("UI SCENE");
 
-            if (!uI_SCENE.isLoaded)
+            if (!uiScene.isLoaded)
                 SceneManager.LoadSceneAsync(1, LoadSceneMode.Additive);
         }
 

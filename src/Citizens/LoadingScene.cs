@@ -62,11 +62,11 @@ namespace SoltaVex.Citizens
             await Task.Delay(200);
 
             AsyncOperation asyncLoad = SceneManager.LoadSceneAsync(GameplayManager.instance.SelectedMap.Scene);
-            AsyncOperation asyncLoad2 = SceneManager.LoadSceneAsync("UI SCENE", LoadSceneMode.Additive);
+            AsyncOperation uiSceneLoad = SceneManager.LoadSceneAsync("UI SCENE", LoadSceneMode.Additive);
             // Holding activation keeps progress at 0.9 until it is released, which is why the loop
             // stops at 0.9.
             asyncLoad.allowSceneActivation = false;
-            asyncLoad2.allowSceneActivation = false;
+            uiSceneLoad.allowSceneActivation = false;
             // The bar is fed the map scene's progress only, from 0 to 0.9.
             do
             {
@@ -78,7 +78,7 @@ namespace SoltaVex.Citizens
 
             if (!isEditor) await Task.Delay(300);
             asyncLoad.allowSceneActivation = true;
-            asyncLoad2.allowSceneActivation = true;
+            uiSceneLoad.allowSceneActivation = true;
 
             if (!isEditor) await Task.Delay(300);
         }
@@ -123,15 +123,15 @@ namespace SoltaVex.Citizens
 
             image1.sprite = LastMap.LoadingScreen_BG;
 
-            LoadingScreen_AnimatedImage tempChar = LastMap.LoadingScreen_Char;
+            LoadingScreen_AnimatedImage character = LastMap.LoadingScreen_Char;
 
             if (LastMap.AnimatedCharacter)
             {
                 image_Char.gameObject.SetActive(true);
-                image_Char.sprite = tempChar.Sprite;
-                // Scale ping-pongs between the current size and tempChar.Scale, taking
-                // tempChar.Time seconds each way.
-                LeanTween.scale(image_Char.gameObject, tempChar.Scale, tempChar.Time).setLoopPingPong();
+                image_Char.sprite = character.Sprite;
+                // Scale ping-pongs between the current size and character.Scale, taking
+                // character.Time seconds each way.
+                LeanTween.scale(image_Char.gameObject, character.Scale, character.Time).setLoopPingPong();
             }
             else
             {

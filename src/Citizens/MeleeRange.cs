@@ -105,32 +105,32 @@ namespace SoltaVex.Citizens
             {
                 if (Parent.CompareTag("PlayerUnit") && collider.CompareTag("AiUnit"))
                 {
-                    var meleeRange = collider.GetComponent<Flag>();
-                    if (meleeRange != null)
+                    var otherFlag = collider.GetComponent<Flag>();
+                    if (otherFlag != null)
                     {
                         // Player units reach flying enemies only when flying themselves or ranged;
                         // AI units skip this rule.
                         if ((Parent.UnitStats.Flying == true
-                             || meleeRange.UnitStats.Flying == false
+                             || otherFlag.UnitStats.Flying == false
                              || Parent.UnitStats.CombatType == CombatType.Missile))
                         {
-                            if (!Parent.UnitsInMeleeRange.Contains(meleeRange))
+                            if (!Parent.UnitsInMeleeRange.Contains(otherFlag))
                             {
-                                Parent.UnitsInMeleeRange.Add(meleeRange);
-                                HitCharge(meleeRange);
+                                Parent.UnitsInMeleeRange.Add(otherFlag);
+                                HitCharge(otherFlag);
                             }
                         }
                     }
                 }
                 else if (Parent.CompareTag("AiUnit") && collider.CompareTag("PlayerUnit"))
                 {
-                    var meleeRange = collider.GetComponent<Flag>();
-                    if (meleeRange != null)
+                    var otherFlag = collider.GetComponent<Flag>();
+                    if (otherFlag != null)
                     {
-                        if (!Parent.UnitsInMeleeRange.Contains(meleeRange))
+                        if (!Parent.UnitsInMeleeRange.Contains(otherFlag))
                         {
-                            Parent.UnitsInMeleeRange.Add(meleeRange);
-                            HitCharge(meleeRange);
+                            Parent.UnitsInMeleeRange.Add(otherFlag);
+                            HitCharge(otherFlag);
                         }
                     }
                 }
@@ -170,8 +170,8 @@ namespace SoltaVex.Citizens
                         {
                             if (Parent.CompareTag("PlayerUnit") && flag.CompareTag("AiUnit"))
                             {
-                                var flag2D = new Vector2(position.x, position.z);
-                                var collider2D = new Vector2(flag.CachedTransform.position.x, flag.CachedTransform.position.z);
+                                var parent2D = new Vector2(position.x, position.z);
+                                var target2D = new Vector2(flag.CachedTransform.position.x, flag.CachedTransform.position.z);
                                 var inRange = false;
 
                                 // Melee attackers measure buildings to the nearest collider point,
@@ -186,7 +186,7 @@ namespace SoltaVex.Citizens
                                     // range plus both flags' radii.
                                     var flagRadius = flag.GetRadius(Parent.CachedTransform.position);
                                     var inRangeTest = radius + callingFlagRadius + flagRadius;
-                                    inRange = Vector2.Distance(flag2D, collider2D) <= inRangeTest;
+                                    inRange = Vector2.Distance(parent2D, target2D) <= inRangeTest;
                                 }
 
 
@@ -209,8 +209,8 @@ namespace SoltaVex.Citizens
                             }
                             else if (Parent.CompareTag("AiUnit") && flag.CompareTag("PlayerUnit"))
                             {
-                                var flag2D = new Vector2(position.x, position.z);
-                                var collider2D = new Vector2(flag.CachedTransform.position.x, flag.CachedTransform.position.z);
+                                var parent2D = new Vector2(position.x, position.z);
+                                var target2D = new Vector2(flag.CachedTransform.position.x, flag.CachedTransform.position.z);
 
                                 var inRange = false;
                                 if (flag.UnitStats.IsBuilding && Parent.UnitStats.CombatType != CombatType.Missile)
@@ -221,7 +221,7 @@ namespace SoltaVex.Citizens
                                 {
                                     var flagRadius = flag.GetRadius(Parent.CachedTransform.position);
                                     var inRangeTest = radius + callingFlagRadius + flagRadius;
-                                    inRange = Vector2.Distance(flag2D, collider2D) <= inRangeTest;
+                                    inRange = Vector2.Distance(parent2D, target2D) <= inRangeTest;
                                 }
 
                                 if (inRange)
@@ -276,7 +276,7 @@ namespace SoltaVex.Citizens
                             {
                                 // Knockback is 3 to 7 units away from the attacker along one axis.
                                 var randomRange = Random.Range(3f, 7f);
-                                var threeSixtyRange = Random.Range(3f, 7f);
+                                var randomRangeZ = Random.Range(3f, 7f);
                                 var time = 1f;
                                 var pos = sub.transform.position;
                                 sub.Charged = true;
@@ -287,11 +287,11 @@ namespace SoltaVex.Citizens
                                     Mathf.Abs(Parent.CachedTransform.position.x -
                                               sub.CachedTransform.position.x);
 
-                                var sixtyThreshold = 1f;
+                                var sideThreshold = 1f;
 
                                 // Pushes along X when the attacker is more than one unit to the
                                 // side, otherwise along Z, so a head-on hit still moves units.
-                                if (distance > sixtyThreshold) //only charge in 180 if distance greater than 1
+                                if (distance > sideThreshold) //only charge in 180 if distance greater than 1
                                 {
                                     if (Parent.CachedTransform.position.x >
                                         sub.CachedTransform.position
@@ -307,10 +307,10 @@ namespace SoltaVex.Citizens
                                 {
                                     if (Parent.CachedTransform.position.z > sub.CachedTransform.position.z)
                                     {
-                                        threeSixtyRange = threeSixtyRange * -1f;
+                                        randomRangeZ = randomRangeZ * -1f;
                                     }
 
-                                    LeanTween.moveZ(sub.gameObject, pos.z + threeSixtyRange, time)
+                                    LeanTween.moveZ(sub.gameObject, pos.z + randomRangeZ, time)
                                         .setEase(LeanTweenType.easeOutQuad);
                                 }
                             }

@@ -99,12 +99,12 @@ namespace SoltaVex.Citizens
 
             if (Dirs != null && Dirs.Length > 0)
             {
-                foreach (DirectoryInfo v in Dirs)
+                foreach (DirectoryInfo modDir in Dirs)
                 {
                     // Local mods get a default file id and are owned by the current user by
                     // construction, so IsOwnedByUser is always true for them.
-                    Mod m = new Mod(new PublishedFileId_t(), v.FullName);
-                    m.Title = v.Name;
+                    Mod m = new Mod(new PublishedFileId_t(), modDir.FullName);
+                    m.Title = modDir.Name;
                     m.Owner = App.Client.Owner.SteamId;
                     m.Description = "Local Mod";
                     m.MetaData = "Local Mod";
@@ -333,12 +333,12 @@ namespace SoltaVex.Citizens
 
             string UnitsPath = Path.Combine(mod.Path, "Units");
 
-            DirectoryInfo images = new DirectoryInfo(UnitsPath);
+            DirectoryInfo units = new DirectoryInfo(UnitsPath);
 
-            if (!images.Exists)
+            if (!units.Exists)
                 return;
 
-            foreach (FileInfo file in images.GetFiles().ToList())
+            foreach (FileInfo file in units.GetFiles().ToList())
             {
                 // Contains rather than EndsWith, so any name with ".json" in it is parsed.
                 // Malformed JSON is logged and skipped, and the remaining files still load.
