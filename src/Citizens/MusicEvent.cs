@@ -19,11 +19,11 @@ public class MusicEvent
 	/// </summary>
 	public void Play()
 	{
-		if ((bool)MusicLoop)
+		if (MusicLoop)
 		{
 			SoundManager.Instance.PlayMusicLoop(MusicLoop, true, true);
 		}
-		if ((bool)SingleSound)
+		if (SingleSound)
 		{
 			SoundManager.Instance.Play(SingleSound);
 		}
