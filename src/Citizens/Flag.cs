@@ -1277,8 +1277,7 @@ namespace SoltaVex.Citizens{
 
             SetRangeInfo();
 
-            var parent = OwnerPlayer.transform;
-            CachedTransform.parent = parent;
+            CachedTransform.parent = OwnerPlayer.transform;
 
             SetStats();
             AddBannerCarrier(unit);
@@ -2307,8 +2306,7 @@ namespace SoltaVex.Citizens{
                 }
 
 
-                UnityEngine.Vector3 cachedTransformPositonToSubtract = CachedTransform.position - flag.CachedTransform.position;
-                float squaredMagnitude = cachedTransformPositonToSubtract.sqrMagnitude;
+                float squaredMagnitude = (CachedTransform.position - flag.CachedTransform.position).sqrMagnitude;
 
                 var value = 0;
 

@@ -59,8 +59,7 @@ namespace SoltaVex.Citizens
                     castPosition = target.CachedTransform.position;
             }
 
-            var currentPlayer = NewBattlefield.Instance;
-            var activeFlags = currentPlayer.Players.SelectMany(n => n.OwnedFlags).ToList();
+            var activeFlags = NewBattlefield.Instance.Players.SelectMany(n => n.OwnedFlags).ToList();
             foreach (var activeFlag in activeFlags)
             {
                 var distance = Vector3.Distance(castPosition, activeFlag.CachedTransform.position);
