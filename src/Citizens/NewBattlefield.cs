@@ -61,7 +61,7 @@ namespace SoltaVex.Citizens
         private JobHandle missileJobHandle;
         private int lastMissileCount;
 
-        private NativeArray<FlagRotateData> flatRotateDataArray;
+        private NativeArray<FlagRotateData> flagRotateDataArray;
         private JobHandle flagRotateJobHandle;
         private int lastFlagCount;
 
@@ -83,7 +83,7 @@ namespace SoltaVex.Citizens
             missileDataArray = new NativeArray<MissileData>(Missiles.Count, Allocator.Persistent);
             lastMissileCount = Missiles.Count;
             
-            flatRotateDataArray = new NativeArray<FlagRotateData>(Flags.Count, Allocator.Persistent);
+            flagRotateDataArray = new NativeArray<FlagRotateData>(Flags.Count, Allocator.Persistent);
             lastFlagCount = Flags.Count;
         }
 
@@ -127,7 +127,7 @@ namespace SoltaVex.Citizens
                     || Flags[i].LastAttacked == null || Flags[i].AIPath == null    || Flags[i].Garrison!= null
                     || (Flags[i].CustomAttackTarget != null && Flags[i].LastAttacked != Flags[i].CustomAttackTarget))
                 {
-                    flatRotateDataArray[i] = new FlagRotateData()
+                    flagRotateDataArray[i] = new FlagRotateData()
                     {
                         Rotate = false,
                         _currentRotation = Flags[i].CachedTransform.rotation
@@ -135,7 +135,7 @@ namespace SoltaVex.Citizens
                     continue;
                 }
                 
-                flatRotateDataArray[i] = new FlagRotateData()
+                flagRotateDataArray[i] = new FlagRotateData()
                 {
                     Rotate = true,
                     _lastAttackedEnemyPosition = Flags[i].LastAttacked.CachedTransform.position,
@@ -147,14 +147,14 @@ namespace SoltaVex.Citizens
 
             var flagRotateJob = new BatchFlagRotateJob()
             {
-                Flags = flatRotateDataArray,
+                Flags = flagRotateDataArray,
                 TimeStep = Time.deltaTime,
             };
             
             
 
             // Batches of 64 indices per worker.
-            flagRotateJobHandle = flagRotateJob.Schedule(flatRotateDataArray.Length, 64);
+            flagRotateJobHandle = flagRotateJob.Schedule(flagRotateDataArray.Length, 64);
             
             
         }
@@ -304,10 +304,10 @@ namespace SoltaVex.Citizens
         {
             flagRotateJobHandle.Complete();
 
-            if (flatRotateDataArray.IsCreated)
-                flatRotateDataArray.Dispose();
+            if (flagRotateDataArray.IsCreated)
+                flagRotateDataArray.Dispose();
 
-            flatRotateDataArray = new NativeArray<FlagRotateData>(Flags.Count, Allocator.Persistent);
+            flagRotateDataArray = new NativeArray<FlagRotateData>(Flags.Count, Allocator.Persistent);
         }
 
         private void OnDestroy()
@@ -322,8 +322,8 @@ namespace SoltaVex.Citizens
                 missileDataArray.Dispose();
 
             flagRotateJobHandle.Complete();
-            if (flatRotateDataArray.IsCreated)
-                flatRotateDataArray.Dispose();
+            if (flagRotateDataArray.IsCreated)
+                flagRotateDataArray.Dispose();
         }
 
         private void UnitUiInit(UnitUI ui)
