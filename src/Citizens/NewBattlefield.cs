@@ -276,16 +276,16 @@ namespace SoltaVex.Citizens
             // own instance rather than one shared with the player's template.
             foreach (var mod in player.AbilityModifiersOnNewFlags)
             {
-                UnitAbilityModifier test = new UnitAbilityModifier();
-                test.Duration = mod.Duration;
-                test.Id = mod.Id;
-                test.Percentage = mod.Percentage;
-                test.SpecialInformation = mod.SpecialInformation;
-                test.IsPermanent = mod.IsPermanent;
-                test.ModType = mod.ModType;
-                test.DamageDealerKeyword = mod.DamageDealerKeyword;
-                test.AppliesToUnitWithKeyword = mod.AppliesToUnitWithKeyword;
-                flag.AddMod(test);
+                UnitAbilityModifier modCopy = new UnitAbilityModifier();
+                modCopy.Duration = mod.Duration;
+                modCopy.Id = mod.Id;
+                modCopy.Percentage = mod.Percentage;
+                modCopy.SpecialInformation = mod.SpecialInformation;
+                modCopy.IsPermanent = mod.IsPermanent;
+                modCopy.ModType = mod.ModType;
+                modCopy.DamageDealerKeyword = mod.DamageDealerKeyword;
+                modCopy.AppliesToUnitWithKeyword = mod.AppliesToUnitWithKeyword;
+                flag.AddMod(modCopy);
             }
             return flag;
         }

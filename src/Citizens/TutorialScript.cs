@@ -506,16 +506,16 @@ namespace SoltaVex.Citizens
             }
             foreach (UnitAbilityModifier unitAbilityModifier in player.AbilityModifiersOnNewFlags)
             {
-                UnitAbilityModifier unitAbilityModifier2 = new UnitAbilityModifier();
-                unitAbilityModifier2.Duration = unitAbilityModifier.Duration;
-                unitAbilityModifier2.Id = unitAbilityModifier.Id;
-                unitAbilityModifier2.Percentage = unitAbilityModifier.Percentage;
-                unitAbilityModifier2.SpecialInformation = unitAbilityModifier.SpecialInformation;
-                unitAbilityModifier2.IsPermanent = unitAbilityModifier.IsPermanent;
-                unitAbilityModifier2.ModType = unitAbilityModifier.ModType;
-                unitAbilityModifier2.DamageDealerKeyword = unitAbilityModifier.DamageDealerKeyword;
-                unitAbilityModifier2.AppliesToUnitWithKeyword = unitAbilityModifier.AppliesToUnitWithKeyword;
-                flag.AddMod(unitAbilityModifier2);
+                UnitAbilityModifier modCopy = new UnitAbilityModifier();
+                modCopy.Duration = unitAbilityModifier.Duration;
+                modCopy.Id = unitAbilityModifier.Id;
+                modCopy.Percentage = unitAbilityModifier.Percentage;
+                modCopy.SpecialInformation = unitAbilityModifier.SpecialInformation;
+                modCopy.IsPermanent = unitAbilityModifier.IsPermanent;
+                modCopy.ModType = unitAbilityModifier.ModType;
+                modCopy.DamageDealerKeyword = unitAbilityModifier.DamageDealerKeyword;
+                modCopy.AppliesToUnitWithKeyword = unitAbilityModifier.AppliesToUnitWithKeyword;
+                flag.AddMod(modCopy);
             }
             return flag;
         }
