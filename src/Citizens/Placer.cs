@@ -179,9 +179,9 @@ namespace SoltaVex.Citizens
                 return;
 
             // Adds direction degrees around y and keeps the x and z tilt unchanged.
-            float newHeight = Placable.transform.eulerAngles.y + direction;
+            float newYaw = Placable.transform.eulerAngles.y + direction;
             Placable.transform.eulerAngles = new Vector3(
-                Placable.transform.eulerAngles.x, newHeight, Placable.transform.eulerAngles.z);
+                Placable.transform.eulerAngles.x, newYaw, Placable.transform.eulerAngles.z);
         }
 
         public void CancelPlace()

@@ -41,10 +41,10 @@ namespace SoltaVex.Citizens
 
         private void MoveBack()
         {
-            LeanTween.moveY(gameObject, StartPos.y, Random.Range(0.5f, 1f)).setOnComplete(SetMoving);
+            LeanTween.moveY(gameObject, StartPos.y, Random.Range(0.5f, 1f)).setOnComplete(StopMoving);
         }
 
-        private void SetMoving()
+        private void StopMoving()
         {
             IsMoving = false;
         }

@@ -70,7 +70,7 @@ namespace SoltaVex.Citizens
 
         public void Recruit(ClickActions action = null)
         {
-            var randomSpawnPoint = SpawnPoint.transform.position;
+            var spawnPosition = SpawnPoint.transform.position;
 
             if (_takeResources)
             {
@@ -98,7 +98,7 @@ namespace SoltaVex.Citizens
                         Owner = this,
                         Time = Unit.RecruitmentTime,
                         OriginalTime = Unit.RecruitmentTime,
-                        SpawnPosition = randomSpawnPoint
+                        SpawnPosition = spawnPosition
                     });
                 // Resources are taken for queued recruits even when _takeResources is false, so
                 // the free start path must go through the direct branch.
@@ -107,7 +107,7 @@ namespace SoltaVex.Citizens
             else
             {
                 // The third argument decides whether spawning charges resources.
-                var flag = SpawnPoint.SpawnFlag(Unit, randomSpawnPoint, _takeResources, true);
+                var flag = SpawnPoint.SpawnFlag(Unit, spawnPosition, _takeResources, true);
                 flag.SpawnUnit(50);
                 ActionsManager.instance.Units.CallOnUnitRecruitedCallback(flag);
             }

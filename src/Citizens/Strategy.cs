@@ -441,7 +441,7 @@ namespace SoltaVex.Citizens
 				return null;
 			}
 			// Enemies 999 or more units away are never chosen.
-			float newPriority = 999f;
+			float closestDistance = 999f;
 			Flag chosenFlag = null;
 			foreach (Flag flagIter in order.Flag.AggroRange.FlagsInRange)
 			{
@@ -463,9 +463,9 @@ namespace SoltaVex.Citizens
 				if (order.Flag.IsEnemy(flagIter))
 				{
 					float distance = Vector3.Distance(order.Flag.CachedTransform.position, flagIter.CachedTransform.position);
-					if (distance < newPriority)
+					if (distance < closestDistance)
 					{
-						newPriority = distance;
+						closestDistance = distance;
 						chosenFlag = flagIter;
 					}
 				}

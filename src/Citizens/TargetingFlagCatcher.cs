@@ -68,9 +68,9 @@ namespace SoltaVex.Citizens
         /// </summary>
         public bool HasAlly(Flag comparison)
         {
-            foreach (Flag enemyFlag in FlagsInRange)
+            foreach (Flag flag in FlagsInRange)
             {
-                if (!enemyFlag.IsEnemy(comparison))
+                if (!flag.IsEnemy(comparison))
                 {
                     return true;
                 }

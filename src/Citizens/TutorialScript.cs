@@ -328,9 +328,9 @@ namespace SoltaVex.Citizens
             OrcRaid = true;
             for (int spawnCount = 0; spawnCount < 3; spawnCount++)
             {
-                UnitObject goblin = UnitsManager.instance.GameUnitObjects.FirstOrDefault(n => n.ID == "Orc_Warrior_enemy");
-                Flag enemyFlag = SpawnFlag(goblin, GoblinSpawns.GetRandomElement().transform.position, Ai, false, false);
-                enemyFlag.SetupUnits(goblin, 3);
+                UnitObject orc = UnitsManager.instance.GameUnitObjects.FirstOrDefault(n => n.ID == "Orc_Warrior_enemy");
+                Flag enemyFlag = SpawnFlag(orc, GoblinSpawns.GetRandomElement().transform.position, Ai, false, false);
+                enemyFlag.SetupUnits(orc, 3);
             }
         }
 
@@ -344,9 +344,9 @@ namespace SoltaVex.Citizens
             
             for (int spawnCount = 0; spawnCount < 3; spawnCount++)
             {
-                UnitObject goblin = UnitsManager.instance.GameUnitObjects.FirstOrDefault(n => n.ID == "Orc_Warrior_enemy");
-                Flag enemyFlag = SpawnFlag(goblin, GoblinSpawns.GetRandomElement().transform.position, Ai, false, false);
-                enemyFlag.SetupUnits(goblin, 3);
+                UnitObject orc = UnitsManager.instance.GameUnitObjects.FirstOrDefault(n => n.ID == "Orc_Warrior_enemy");
+                Flag enemyFlag = SpawnFlag(orc, GoblinSpawns.GetRandomElement().transform.position, Ai, false, false);
+                enemyFlag.SetupUnits(orc, 3);
             }
             
             for (int spawnCount = 0; spawnCount < 2; spawnCount++)

@@ -18,16 +18,16 @@ namespace SoltaVex.Citizens
 
 			foreach(GameObject btn in Buttons )
 			{
-				Renderer mat = btn.GetComponent<Renderer>();
+				Renderer btnRenderer = btn.GetComponent<Renderer>();
 				// Reading .material creates a per-renderer copy, so it is destroyed before being
 				// replaced.
-				Destroy(mat.material);
-				mat.material = Unselected;
+				Destroy(btnRenderer.material);
+				btnRenderer.material = Unselected;
 			}
 
-			Renderer btnMat = button.GetComponent<Renderer>();
-			Destroy(btnMat.material);
-			btnMat.material = Selected;
+			Renderer buttonRenderer = button.GetComponent<Renderer>();
+			Destroy(buttonRenderer.material);
+			buttonRenderer.material = Selected;
 		}
 	}
 }

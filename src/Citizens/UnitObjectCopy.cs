@@ -534,34 +534,34 @@ namespace SoltaVex.Citizens
 				return new UiCondition() { Result = false };
 			}
 
-			Building exists = null;
+			Building recruitmentBuilding = null;
 			foreach (var building in BuildingsManager.instance.CurrentBuildingsScripts)
 			{
 				if (building.ID == upgrade.RecruitmentBuilding.ID)
 				{
 					{
-						if (exists == null)
+						if (recruitmentBuilding == null)
 						{
-							exists = building;
+							recruitmentBuilding = building;
 						}
-						else if (exists != null)
+						else if (recruitmentBuilding != null)
 						{
-							if (building.Level > exists.Level)
+							if (building.Level > recruitmentBuilding.Level)
 							{
-								exists = building;
+								recruitmentBuilding = building;
 							}
 						}
 					}
 				}
 			}
 
-			if (exists == null)
+			if (recruitmentBuilding == null)
 			{
 				// A missing building and one below the needed level both return the same message.
 				return new UiCondition() { Result = false, Message = upgrade.BuildingRequirementDescription };
 			}
 
-			var meetslevel = exists.HasMinimumLevel(upgrade.RecruitmentBuildingLevel);
+			var meetslevel = recruitmentBuilding.HasMinimumLevel(upgrade.RecruitmentBuildingLevel);
 			if (!meetslevel.Result)
 			{
 				return new UiCondition()
