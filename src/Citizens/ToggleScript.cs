@@ -20,9 +20,9 @@ namespace SoltaVex.Citizens
             }
         }
 
-        public void OnToggleValueChanged(bool _bool)
+        public void OnToggleValueChanged(bool isOn)
         {
-            if(!_bool)
+            if(!isOn)
                 return;
             unityEvent.Invoke();
         }

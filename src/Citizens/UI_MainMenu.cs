@@ -107,9 +107,9 @@ namespace SoltaVex.Citizens
         {
             mainMenuUI.SetActive(false);
         }
-        public void EnableCamera(bool _bool)
+        public void EnableCamera(bool enable)
         {
-            mainCamera.gameObject.SetActive(_bool);
+            mainCamera.gameObject.SetActive(enable);
         }
         public void Button_Exit()
         {

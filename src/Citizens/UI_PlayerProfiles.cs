@@ -153,9 +153,9 @@ namespace SoltaVex.Citizens
             ShowLoading();
         }
 
-        public void ShowCreateButtonCondition(bool _bool)
+        public void ShowCreateButtonCondition(bool show)
         {
-            createNewConditionText.gameObject.SetActive(_bool);
+            createNewConditionText.gameObject.SetActive(show);
         }
 
         private void ShowLoading()

@@ -338,10 +338,10 @@ namespace SoltaVex.Citizens
 
             // Convert.ToInt32 rounds to the nearest integer, with halves going to the even number,
             // so 120.5 shows 120.
-            int conv = Convert.ToInt32(flag.TotalUnitDamage + additional);
+            int totalDamage = Convert.ToInt32(flag.TotalUnitDamage + additional);
 
             statText_Hp.text = flag.Health.ToString() + "/" + flag.AllMaxHealth.ToString();
-            statText_Attack.text = conv.ToString();
+            statText_Attack.text = totalDamage.ToString();
 
             statText_Movement.text = flag.BaseStats.Speed.ToString();
             statText_Range.text = flag.BaseStats.AttackRange.ToString();
@@ -405,7 +405,7 @@ namespace SoltaVex.Citizens
 
         // ------ GUARD MODE! ------- //
 
-        public void SetGuardStance(bool _bool)
+        public void SetGuardStance(bool guardMode)
         {
             if (flag == null)
             {
@@ -416,7 +416,7 @@ namespace SoltaVex.Citizens
             // so its Value is used.
             foreach (var flag in NewBattlefield.Instance.GetPlayerBattlePlayer().ActiveFlags)
             {
-                 flag.Value.GuardMode = _bool;
+                 flag.Value.GuardMode = guardMode;
             }
 
             RefreshUnitStance();

@@ -29,9 +29,9 @@ namespace SoltaVex.Citizens
                     playerNumber += flag.SubUnits.Count;
                 }
                 int bot = 0;
-                foreach (var flag2 in NewBattlefield.Instance.Players.FirstOrDefault(n => n.OwnerCivilisation.IsAi).OwnedFlags)
+                foreach (var flag in NewBattlefield.Instance.Players.FirstOrDefault(n => n.OwnerCivilisation.IsAi).OwnedFlags)
                 {
-                    bot += flag2.SubUnits.Count;
+                    bot += flag.SubUnits.Count;
                 }
 
                 // The slider fills with the player's share; for example 30 player and 10 AI units

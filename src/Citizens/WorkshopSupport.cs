@@ -51,11 +51,11 @@ public class WorkshopSupport : MonoBehaviour
 		UserGeneratedContentAPI.Client.UnsubscribeItem(mod.PublishedId, UnsubscribeComplete);
 	}
 
-	private void UnsubscribeComplete(RemoteStorageUnsubscribePublishedFileResult_t arg1, bool arg2)
+	private void UnsubscribeComplete(RemoteStorageUnsubscribePublishedFileResult_t result, bool ioFailure)
 	{
 		// The installed item is matched by published id; if no installed mod matches, nothing is
 		// removed and the UI is not told.
-		lastUnsubbedMod = ModManager.instance.InstalledItems.FirstOrDefault((Mod n) => n.PublishedId == arg1.m_nPublishedFileId);
+		lastUnsubbedMod = ModManager.instance.InstalledItems.FirstOrDefault((Mod n) => n.PublishedId == result.m_nPublishedFileId);
 		if (lastUnsubbedMod != null)
 		{
 			ModManager.instance.InstalledItems.Remove(lastUnsubbedMod);
@@ -78,38 +78,38 @@ public class WorkshopSupport : MonoBehaviour
 		ActionsManager.instance.Ui.CallOnModUploadStatusChanged("Updating...");
 		// Every setter below writes to this handle; they take effect only when SubmitItemUpdate is
 		// called at the end.
-		UGCUpdateHandle_t uGCUpdateHandle_t = UserGeneratedContentAPI.Client.StartItemUpdate(App.Client.Id, modUpdate.Mod.PublishedId);
-		currentHandle = uGCUpdateHandle_t;
+		UGCUpdateHandle_t handle = UserGeneratedContentAPI.Client.StartItemUpdate(App.Client.Id, modUpdate.Mod.PublishedId);
+		currentHandle = handle;
 		if (modUpdate.UpdateDescription)
 		{
-			UserGeneratedContentAPI.Client.SetItemDescription(uGCUpdateHandle_t, modUpdate.Mod.Description);
+			UserGeneratedContentAPI.Client.SetItemDescription(handle, modUpdate.Mod.Description);
 		}
 		if (modUpdate.UpdateTitle)
 		{
-			UserGeneratedContentAPI.Client.SetItemTitle(uGCUpdateHandle_t, modUpdate.Mod.Title);
+			UserGeneratedContentAPI.Client.SetItemTitle(handle, modUpdate.Mod.Title);
 		}
 		if (modUpdate.UpdatePreviewImage)
 		{
-			UserGeneratedContentAPI.Client.SetItemPreview(uGCUpdateHandle_t, modUpdate.UpdatedImagePath);
+			UserGeneratedContentAPI.Client.SetItemPreview(handle, modUpdate.UpdatedImagePath);
 		}
 		// A fresh GUID is written both to a "metaData" file in the mod folder and to the item
 		// metadata, so an installed copy can be matched to its published revision.
-		string text = Guid.NewGuid().ToString();
+		string metadata = Guid.NewGuid().ToString();
 		// With no local folder, neither the file nor the item metadata is changed.
 		if (Directory.Exists(modUpdate.Mod.Path))
 		{
-			File.WriteAllText(Path.Combine(new DirectoryInfo(modUpdate.Mod.Path).FullName, "metaData"), text);
-			UserGeneratedContentAPI.Client.SetItemMetadata(uGCUpdateHandle_t, text);
+			File.WriteAllText(Path.Combine(new DirectoryInfo(modUpdate.Mod.Path).FullName, "metaData"), metadata);
+			UserGeneratedContentAPI.Client.SetItemMetadata(handle, metadata);
 		}
 		// The content upload picks up the metaData file written above only because that write
 		// comes first.
 		if (modUpdate.UpdateContentFolder)
 		{
-			UserGeneratedContentAPI.Client.SetItemContent(uGCUpdateHandle_t, modUpdate.Mod.Path);
+			UserGeneratedContentAPI.Client.SetItemContent(handle, modUpdate.Mod.Path);
 		}
 		// The progress is polled every 0.1 seconds until UpdateComplete cancels it.
 		InvokeRepeating("UpdateItemProgress", 0.1f, 0.1f);
-		UserGeneratedContentAPI.Client.SubmitItemUpdate(uGCUpdateHandle_t, "", UpdateComplete);
+		UserGeneratedContentAPI.Client.SubmitItemUpdate(handle, "", UpdateComplete);
 	}
 
 	private void UpdateItemProgress()
@@ -119,11 +119,11 @@ public class WorkshopSupport : MonoBehaviour
 		ActionsManager.instance.Ui.CallOnModUpdateProgressChanged(progress, itemUpdateProgress);
 	}
 
-	private void UpdateComplete(SubmitItemUpdateResult_t arg1, bool arg2)
+	private void UpdateComplete(SubmitItemUpdateResult_t result, bool ioFailure)
 	{
 		// The polling stops whatever the result was; the result code goes to the UI as text.
 		CancelInvoke("UpdateItemProgress");
-		ActionsManager.instance.Ui.CallOnModUploadStatusChanged(arg1.m_eResult.ToString());
+		ActionsManager.instance.Ui.CallOnModUploadStatusChanged(result.m_eResult.ToString());
 	}
 
 	public void UploadMod(ModItem mod)
@@ -184,10 +184,10 @@ public class WorkshopSupport : MonoBehaviour
 		});
 	}
 
-	private void SubscribeItem(RemoteStorageSubscribePublishedFileResult_t arg1, bool arg2)
+	private void SubscribeItem(RemoteStorageSubscribePublishedFileResult_t result, bool ioFailure)
 	{
 		ModManager.instance.ModStart();
-		ActionsManager.instance.Ui.CallOnModSubscribedComplete(arg1, arg2);
+		ActionsManager.instance.Ui.CallOnModSubscribedComplete(result, ioFailure);
 	}
 
 	private void DebugUploadMod()
