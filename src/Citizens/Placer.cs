@@ -168,8 +168,7 @@ namespace SoltaVex.Citizens
                 if (objectHit == null || objectHit.CompareTag("DestroyableFeature"))
                     return;
 
-                Vector3 p = new Vector3(hit.point.x, HitHeight, hit.point.z);
-                Placable.transform.position = p;
+                Placable.transform.position = new Vector3(hit.point.x, HitHeight, hit.point.z);
             }
         }
 

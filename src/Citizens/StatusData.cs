@@ -170,8 +170,7 @@ namespace SoltaVex.Citizens
             List<string> output = new List<string>() { "Status Range: ", "Status Duration: " };
             for (int i = 0; i < Values.Count; i++)
             {
-                var descr = "StatusValue_" + i + ": ";
-                output.Add(descr);
+                output.Add("StatusValue_" + i + ": ");
             }
 
             return output.ToArray();

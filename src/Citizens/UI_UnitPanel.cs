@@ -324,8 +324,7 @@ namespace SoltaVex.Citizens
                         {
                             if (flag.UnitStats.KeyWords.Contains(modifier.AppliesToUnitWithKeyword) || modifier.AppliesToUnitWithKeyword == "ANY")
                             {
-                                float a = damage * (modifier.Percentage / 100f);
-                                additional += a;
+                                additional += damage * (modifier.Percentage / 100f);
                                 // The break stops one modifier from being counted once for each
                                 // matching keyword.
                                 break;

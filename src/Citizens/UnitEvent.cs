@@ -17,7 +17,7 @@ public class UnitEvent : MusicEvent
 	/// </summary>
 	public void CheckUnitKilled(Flag killed, Flag killer)
 	{
-		if (UnitKilled != null && (UnityEngine.Object)killed.UnitStats.Original == UnitKilled)
+		if (UnitKilled != null && killed.UnitStats.Original == UnitKilled)
 		{
 			Play();
 		}
@@ -25,7 +25,7 @@ public class UnitEvent : MusicEvent
 
 	public void CheckUnitSpawned(Flag spawned)
 	{
-		if (UnitSpawned != null && (UnityEngine.Object)spawned.UnitStats.Original == UnitSpawned)
+		if (UnitSpawned != null && spawned.UnitStats.Original == UnitSpawned)
 		{
 			Play();
 		}

@@ -727,8 +727,7 @@ namespace SoltaVex.Citizens
 		/// </summary>
 		public void AddBoost(Card _card, Card.BoostTypes _type, float _multiplier)
         {
-			UnitBoost _nBoost = new UnitBoost { Card = _card, Multiplier = _multiplier, BoostType = _type };
-			Boosts.Add(_nBoost);
+			Boosts.Add(new UnitBoost { Card = _card, Multiplier = _multiplier, BoostType = _type });
         }
 	}
 }
