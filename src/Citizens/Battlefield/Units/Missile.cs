@@ -176,12 +176,12 @@ namespace SoltaVex.Citizens.Battlefield.Units {
                         if(HitSounds.Count > 0) {
                             int random = UnityEngine.Random.Range(0, HitSounds.Count);
 
-                            GameObject PlayAudioSource = SoundManager.Instance.LoudFactory.GetFreeObject();
-                            if(PlayAudioSource != null) {
-                                AudioSource source = PlayAudioSource.GetComponent<AudioSource>();
+                            GameObject audioObject = SoundManager.Instance.LoudFactory.GetFreeObject();
+                            if(audioObject != null) {
+                                AudioSource source = audioObject.GetComponent<AudioSource>();
                                 if(source != null) {
                                     source.clip = HitSounds[random];
-                                    PlayAudioSource.transform.position = transform.position;
+                                    audioObject.transform.position = transform.position;
                                     source.Play();
                                 }
                             }

@@ -182,13 +182,13 @@ namespace SoltaVex.Citizens.Battlefield.Units
                         previousFlagRotation = ParentFlag.CachedTransform.rotation;
                     }
 
-                    var vector3 = ParentFlag.CachedTransform.position + formationOffset;
+                    var targetPosition = ParentFlag.CachedTransform.position + formationOffset;
                     float speedMultiplier = 1.2f;
 
                     // The soldier moves 20% faster than the flag, and never slower than 5. A flag
                     // at speed 3 gives 5, and a flag at speed 10 gives 12, so stragglers catch up.
                     float speed = Mathf.Max(ParentFlag.CurrentSpeed * speedMultiplier, 5f);
-                    CachedTransform.position = Vector3.MoveTowards(CachedTransform.position, vector3, speed * Time.deltaTime);
+                    CachedTransform.position = Vector3.MoveTowards(CachedTransform.position, targetPosition, speed * Time.deltaTime);
                     CachedTransform.rotation = ParentFlag.CachedTransform.rotation;
 
 
@@ -261,9 +261,9 @@ namespace SoltaVex.Citizens.Battlefield.Units
             }
 
             // The ray only hits layer 8. The body ends 3 units below the hit point.
-            const int granularity = 1 << 8;
+            const int layerMask = 1 << 8;
             if (Physics.Raycast(CachedTransform.position, CachedTransform.TransformDirection(Vector3.down), out var hit,
-                    Mathf.Infinity, granularity))
+                    Mathf.Infinity, layerMask))
             {
                 LeanTween.move(gameObject, hit.point + new Vector3(0, -3, 0), 2f).setEaseOutBack();
             }
