@@ -537,8 +537,8 @@ namespace SoltaVex.Citizens.Buildings
 
             foreach (var cost in GetCosts())
             {
-                var clone = cost.Amount / 2;
-                ResourcesManager.instance.AddResource(cost.Resource, clone);
+                var refund = cost.Amount / 2;
+                ResourcesManager.instance.AddResource(cost.Resource, refund);
                 await Task.Delay(500);
             }
         }
@@ -561,10 +561,10 @@ namespace SoltaVex.Citizens.Buildings
             if (!SuppressSound && HasCustomSounds) PlaySound(effect.Sound);
             yield return new WaitForSeconds(effect.BuildingTime);
             effect.Complete = true;
-            Visual thisVisual = _activeVisuals.FirstOrDefault(n => !n.Complete);
-            if (thisVisual != null)
+            Visual nextVisual = _activeVisuals.FirstOrDefault(n => !n.Complete);
+            if (nextVisual != null)
             {
-                StartCoroutine(BeginVisualBuilds(thisVisual));
+                StartCoroutine(BeginVisualBuilds(nextVisual));
             }
             else
             {

@@ -167,15 +167,15 @@ namespace SoltaVex.Citizens.Buildings {
         /// paused time is not counted. A second pause call in a row overwrites the stored time with
         /// the current one.
         /// </summary>
-        private void PausedProduction(bool _bool) {
-            if (_bool) {
+        private void PausedProduction(bool isPaused) {
+            if (isPaused) {
                 _pausedProductionTime = _nextProductionTime - Time.time;
             }
             else {
                 _nextProductionTime = Time.time + _pausedProductionTime;
             }
 
-            paused = _bool;
+            paused = isPaused;
         }
 
         /// <summary>

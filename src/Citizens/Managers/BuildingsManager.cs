@@ -113,11 +113,11 @@ namespace SoltaVex.Citizens.Managers {
         /// </summary>
         public List<Building> GetBuildingsNearby(Building building, float allowedDistance) {
             List<Building> nearbyBuildings = new List<Building>();
-            foreach (var scriptBuilding in CurrentBuildings) {
-                if (scriptBuilding == null || building == null || scriptBuilding == building.gameObject) continue;
-                if (Vector3.Distance(building.transform.position, scriptBuilding.gameObject.transform.position) <
+            foreach (var buildingObject in CurrentBuildings) {
+                if (buildingObject == null || building == null || buildingObject == building.gameObject) continue;
+                if (Vector3.Distance(building.transform.position, buildingObject.gameObject.transform.position) <
                     allowedDistance) {
-                    nearbyBuildings.Add(scriptBuilding.GetComponent<Building>());
+                    nearbyBuildings.Add(buildingObject.GetComponent<Building>());
                 }
             }
 

@@ -34,9 +34,9 @@ namespace SoltaVex.Citizens.Placables {
                     potentialDecoration.gameObject.SetActive(false);
                 }
 
-                foreach (GameObject potentialDecoration in DefiniteDecorations) {
-                    if (potentialDecoration == null) continue;
-                    potentialDecoration.gameObject.SetActive(false);
+                foreach (GameObject definiteDecoration in DefiniteDecorations) {
+                    if (definiteDecoration == null) continue;
+                    definiteDecoration.gameObject.SetActive(false);
                 }
             }
 
@@ -97,8 +97,8 @@ namespace SoltaVex.Citizens.Placables {
                 potentialDecoration.SetActive(false);
             }
 
-            foreach (GameObject potentialDecoration in DefiniteDecorations) {
-                potentialDecoration.gameObject.SetActive(true);
+            foreach (GameObject definiteDecoration in DefiniteDecorations) {
+                definiteDecoration.gameObject.SetActive(true);
             }
         }
 
@@ -107,8 +107,8 @@ namespace SoltaVex.Citizens.Placables {
                 potentialDecoration.SetActive(false);
             }
 
-            foreach (GameObject potentialDecoration in DefiniteDecorations) {
-                potentialDecoration.gameObject.SetActive(true);
+            foreach (GameObject definiteDecoration in DefiniteDecorations) {
+                definiteDecoration.gameObject.SetActive(true);
             }
         }
     }
