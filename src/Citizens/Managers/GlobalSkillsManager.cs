@@ -221,7 +221,7 @@ namespace SoltaVex.Citizens.Managers
         {
             // Returns null when no skill has this Name. When Names repeat, the first match in the
             // list wins.
-            return GameGlobalSkills.FirstOrDefault(name => name.Name == ID);
+            return GameGlobalSkills.FirstOrDefault(skill => skill.Name == ID);
         }
 
         void ResetAll()

@@ -84,10 +84,10 @@ namespace SoltaVex.Citizens.Managers
             Points = p;
         }
 
-        public bool HasPoints(int _points)
+        public bool HasPoints(int points)
         {
             // An equal balance counts as enough.
-            if (GlobalPoints >= _points)
+            if (GlobalPoints >= points)
                 return true;
             return false;
         }

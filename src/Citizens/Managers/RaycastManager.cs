@@ -47,9 +47,9 @@ namespace SoltaVex.Citizens.Managers
 
             // A 3-unit sphere makes small units easier to hit. It reaches 300 units and only hits
             // the Default layer.
-            float gap = 3f;
-            float maximumArrowLength = 300f;
-            if (Physics.SphereCast(ray, gap, out RaycastHit hit, maximumArrowLength, LayerMask.GetMask("Default")))
+            float sphereRadius = 3f;
+            float maxDistance = 300f;
+            if (Physics.SphereCast(ray, sphereRadius, out RaycastHit hit, maxDistance, LayerMask.GetMask("Default")))
             {
                 // A hit on a sub-unit resolves to its parent flag, so hovering any member shows
                 // the whole unit.
@@ -83,7 +83,7 @@ namespace SoltaVex.Citizens.Managers
             }
         }
 
-        void ResetSpawnTime()
+        void AllowClick()
         {
             _canClick = true;
         }
@@ -99,7 +99,7 @@ namespace SoltaVex.Citizens.Managers
             // return, so clicking resumes on the release frame.
             if (Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1))
             {
-                ResetSpawnTime();
+                AllowClick();
             }
             // After a click, further clicks are blocked until a release. Otherwise a held button
             // would call Click every frame.
