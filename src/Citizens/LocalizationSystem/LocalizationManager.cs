@@ -75,14 +75,14 @@ namespace SoltaVex.Citizens.LocalizationSystem
 
             foreach (var tempTextAsset in textAsset)
             {
-                Localization temp = ScriptableObject.CreateInstance<Localization>();
-                temp.LocalizationFile = tempTextAsset;
-                temp.LanguageName = Path.GetFileNameWithoutExtension(tempTextAsset.name);
-                temp.name = Path.GetFileNameWithoutExtension(tempTextAsset.name);
+                Localization localization = ScriptableObject.CreateInstance<Localization>();
+                localization.LocalizationFile = tempTextAsset;
+                localization.LanguageName = Path.GetFileNameWithoutExtension(tempTextAsset.name);
+                localization.name = Path.GetFileNameWithoutExtension(tempTextAsset.name);
                 // Loaded files are appended to whatever Localizations already holds from the
                 // Inspector.
-                Localizations.Add(temp);
-                ReadXMLFile(temp.LanguageName, tempTextAsset);
+                Localizations.Add(localization);
+                ReadXMLFile(localization.LanguageName, tempTextAsset);
             }
 
             // Runs only after every dictionary is filled, because the language choice below reads
@@ -107,21 +107,21 @@ namespace SoltaVex.Citizens.LocalizationSystem
 
             _languages.Add(LangName, new Dictionary<string, string>());
 
-            XmlNodeList snl = node.GetElementsByTagName("Lang");
+            XmlNodeList langNodes = node.GetElementsByTagName("Lang");
 
-            for (int i = 0; i < snl.Count; i++)
+            for (int i = 0; i < langNodes.Count; i++)
             {
-                if (snl[i] != null)
+                if (langNodes[i] != null)
                 {
                     // On a duplicate key the first entry is kept; later ones only log a warning.
-                    if (!_languages[LangName].ContainsKey(snl[i].Attributes["Key"].Value))
+                    if (!_languages[LangName].ContainsKey(langNodes[i].Attributes["Key"].Value))
                     {
-                        _languages[LangName].Add(snl[i].Attributes["Key"].Value, snl[i].Attributes["Word"].Value);
+                        _languages[LangName].Add(langNodes[i].Attributes["Key"].Value, langNodes[i].Attributes["Word"].Value);
                     }
                     else
                     {
                         Debug.LogWarning("LocalizationManager: The key already exists: " +
-                                     snl[i].Attributes["Key"].Value + ", Lang: " + LangName + ", Row: " + i);
+                                     langNodes[i].Attributes["Key"].Value + ", Lang: " + LangName + ", Row: " + i);
                     }
                 }
             }

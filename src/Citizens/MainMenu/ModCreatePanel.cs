@@ -139,14 +139,14 @@ namespace SoltaVex.Citizens.MainMenu
             CheckSaveButtons();
         }
 
-        void EnableSaveButtons(bool _bool)
+        void EnableSaveButtons(bool enable)
         {
-            saveButton_Title.gameObject.SetActive(_bool);
-            saveButton_Description.gameObject.SetActive(_bool);
-            saveButton_ContentPath.gameObject.SetActive(_bool);
-            saveButton_ImagePath.gameObject.SetActive(_bool);
+            saveButton_Title.gameObject.SetActive(enable);
+            saveButton_Description.gameObject.SetActive(enable);
+            saveButton_ContentPath.gameObject.SetActive(enable);
+            saveButton_ImagePath.gameObject.SetActive(enable);
 
-            createNewButton.gameObject.SetActive(!_bool);
+            createNewButton.gameObject.SetActive(!enable);
         }
 
         public void CheckSaveButtons()
