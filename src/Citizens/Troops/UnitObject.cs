@@ -301,19 +301,19 @@ namespace SoltaVex.Citizens.Troops
         /// </summary>
         private List<DamageOutputModifier> GetLevelMods(DefenceModGetter modType, List<DamageOutputModifier> mods)
         {
-            List<DamageOutputModifier> mods2 = new List<DamageOutputModifier>();
+            List<DamageOutputModifier> filteredMods = new List<DamageOutputModifier>();
             foreach (DamageOutputModifier mod in mods)
             {
                 if (modType == DefenceModGetter.PositiveOnly || modType == DefenceModGetter.All)
                     if (mod.Percentage > 0)
-                        mods2.Add(mod);
+                        filteredMods.Add(mod);
 
                 if (modType == DefenceModGetter.NegativeOnly || modType == DefenceModGetter.All)
                     if (mod.Percentage < 0)
-                        mods2.Add(mod);
+                        filteredMods.Add(mod);
             }
 
-            return mods2;
+            return filteredMods;
         }
 
         public enum DefenceModGetter

@@ -210,10 +210,10 @@ namespace SoltaVex.Citizens.UI
 
         }
 
-        private void AnimateObject(GameObject go, Vector3 vector3, float time)
+        private void AnimateObject(GameObject go, Vector3 scale, float time)
         {
             LeanTween.cancel(go);
-            LeanTween.scale(go, vector3, time);
+            LeanTween.scale(go, scale, time);
         }
 
         private void OnInputKeyDown(KeyCode keyCode)

@@ -138,9 +138,9 @@ namespace SoltaVex.Citizens.UI
             activeSelectedFrame(false);
         }
 
-        private void activeSelectedFrame(bool _bool)
+        private void activeSelectedFrame(bool active)
         {
-            selectedFrame.SetActive(_bool);
+            selectedFrame.SetActive(active);
         }
 
         private void CheckResources(SoltaVex.Citizens.Resources.PlayerResource playerResource, int amount)

@@ -51,10 +51,10 @@ namespace SoltaVex.Citizens.UI
             CheckIfUnlocked();
         }
 
-        public void Selecthero(bool _bool)
+        public void Selecthero(bool isOn)
         {
             // Toggles also fire when switched off, so only the change to on selects the hero.
-            if (!_bool)
+            if (!isOn)
                 return;
 
             UI_CardLibraryPanel.instance.SelectHero(heroObject);
