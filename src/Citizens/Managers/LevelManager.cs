@@ -171,7 +171,7 @@ namespace SoltaVex.Citizens.Managers{
             introEnd = false;
             // The await resumes on Unity's main-thread context, so introEnd is set there after 4
             // seconds.
-            await Task.Delay(System.TimeSpan.FromSeconds((int)4));
+            await Task.Delay(System.TimeSpan.FromSeconds(4));
             introEnd = true;
         }
     }

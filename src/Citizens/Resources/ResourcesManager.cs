@@ -145,7 +145,7 @@ namespace SoltaVex.Citizens.Resources {
                     amount = resourceCap - playerResource.Amount;
                 }
                 else {
-                    amount = Convert.ToInt32(amount + modAmounts);
+                    amount = amount + modAmounts;
                 }
             }
 
@@ -230,7 +230,7 @@ namespace SoltaVex.Citizens.Resources {
 
             PlayerResource playerResource = GetPlayerResource(resource);
             int modAmounts = GetAddedAmounts(playerResource, description, amount);
-            amount = Convert.ToInt32(amount + modAmounts);
+            amount = amount + modAmounts;
 
             playerResource.Amount -= amount;
 

@@ -32,7 +32,7 @@ namespace SoltaVex.Citizens.Battlefield.Units {
             float3 targetDestination = lastEnemyPosition - data._position;
             // A zero max magnitude change keeps only the direction; the step limits the angle per
             // tick.
-            float3 currentForwardDestination = Vector3.RotateTowards((Vector3)Flags[index]._forwardDirection, targetDestination, step, 0f);
+            float3 currentForwardDestination = Vector3.RotateTowards(Flags[index]._forwardDirection, targetDestination, step, 0f);
 
             data._nextPositionResult = Quaternion.LookRotation(currentForwardDestination);
 
