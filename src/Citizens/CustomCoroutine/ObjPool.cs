@@ -36,8 +36,7 @@ namespace SoltaVex.Citizens.CustomCoroutine
 
         public T Get()
         {
-            var result = _stack.Count == 0 ? new T() : _stack.Pop();
-            return result;
+            return _stack.Count == 0 ? new T() : _stack.Pop();
         }
 
         public void Release(T element)

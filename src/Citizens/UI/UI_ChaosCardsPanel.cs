@@ -105,8 +105,7 @@ namespace SoltaVex.Citizens.UI
 
             for (int i = 0; i < options.Count; i++)
             {
-                var option = options[i];
-                chaosCards[i].SetChaosOption(option);
+                chaosCards[i].SetChaosOption(options[i]);
             }
 
 

@@ -236,8 +236,7 @@ namespace SoltaVex.Citizens.Battlefield.Units
                         mount.Animator.SetBool("Walking", true);
 
                         // Each mount gets its own speed between 0.8 and 1.
-                        float rnd = UnityEngine.Random.Range(.8f, 1f);
-                        mount.Animator.speed = rnd;
+                        mount.Animator.speed = UnityEngine.Random.Range(.8f, 1f);
                     }
                 }
 
