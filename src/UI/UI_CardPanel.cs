@@ -104,11 +104,11 @@ namespace SoltaVex.UI
             bigCardObj.SetActive(false);
         }
 
-        private void BlockCameraZoom(bool _bool)
+        private void BlockCameraZoom(bool block)
         {
             if(CameraController.instance != null)
             {
-                CameraController.instance.blockZoom = _bool;
+                CameraController.instance.blockZoom = block;
             }
         }
 

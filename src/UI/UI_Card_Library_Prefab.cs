@@ -90,11 +90,11 @@ namespace SoltaVex.UI
         /// <summary>
         /// Passing false clears the reason text too, since the default argument is "".
         /// </summary>
-        public void DisableCard(bool _bool, string disableDesc = "")
+        public void DisableCard(bool disable, string disableDesc = "")
         {
-            disabled = _bool;
-            disableImage.SetActive(_bool);
-            ui_anim.enabled = !_bool;
+            disabled = disable;
+            disableImage.SetActive(disable);
+            ui_anim.enabled = !disable;
             this.disableDesc = disableDesc;
         }
 

@@ -57,12 +57,12 @@ namespace SoltaVex.UI
             PlayerPrefs.SetString("LastDeck", deck.Guid);
         }
 
-        public void SetSelection(bool _bool)
+        public void SetSelection(bool selected)
         {
             if(selection == null)
                 return;
 
-            selection.SetActive(_bool);
+            selection.SetActive(selected);
         }
 
         public void OnPointerEnter(PointerEventData eventData)

@@ -39,7 +39,7 @@ namespace SoltaVex.UI
             }
         }
 
-        public void TogglePanel(bool _bool)
+        public void TogglePanel(bool open)
         {
             // Clears any soft pause first so the menu owns the pause state.
             if (GameStateManager.Instance.SoftPause)
@@ -61,11 +61,11 @@ namespace SoltaVex.UI
                 return;
             }
 
-            panel.SetActive(_bool);
+            panel.SetActive(open);
             softPause.SetActive(false);
-            BlockCameraZoom(_bool);
+            BlockCameraZoom(open);
 
-            if (_bool)
+            if (open)
             {
                 GameStateManager.Instance.Pause();
                 Clock.BlockGameSpeedChange = true;
@@ -80,7 +80,7 @@ namespace SoltaVex.UI
             }
         }
 
-        public void ToggleSoftPause(bool _bool)
+        public void ToggleSoftPause(bool paused)
         {
             if (panel.activeSelf)
             {
@@ -92,10 +92,10 @@ namespace SoltaVex.UI
                 return;
             }
 
-            softPause.SetActive(_bool);
-            GameStateManager.Instance.SoftPause = _bool;
+            softPause.SetActive(paused);
+            GameStateManager.Instance.SoftPause = paused;
 
-            if (_bool)
+            if (paused)
             {
                 GameStateManager.Instance.Pause();
             }
@@ -105,14 +105,14 @@ namespace SoltaVex.UI
             }
 
             // Listeners are notified even when the state hasn't changed.
-            ActionsManager.instance.Time.CallOnGameSoftPaused(_bool);
+            ActionsManager.instance.Time.CallOnGameSoftPaused(paused);
         }
 
-        private void BlockCameraZoom(bool _bool)
+        private void BlockCameraZoom(bool block)
         {
             if (CameraController.instance != null)
             {
-                CameraController.instance.blockZoom = _bool;
+                CameraController.instance.blockZoom = block;
             }
         }
 

@@ -7,10 +7,10 @@ namespace SoltaVex.Wikipedia
         [SerializeField] private int categoryIndex;
         [SerializeField] private UnityEngine.UI.Toggle toggle;
         
-        public void ChangeCategory(bool _bool)
+        public void ChangeCategory(bool isOn)
         {
             // Toggles also call this when switched off; only the one switched on reloads the list.
-            if(_bool == false) { return; }
+            if(isOn == false) { return; }
             
             Wikipedia.instance.ShowAllObiectOfType(categoryIndex);
         }

@@ -22,10 +22,10 @@ namespace SoltaVex.Wikipedia
             this.title.text = LocalizationManager.instance.GetText(title);
         }
         
-        public void SelectLevel(bool _bool)
+        public void SelectLevel(bool isOn)
         {
             // Ignore the call a toggle makes when it is switched off.
-            if(_bool == false) { return; }
+            if(isOn == false) { return; }
             Wikipedia.instance.SelectLevel(index);
         }
 
