@@ -857,11 +857,11 @@ namespace SoltaVex.CardSystem
 
         void ShowNotObtainedCards()
         {
-            foreach (Card coin in GameCards)
+            foreach (Card card in GameCards)
             {
-                if (unlockedCards.Contains(coin) == false && ReplacedCards.Contains(coin) == false)
+                if (unlockedCards.Contains(card) == false && ReplacedCards.Contains(card) == false)
                 {
-                    print(coin.ID);
+                    print(card.ID);
                 }
             }
         }

@@ -131,22 +131,22 @@ namespace SoltaVex.UI
             if(costs == null)
                 return "";
 
-            string descWarning = "";
+            string costText = "";
 
             if(addEnters)
             {
-                descWarning += Environment.NewLine;
-                descWarning += Environment.NewLine;
+                costText += Environment.NewLine;
+                costText += Environment.NewLine;
             }
 
             foreach(var cost in costs)
             {
                 // Each cost is its amount followed by a TextMesh Pro sprite tag for the resource,
                 // with a space after each one.
-                descWarning += cost.Amount + $"<sprite name={cost.Resource.SpriteName}> ";
+                costText += cost.Amount + $"<sprite name={cost.Resource.SpriteName}> ";
             }
 
-            return descWarning;
+            return costText;
         }
     }
 }

@@ -204,7 +204,7 @@ namespace SoltaVex.UI
             map_Image.sprite = currentMap.Image;
             // When false, the last modificator slot is hidden below. Built-in maps always keep it;
             // mod maps keep it only if their folder has EndlessWaves.json.
-            bool isLastMod = false;
+            bool showLastModificator = false;
 
             // A mod without a mission name falls back to the base map's localized texts.
             if (currentMod == null || string.IsNullOrEmpty(currentMod.MissionName))
@@ -214,7 +214,7 @@ namespace SoltaVex.UI
                 map_Description.text += System.Environment.NewLine + System.Environment.NewLine;
                 // Gold per minute always comes from the base map, also for mod missions.
                 map_GoldPerMinute.text = "<size=150%>" + LocalizationManager.instance.GetText("Text_GoldPerMinute") + ": " + currentMap.GetGoldPerMinute().ToString() + "<sprite=3>";
-                isLastMod = true;
+                showLastModificator = true;
             }
             else
             {
@@ -228,13 +228,13 @@ namespace SoltaVex.UI
                 map_GoldPerMinute.text = "<size=150%>" + LocalizationManager.instance.GetText("Text_GoldPerMinute") + ": " + currentMap.GetGoldPerMinute().ToString() + "<sprite=3>";
 
                 // The mission's own folder, where ModLoader reads EndlessWaves.json.
-                DirectoryInfo maps = currentMod.MapFolder;
+                DirectoryInfo mapFolder = currentMod.MapFolder;
 
-                if (maps != null)
+                if (mapFolder != null)
                 {
-                    if (maps.GetFiles().Any(file => file.Name == "EndlessWaves.json"))
+                    if (mapFolder.GetFiles().Any(file => file.Name == "EndlessWaves.json"))
                     {
-                        isLastMod = true;
+                        showLastModificator = true;
                     }
                 }
             }
@@ -245,7 +245,7 @@ namespace SoltaVex.UI
                 map_Description.text += "<size=100%>" + LocalizationManager.instance.GetText(Citizens.NightmareModeManager.instance.Mode.Desc);
             }
 
-            if (!isLastMod)
+            if (!showLastModificator)
             {
                 // Assumes at least one modificator is assigned; an empty list makes LastOrDefault
                 // return null.

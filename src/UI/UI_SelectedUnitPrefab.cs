@@ -99,14 +99,14 @@ namespace SoltaVex.UI
         public void OnPointerClick(PointerEventData eventData)
         {
             // clickCount grows with quick repeated clicks, and each click fires on its own. A
-            // triple click therefore runs Select, then GoTohero, then DeselectAllAndSelectThis.
+            // triple click therefore runs Select, then GoToUnit, then DeselectAllAndSelectThis.
             switch (eventData.clickCount)
             {
                 case 1:
                     Select();
                     break;
                 case 2:
-                    GoTohero();
+                    GoToUnit();
                     break;
                 case 3:
                     DeselectAllAndSelectThis();
@@ -114,7 +114,7 @@ namespace SoltaVex.UI
             }
         }
 
-        private void GoTohero()
+        private void GoToUnit()
         {
             if(selectedFlag == null)
                 return;

@@ -140,13 +140,13 @@ namespace SoltaVex.UI
             int currentResolution = 0;
             for (int i = 0; i < resolutionsRaw.Length; i++)
             {
-                string tempRes = resolutionsRaw[i].width.ToString() + "x" + resolutionsRaw[i].height.ToString();
+                string resolutionText = resolutionsRaw[i].width.ToString() + "x" + resolutionsRaw[i].height.ToString();
                 // Screen.resolutions can repeat the same size at different refresh rates; only the
                 // first of each size is kept, so the resolutions list and the dropdown indexes
                 // stay aligned.
-                if (!resolutionsStr.Contains(tempRes))
+                if (!resolutionsStr.Contains(resolutionText))
                 {
-                    resolutionsStr.Add(tempRes);
+                    resolutionsStr.Add(resolutionText);
                     resolutions.Add(resolutionsRaw[i]);
 
                     if (SettingsManager.Instance != null && resolutionsRaw[i].width == SettingsManager.Instance.Width && resolutionsRaw[i].height == SettingsManager.Instance.Height)
@@ -328,14 +328,14 @@ namespace SoltaVex.UI
                 List<string> menu_languagesList = new List<string>();
                 foreach (string item in languagesList)
                 {
-                    string newline = LocalizationManager.instance.GetText("menu_" + item.Replace(".xml", ""));
+                    string languageName = LocalizationManager.instance.GetText("menu_" + item.Replace(".xml", ""));
                     // Languages without a localized menu name fall back to the name without
                     // ".xml".
-                    if (newline == "TRANSLATION MISSING!")
+                    if (languageName == "TRANSLATION MISSING!")
                     {
-                        newline = item.Replace(".xml", "");
+                        languageName = item.Replace(".xml", "");
                     }
-                    menu_languagesList.Add(newline);
+                    menu_languagesList.Add(languageName);
                 }
 
                 languagesDropdown.AddOptions(menu_languagesList);
@@ -443,7 +443,7 @@ namespace SoltaVex.UI
         {
             mainPanel.SetActive(true);
             raycastBlocker.SetActive(true);
-            HideCanvas(0);
+            FadeCanvas(0);
         }
 
         public void HidePanel()
@@ -451,7 +451,7 @@ namespace SoltaVex.UI
             mainPanel.SetActive(false);
             raycastBlocker.SetActive(false);
             kbPanel.SetActive(false);
-            HideCanvas(1);
+            FadeCanvas(1);
 
             // A BuildingsManager is present only in a level, so closing returns to the pause
             // panel; otherwise it returns to the main menu.
@@ -475,7 +475,7 @@ namespace SoltaVex.UI
         /// The value is the target alpha, so 0 hides the canvas behind the panel and 1 shows it
         /// again.
         /// </summary>
-        private void HideCanvas(int value)
+        private void FadeCanvas(int value)
         {
             if (canvasForHide == null)
             {

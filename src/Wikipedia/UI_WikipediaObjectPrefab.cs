@@ -50,9 +50,9 @@ namespace SoltaVex.Wikipedia
         void RemoveNumbersFromName()
         {
             string _text = title.text;
-            foreach (string numbers in _numbers)
+            foreach (string suffix in _numbers)
             {
-                if (_text.EndsWith(numbers, System.StringComparison.Ordinal)) { _text = _text.Substring(0, _text.Length - numbers.Length); }
+                if (_text.EndsWith(suffix, System.StringComparison.Ordinal)) { _text = _text.Substring(0, _text.Length - suffix.Length); }
             }
             title.text = _text;
         }
