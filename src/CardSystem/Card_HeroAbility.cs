@@ -69,8 +69,7 @@ namespace SoltaVex.CardSystem
         /// </summary>
         public override bool IsAvailable()
         {
-            bool baseRes = base.IsAvailable();
-            if (!baseRes)
+            if (!base.IsAvailable())
             {
                 return false;
             }

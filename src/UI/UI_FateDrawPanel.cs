@@ -120,8 +120,7 @@ namespace SoltaVex.UI
             // visible.
             for (var i = 0; i < ui_Cards.Count; i++)
             {
-                var _uiCard = ui_Cards[i];
-                _uiCard.HideCard();
+                ui_Cards[i].HideCard();
             }
 
             List<Card> drawnFateCards = CardsManager.instance.DrawFateCards(FateManager.instance.fateCardInDraw);
@@ -137,8 +136,7 @@ namespace SoltaVex.UI
 
             for (var i = 0; i < drawnFateCards.Count; i++)
             {
-                Card card = drawnFateCards[i];
-                ui_Cards[i].SetCard(card, true);
+                ui_Cards[i].SetCard(drawnFateCards[i], true);
             }
 
             rerollPanel.SetActive(false);

@@ -41,8 +41,7 @@ namespace SoltaVex.UI
             // added to the pool once it is returned.
             if (unUsedFlagIcons.Count == 0)
             {
-                UI_FlagIcon_Prefab newHealthBar_Prefab = Instantiate(prefab, prefabContainer).GetComponent<UI_FlagIcon_Prefab>();
-                return newHealthBar_Prefab;
+                return Instantiate(prefab, prefabContainer).GetComponent<UI_FlagIcon_Prefab>();
             }
             UI_FlagIcon_Prefab result = unUsedFlagIcons[0];
 

@@ -73,7 +73,7 @@ namespace SoltaVex.UI
             float y = Random.Range(3f, 6f);
             float z = Random.Range(-2f, 2f);
 
-            var numb = damageType.DamageNumberPrefab.Spawn(damaged.UnitUi.SelfTransform.position + new Vector3(x, y, z), amount);
+            damageType.DamageNumberPrefab.Spawn(damaged.UnitUi.SelfTransform.position + new Vector3(x, y, z), amount);
         }
         public void CreateBar_UnitDead(string text, Vector3 position, int delay = 0)
         {

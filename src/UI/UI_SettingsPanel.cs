@@ -167,8 +167,7 @@ namespace SoltaVex.UI
 
         public void SetResolutions(int resolutionsIndex)
         {
-            var resolution = resolutions[resolutionsIndex];
-            SettingsManager.Instance.SetResolution(resolution);
+            SettingsManager.Instance.SetResolution(resolutions[resolutionsIndex]);
         }
 
         //--------------------------------------------------

@@ -206,8 +206,7 @@ namespace SoltaVex.Wikipedia
                 //Spawn model and set transform parameters
                 spawnedModel = Instantiate(currentPrefab.wikiObject.Model, objectContainer);
 
-                var newScaleVector = currentPrefab.wikiObject.ModelScale;
-                spawnedModel.transform.localScale = newScaleVector;
+                spawnedModel.transform.localScale = currentPrefab.wikiObject.ModelScale;
                 
                 spawnedModel.transform.localPosition = currentPrefab.wikiObject.PositionOffset;
                 spawnedModel.transform.localRotation = currentPrefab.wikiObject.Rotation;
