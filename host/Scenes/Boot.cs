@@ -12,7 +12,7 @@ using UnityEngine;
 namespace Host.Scenes
 {
     /// <summary>
-    /// Build index 0: PreLoadScene and every persistent manager (SCENES.md 2.1).
+    /// Build index 0: PreLoadScene and every persistent manager.
     /// </summary>
     public static class Boot
     {

@@ -15,7 +15,7 @@ using UnityEngine.UI;
 namespace Host.Scenes
 {
     /// <summary>
-    /// "UI SCENE" (build index 1, additive): the battle HUD (SCENES.md 2.5), with the views the
+    /// "UI SCENE" (build index 1, additive): the battle HUD, with the views the
     /// panels bind and the listeners a scene holds on its buttons.
     /// </summary>
     public static class Hud

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Host.Scenes
 {
     /// <summary>
-    /// "LoadingScene": the loading bar, a tip and the map's picture (SCENES.md 2.3).
+    /// "LoadingScene": the loading bar, a tip and the map's picture.
     /// </summary>
     public static class Loading
     {

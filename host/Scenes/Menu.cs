@@ -7,7 +7,7 @@ namespace Host.Scenes
 {
     /// <summary>
     /// "MainMenu": the menu camera, the event system and the menu screens with the views they
-    /// bind (SCENES.md 2.2).
+    /// bind.
     /// </summary>
     public static partial class Menu
     {

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Host.Scenes
 {
     /// <summary>
-    /// "ModMap" (SCENES.md 2.7): the battle map template plus the mod map loaders; the mod's
+    /// "ModMap": the battle map template plus the mod map loaders; the mod's
     /// bundle brings the world, World.json places the Townhall and the player's spawn, and
     /// MapScript.cs is compiled and added at run time.
     /// </summary>
