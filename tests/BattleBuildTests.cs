@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J13-J16: mission selection to the battle map and its HUD; the map start; buildings and their
+    /// Mission selection to the battle map and its HUD; the map start; buildings and their
     /// actions; recruiting at the barracks.
     /// </summary>
     public class BattleBuildTests

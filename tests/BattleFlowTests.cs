@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J20-J24: global skills, waves and their end, fate cards, game speed and pause, and the end
+    /// Global skills, waves and their end, fate cards, game speed and pause, and the end
     /// of a battle with its statistics.
     /// </summary>
     public class BattleFlowTests
@@ -84,7 +84,7 @@ namespace Tests
         static List<Flag> Enemies => NewBattlefield.Instance.GetAiBattlePlayer().OwnedFlags.ToList();
 
         /// <summary>
-        /// J20: the Townhall teaches fire rain; without mana the skill cannot be chosen; with mana a ground
+        /// The Townhall teaches fire rain; without mana the skill cannot be chosen; with mana a ground
         /// click casts it there, takes the mana and starts the cooldown.
         /// </summary>
         [Fact]
@@ -111,7 +111,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J21: a wave a minute from the enemy spawn points, the boss wave last and logged; the enemies
+        /// A wave a minute from the enemy spawn points, the boss wave last and logged; the enemies
         /// go for the town until the Townhall falls, which is a defeat.
         /// </summary>
         [Fact]
@@ -146,7 +146,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J21: the endless mode slot: two base waves, then one more each minute; each endless wave uses
+        /// The endless mode slot: two base waves, then one more each minute; each endless wave uses
         /// the mode's boost cards and the battle never ends in victory. A fate draw with no deck cards
         /// left offers the endless cards, and the one picked applies.
         /// </summary>
@@ -170,7 +170,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J22: kills fill the first fate level; the draw pauses the game, a reroll needs gold, the picked
+        /// Kills fill the first fate level; the draw pauses the game, a reroll needs gold, the picked
         /// hero card gives health and an ability, is listed as active and ends after its time.
         /// </summary>
         [Fact]
@@ -230,7 +230,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J23: speed by buttons and =/-, soft pause with Space, the pause menu's settings, continue,
+        /// Speed by buttons and =/-, soft pause with Space, the pause menu's settings, continue,
         /// restart and give up.
         /// </summary>
         [Fact]
@@ -269,7 +269,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J24: two rerolls and a victory; the banner, the statistics (gold spent and loot add up), the
+        /// Two rerolls and a victory; the banner, the statistics (gold spent and loot add up), the
         /// gold for the minutes kept in the save, the map completed (Map2 opens) and its achievement.
         /// </summary>
         [Fact]

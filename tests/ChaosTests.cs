@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J25-J29: chaos mode with the chat vote, caravans, weather and night, the tutorial map and
+    /// Chaos mode with the chat vote, caravans, weather and night, the tutorial map and
     /// the maps with their own scripts.
     /// </summary>
     public class ChaosTests

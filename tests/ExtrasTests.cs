@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J32-J36: helper panels and tooltips, the level save, cheats, debug tools and music.
+    /// Helper panels and tooltips, the level save, cheats, debug tools and music.
     /// </summary>
     public class ExtrasTests
     {

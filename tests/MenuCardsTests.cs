@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J6-J12: card library and decks, spell book, heroes, card shop, tech tree, promo codes and
+    /// Card library and decks, spell book, heroes, card shop, tech tree, promo codes and
     /// encyclopedia, through the main menu's screens; a restart is a new start on the same data.
     /// </summary>
     public class MenuCardsTests

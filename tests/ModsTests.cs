@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J30 mods and J31 the Twitch panel, from a mod folder made by hand.
+    /// Mods and the Twitch panel, from a mod folder made by hand.
     /// </summary>
     public class ModsTests
     {

@@ -15,7 +15,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J17-J19 on Map1, reached through mission selection: selecting and ordering squads, a
+    /// On Map1, reached through mission selection: selecting and ordering squads, a
     /// scripted fight beside an arrow tower, the hero's abilities and two global-skill casts.
     /// </summary>
     public class SquadTests
@@ -87,7 +87,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J17: a soldier click, Shift, Tab, Ctrl+1 and 1, a double click on a unit bar; moves in
+        /// A soldier click, Shift, Tab, Ctrl+1 and 1, a double click on a unit bar; moves in
         /// a single and a double line, move-and-attack, stop, return to barracks and guard stance;
         /// the unit and mini panels show the squad's numbers; a refill beside a barracks.
         /// </summary>
@@ -163,7 +163,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J18: shieldbearers, archers and charging knights (recruited at their hall, whose card a deck
+        /// Shieldbearers, archers and charging knights (recruited at their hall, whose card a deck
         /// takes) meet brigands beside a new arrow tower: every arrow of the archers' first volley
         /// flies and their missiles kill with no exception, damage follows the brigands' defence
         /// against humans and the charge bonus, the charge stuns, the shieldbearers parry every blow
@@ -216,7 +216,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// J19: the hero's four skill buttons (a summon on a position, a heal on an ally, a stun
+        /// The hero's four skill buttons (a summon on a position, a heal on an ally, a stun
         /// and burn on an enemy, a war cry that re-casts on its own for a modifier and gold), a
         /// right click that cancels aiming, its lifesteal; the fire rain and lightning global
         /// skills, taught at the Townhall and cast from their slots, hurt the enemies inside them

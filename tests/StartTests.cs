@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// J1: a first start goes to the tutorial map with its HUD and writes the chosen language to
+    /// A first start goes to the tutorial map with its HUD and writes the chosen language to
     /// the settings file; the pause menu leads to the menu.
     /// </summary>
     public class StartTests
