@@ -14,8 +14,8 @@ using UnityEngine;
 namespace Host.Content
 {
     /// <summary>
-    /// The battle prefabs: the flag, soldiers, the order flag, missiles and the
-    /// pooled objects of the map's ObjectFactory, and the HUD's cloned views.
+    /// The battle prefabs: the flag, soldiers, the order flag, missiles and the pooled objects of
+    /// the map's ObjectFactory, and the HUD's cloned views.
     /// </summary>
     public static partial class Prefabs
     {

@@ -13,8 +13,8 @@ using UnityEngine;
 namespace Host.Scenes
 {
     /// <summary>
-    /// The battle map template with one map's content, and the tutorial map
-    /// "Game": the same template with TutorialScript and LoadUI.
+    /// The battle map template with one map's content, and the tutorial map "Game": the same
+    /// template with TutorialScript and LoadUI.
     /// </summary>
     public static class Battle
     {

@@ -6,8 +6,7 @@ using UnityEngine.EventSystems;
 namespace Host.Scenes
 {
     /// <summary>
-    /// "MainMenu": the menu camera, the event system and the menu screens with the views they
-    /// bind.
+    /// "MainMenu": the menu camera, the event system and the menu screens with the views they bind.
     /// </summary>
     public static partial class Menu
     {
