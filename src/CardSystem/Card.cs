@@ -238,8 +238,8 @@ namespace SoltaVex.CardSystem
                         // Speed is raised by shortening the cooldown and speeding the animation by
                         // a share of their base values.
                         _unit.Levels[i].AttackCooldown -= (float)System.Math.Round(_unit.UnmodifiedLevels[i].AttackCooldown * _multiplier, 2); //zwiêkszwnie szybkoœci ataku
-                        _unit.AnimAttackSpeed += (float)System.Math.Round(_unit.UnmodifiedAnimAttackSpeed * _multiplier, 2); //zwiêkszenie szybkoœci animacji
                     }
+                    _unit.AnimAttackSpeed += (float)System.Math.Round(_unit.UnmodifiedAnimAttackSpeed * _multiplier, 2); //zwiêkszenie szybkoœci animacji
                     break;
 
             }
@@ -322,8 +322,8 @@ namespace SoltaVex.CardSystem
                     for (int i = 0; i < _unit.Levels.Count; i++)
                     {
                         _unit.Levels[i].AttackCooldown += (float)System.Math.Round(_unit.UnmodifiedLevels[i].AttackCooldown * _multiplier, 2);
-                        _unit.AnimAttackSpeed -= (float)System.Math.Round(_unit.UnmodifiedAnimAttackSpeed * _multiplier, 2);
                     }
+                    _unit.AnimAttackSpeed -= (float)System.Math.Round(_unit.UnmodifiedAnimAttackSpeed * _multiplier, 2);
 
                     break;
 
