@@ -243,7 +243,7 @@ namespace SoltaVex.Citizens{
                             {
                                 // Buildings are charged only by units with the anti-building
                                 // keyword; any other unit can always be charged.
-                                if(target.UnitStats.IsBuilding && target.UnitStats.KeyWords.Contains("KWord_AntiBuilding") || !target.UnitStats.IsBuilding)
+                                if(target.UnitStats.IsBuilding && UnitStats.KeyWords.Contains("KWord_AntiBuilding") || !target.UnitStats.IsBuilding)
                                 AddCharge();
                             }
                         }
