@@ -164,7 +164,7 @@ namespace Tests
             Assert.Contains("Type not allowed in save file: System.Version", Play.Log);
             Assert.Contains("Tutorial/Gates", Play.Run("wait 6", "show"));
             Assert.Equal(new[] { "1", "2", "3" }, Directory.GetFiles(archive).Select(Path.GetFileName).OrderBy(n => n));
-            Assert.Equal(new[] { "old 49", "old 50" }, new[] { "1", "2" }.Select(n => File.ReadAllText(Path.Combine(archive, n))));
+            Assert.Equal(new[] { "old 50", "old 51" }, new[] { "1", "2" }.Select(n => File.ReadAllText(Path.Combine(archive, n))));
         }
 
         [Fact]

@@ -34,13 +34,14 @@ namespace SoltaVex.Citizens
             DirectoryInfo di = new DirectoryInfo(Path.Combine(Application.persistentDataPath, "SaveArchive"));
             // In number order, so the two kept below are never "1" or "2" themselves.
             List<FileInfo> files = di.GetFiles().OrderBy(f => f.Name.Length).ThenBy(f => f.Name).ToList();
-            // Above 50 files, all but two are deleted and those two are renamed to "1" and "2".
+            // Above 50 files, all but the two newest are deleted and those two are renamed to "1"
+            // and "2".
             int maxLimit = 50;
 
             if (files.Count > maxLimit)
             {
-                FileInfo file1 = files[maxLimit - 1];
-                FileInfo file2 = files[maxLimit - 2];
+                FileInfo file1 = files[files.Count - 1];
+                FileInfo file2 = files[files.Count - 2];
 
                 files.Remove(file1);
                 files.Remove(file2);
