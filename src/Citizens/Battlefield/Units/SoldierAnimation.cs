@@ -422,7 +422,7 @@ namespace SoltaVex.Citizens.Battlefield.Units
         {
             SetAnimBool("Attacking", false);
             _subUnit.IsAttacking = false;
-            SetAnimBool("Idle", true);
+            SetAnimInteger("Idle", 1);
         }
     }
 }
