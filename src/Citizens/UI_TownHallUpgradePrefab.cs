@@ -99,6 +99,9 @@ namespace SoltaVex.Citizens
 
         public void OnPointerEnter(PointerEventData eventData)
         {
+            if (upgrade == null)
+                return;
+
             UI_TownHallUpgrades.instance.ShowUpgradeDescr(upgrade);
         }
 
