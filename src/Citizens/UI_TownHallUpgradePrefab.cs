@@ -99,7 +99,7 @@ namespace SoltaVex.Citizens
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            if (upgrade == null)
+            if(upgrade == null)
                 return;
 
             UI_TownHallUpgrades.instance.ShowUpgradeDescr(upgrade);
